@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class ContryList : MonoBehaviour
+{
+	public RectTransform Mask;
+	public RectTransform GridList;
+
+	/// <summary>
+	/// Hides rows scrolled outside the mask, with a 25-unit margin, so only rows near the visible
+	/// band stay active.
+	/// </summary>
+	void LateUpdate ()
+	{
+		float ground = 25;
+		float top = -GridList.anchoredPosition.y + ground;
+		float bottom = -(GridList.anchoredPosition.y + Mask.rect.height + ground);
+		for (int I = 0; I < GridList.childCount; I++) {
+			// A row is hidden once it sits more than half the margin beyond either edge of the
+			// band.
+			if (GridList.GetChild (I).GetComponent<RectTransform> ().anchoredPosition.y + (ground / 2) < bottom ||
+				GridList.GetChild (I).GetComponent<RectTransform> ().anchoredPosition.y - (ground / 2) > top) {
+				GridList.GetChild (I).gameObject.SetActive (false);
+			} else {
+				GridList.GetChild (I).gameObject.SetActive (true);
+			}
+		}
+	}
+
+}
