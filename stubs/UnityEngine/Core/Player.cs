@@ -51,7 +51,7 @@ namespace UnityEngine
             Application.platform = RuntimePlatform.WindowsPlayer;
             Application.loadedLevelName = "";
             Screen.SetResolution(1024, 768, false);
-            Resources.cache.Clear();
+            Resources.cache.Clear(); Input.Reset();
             PlayerPrefs.Load();
         }
 
