@@ -374,7 +374,7 @@ public class CutController : MonoBehaviour
 
                             // An irregular tile in cutting mode has its size and position reset to
                             // match the new texture.
-                            if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == PatterningMethod.Cutting)//是否是异形
+                            if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == ProductModel.Cutting)//是否是异形
                             {
                                 //重置异形地砖大小及位置
                                 UIController.UIObject.Irregular_Show();
@@ -391,7 +391,7 @@ public class CutController : MonoBehaviour
                 tex = null;
                 Resources.UnloadUnusedAssets();
 
-                if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == PatterningMethod.Cutting)//是否是异形
+                if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == ProductModel.Cutting)//是否是异形
                 {
                     //重置异形地砖大小及位置
                     UIController.UIObject.Irregular_Show();
@@ -502,7 +502,7 @@ public class CutController : MonoBehaviour
         BigTexture = null;
         Resources.UnloadUnusedAssets();
 
-        if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == PatterningMethod.Cutting)//是否是异形
+        if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == ProductModel.Cutting)//是否是异形
         {
             //重置异形地砖大小及位置
             UIController.UIObject.Irregular_Show();

@@ -8,55 +8,6 @@ using System.Xml;
 using UnityEngine.UI;
 
 
-[Serializable()]
-public class DemandInformation
-{
-    /// <summary>
-    /// 需求编号
-    /// </summary>
-    public string Demand_Number;
-    /// <summary>
-    /// 场景图片地址
-    /// </summary>
-    public string Scene_Image;
-    /// <summary>
-    /// 场景图片编号
-    /// </summary>
-    public string Scene_Number;
-    /// <summary>
-    /// 场景图片风格
-    /// </summary>
-    public string Scene_Style;
-    /// <summary>
-    /// 放到位置
-    /// </summary>
-    public string PutInThePosition;
-    /// <summary>
-    /// 放到位置备注
-    /// </summary>
-    public string PutInThePositionInformation;
-    /// <summary>
-    /// 提交状态
-    /// </summary>
-    public string State;
-    /// <summary>
-    /// 产品信息
-    /// </summary>
-    public string Products;
-
-    public DemandInformation(string demand_number, string scene_image, string scene_number, string scene_style, string puttheposition, string puttheposition_information, string state, string products)
-    {
-        Demand_Number = demand_number;
-        Scene_Image = scene_image;
-        Scene_Number = scene_number;
-        Scene_Style = scene_style;
-        PutInThePosition = puttheposition;
-        PutInThePositionInformation = puttheposition_information;
-        State = state;
-        Products = products;
-    }
-}
-
 public class DemandList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHandler
 {
     public Transform DemandWindows;

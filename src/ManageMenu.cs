@@ -239,8 +239,9 @@ public class ManageMenu : MonoBehaviour {
 	}
 	IEnumerator UpdateValidation(){
 		WWWForm tt = new WWWForm();
-		tt.AddField("version",GlobeClass.UpdateVersionCode);
-		WWW www = new WWW(GlobeClass.UpdateDescUrl,tt);
+		tt.AddField("a","updatedesc");
+		tt.AddField("version",LoginController.ApplicationVersion);
+		WWW www = new WWW(LoginController.NetworkApi,tt);
 		yield return www;
 		if(www.text != string.Empty)
 		{

@@ -5,7 +5,6 @@ using System.Data;
 using System.Xml;
 using UnityEngine.UI;
 using System.Xml.Serialization;
-using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using System;
 using DG.Tweening;

@@ -4,7 +4,6 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using RenteVoWeb.Common;
 
 /// <summary>
 /// Paged picker over a fixed pool of pageCount reusable child slots under RList; each page fills

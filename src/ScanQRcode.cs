@@ -237,7 +237,7 @@ public class ScanQRcode :MonoBehaviour
 
                             // Irregular measuring opens the area tool only for "public" products;
                             // other types get no prompt.
-                            if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == PavingMethodAreaType.Measure) {
+                            if (TextureController.UserTexture.PavingType == PavingMethod.Irregular && TextureController.UserTexture.PM == ProductModel.Measure) {
                                 //直接开测量面积
                                 if (LoadProduct.LoadProductObject.ProductType == "public") {
                                     UIController.UIObject.Irregular_Show();

@@ -4,7 +4,6 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using RenteVoWeb.Common;
 /// <summary>
 /// Same paging, swipe and add/remove logic as RectangleList, with a default of 12 slots per page
 /// under SList.

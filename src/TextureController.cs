@@ -3,7 +3,6 @@ using System.Collections;
 using DG.Tweening;
 using System.Collections.Generic;
 using CompleteProject;
-using UnityEngine.SceneManagement;
 using System;
 
 public class TextureController : MonoBehaviour

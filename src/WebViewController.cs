@@ -14,7 +14,7 @@ public class WebViewController : MonoBehaviour {
     /// <param name="Url">网页路径</param>
     /// <param name="width">设置显示窗口大小-宽</param>
     /// <param name="height">设置显示窗口大小-高</param>
-    public static GameObject LoadNetUrl(string Url, int Width, int Height, GUIAnchor Anchor , UrlEventHandler DocumentReady, LoadingFrameFailedEventHandler LoadingFrameFailed)
+    public static GameObject LoadNetUrl(string Url, int Width, int Height, GUIAnchor Anchor , UrlEventHandler DocumentReady = null, LoadingFrameFailedEventHandler LoadingFrameFailed = null)
     {
         // WebCore is initialised once, with verbose logging, on the first call. Later views reuse
         // it.

@@ -23,7 +23,7 @@ public static partial class TileServer
     static HttpListener Listener;
 
     /// <summary>The folder of the seed content: "content" beside TileServer.exe.</summary>
-    public static string ContentDir = Path.Combine(Path.GetDirectoryName(typeof(TileServer).Assembly.Location), "content");
+    public static string ContentDir = Path.Combine(Path.GetDirectoryName(new Uri(typeof(TileServer).Assembly.CodeBase).LocalPath), "content");
 
     /// <summary>The server's own data folder (settings.xml, store.xml, outbox.txt, uploads/).</summary>
     public static string DataDir { get; private set; }

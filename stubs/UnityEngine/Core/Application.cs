@@ -69,7 +69,7 @@ namespace UnityEngine
 
     public sealed class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message ?? "Null"); }
+        public static void Log(object message) { Console.Error.WriteLine(message ?? "Null"); }
         public static void LogError(object message) { Console.Error.WriteLine(message ?? "Null"); }
     }
 

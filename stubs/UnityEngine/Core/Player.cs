@@ -180,6 +180,7 @@ namespace UnityEngine
             StepCoroutines(true);
             foreach (var d in destroyQueue.ToArray())
                 if (d.Value <= Now + 1e-9) { destroyQueue.Remove(d); Kill(d.Key); }
+            System.Threading.Thread.Sleep(1); // a frame takes real time too, so the app's worker threads move on while it plays
         }
 
         internal static bool SceneExists(string name) { return File.Exists(ScenePath(name)); }
