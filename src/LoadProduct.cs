@@ -205,6 +205,11 @@ public class LoadProduct : MonoBehaviour
 
     void Product_Click(Button Btn)
     {
+        // 品牌的产品计入点击量
+        if (XilieType.ContainsKey(XilieName))
+        {
+            SendMessageToServer.SendProductMessage(Btn.name);
+        }
         StartCoroutine(SelectProduct(XilieName, Btn.name));
     }
 
@@ -248,7 +253,7 @@ public class LoadProduct : MonoBehaviour
 
     #region 选择产品
     /// <summary>
-    /// 加载产品大图作为当前铺贴纹理。尺寸（毫米）取 size 属性（如 600X600mm），取不到时用图片像素；
+    /// 加载产品大图作为当前铺贴纹理。尺寸（毫米）取 size 属性（品牌产品如 600*600，上传的产品如 600X600mm），取不到时用图片像素；
     /// 自定义花片按 CombinationClass 保存时的做法取两倍像素。
     /// </summary>
     IEnumerator SelectProduct(string xilie, string name)
@@ -282,7 +287,7 @@ public class LoadProduct : MonoBehaviour
                 }
                 if (node.Attributes["size"] != null)
                 {
-                    string[] size = node.Attributes["size"].Value.ToUpper().Replace("MM", string.Empty).Split('X');
+                    string[] size = node.Attributes["size"].Value.ToUpper().Replace("MM", string.Empty).Split('X', '*');
                     if (size.Length == 2)
                     {
                         int.TryParse(size[0].Trim(), out w);

@@ -42,6 +42,7 @@ public class Product : MonoBehaviour
         PList.Item_Click += new ProductList.ItemClickEventHandler(Product_Click);
         ProductContent.SetActive(false);
         XiLie1More.SetActive(false);
+        GlobeClass.SetProductMenuAndContent();
         CreatXiLie1();
     }
 
@@ -173,6 +174,7 @@ public class Product : MonoBehaviour
             // "  ▶" appended.
             XiLie2.transform.Find("Parent").GetComponent<Text>().text = text + "  ▶";
         }
+        ClearList(XiLie2List);
         StartCoroutine(GetXiLie2(id));
     }
 

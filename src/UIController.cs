@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
+using System.Data;
 
 /// <summary>
 /// 设计场景的界面总控：模式开关（铺贴/创意/切割/测量、移动、旋转、全景）、撤销还原按钮，
@@ -46,6 +47,14 @@ public class UIController : MonoBehaviour
     public GameObject SetCreatWindows;
     public GameObject QRWindows;
     /// <summary>
+    /// 各窗口的模型列表：常规、异形、组合花片、转角波打线、拼花
+    /// </summary>
+    public RectTransform ConventionList;
+    public RectTransform IrregularList;
+    public RectTransform HuapianList;
+    public RectTransform ZjbdxList;
+    public RectTransform PinhuaList;
+    /// <summary>
     /// 已加载的组合材质包，按文件名缓存，每个只加载一次
     /// </summary>
     public Dictionary<string, AssetBundle> TextureAssetBundles = new Dictionary<string, AssetBundle>();
@@ -60,6 +69,30 @@ public class UIController : MonoBehaviour
         // 还没有铺贴过，撤销和还原都不可用
         ChexiaoBtn.interactable = false;
         HuanyuanBtn.interactable = false;
+        CreatModeList(ConventionList, "Convention", GlobeClass.GetConventionImage_Path(), ConventionController.UserConvention.SetConvention);
+        CreatModeList(IrregularList, "Irregular", GlobeClass.GetIrregularImage_Path(), IrregularController.UserIrregular.CreatMode);
+        CreatModeList(HuapianList, "Combination-huapian", GlobeClass.GetHuapianImage_Path(), CombinationClass.CmbObject.CreatCombinationMode);
+        CreatModeList(ZjbdxList, "Combination-zjbdx", GlobeClass.GetZjbdxImage_Path(), CombinationClass.CmbObject.CreatCombinationMode);
+        CreatModeList(PinhuaList, "Pinhua", GlobeClass.GetPinhuaImage_Path(), PinhuaController.UserController.CreatPinHua);
+        // 房间里的产品热点打开产品页
+        ModeStaticClass.ModeClass.Focus_Click += (Btn) => FocusController.Init.FocusShow(Btn.name);
+    }
+
+    /// <summary>
+    /// 列出用户在模式管理中选中的模型（modelist），按钮名为模型名，点击时加载该模型
+    /// </summary>
+    void CreatModeList(RectTransform List, string ModeType, string ImagePath, Action<string> Select)
+    {
+        DataTable dt = UserDataHelper.SelectModeByType(ModeType);
+        for (int i = 0; i < dt.Rows.Count; i++)
+        {
+            GameObject go = Instantiate(Resources.Load("Profers/ModeBtnBase")) as GameObject;
+            go.name = dt.Rows[i]["mode_name"].ToString();
+            go.transform.SetParent(List, false);
+            go.transform.FindChild("Label").GetComponent<Text>().text = go.name;
+            go.GetComponent<RawImage>().texture = GlobeClass.LoadTextureByPath(80, 80, ImagePath + "/" + go.name + ".jpg");
+            go.GetComponent<ButtonClick>().ButtonOnClick += (Btn) => Select(Btn.name);
+        }
     }
 
     void OnDestroy()

@@ -32,7 +32,31 @@ public sealed class AppHost : IDisposable
             proxy = "http://127.0.0.1:" + FreePort() + "/";
         }
         Program.Start(Path.Combine(Dir, "app"), proxy, Program.FindAssets());
+        NewProcess();
         if (scene != null) Load(scene);
+    }
+
+    /// <summary>
+    /// Starts the app again, as a new run of Player, on the folders of an earlier host (its PlayerPrefs, Files/,
+    /// databases); server: false stops the server stand-in, so every request fails as off line.
+    /// Disposing either host deletes the folders.
+    /// </summary>
+    public AppHost(AppHost earlier, bool server, string scene = "Login")
+    {
+        Dir = earlier.Dir;
+        ServerDir = earlier.ServerDir;
+        TileServer.Stop();
+        int port = FreePort();
+        if (server) TileServer.Start(port, ServerDir);
+        Program.Start(Path.Combine(Dir, "app"), "http://127.0.0.1:" + port + "/", Program.FindAssets());
+        NewProcess();
+        if (scene != null) Load(scene);
+    }
+
+    /// <summary>What a new process would have: the database path that DataHelper fixes on first use follows the new folder.</summary>
+    static void NewProcess()
+    {
+        DataHelper.Strcn = "data source=" + Application.persistentDataPath + "/Data/" + "Data.db";
     }
 
     public string Data { get { return Application.persistentDataPath; } }

@@ -32,6 +32,9 @@ namespace UnityEngine
         public static bool QuitRequested;
         /// <summary>Image file that WebCamTexture shows; null: no camera frames.</summary>
         public static string WebCamImage;
+        /// <summary>Scenes that come in asset bundles (rooms: art, no view), by name: the host's stand-in for the bundle
+        /// builds the scene's root objects. A scene with neither a view nor an entry loads nothing, as in Unity.</summary>
+        public static readonly Dictionary<string, Action> BundleScenes = new Dictionary<string, Action>();
         public static List<GameObject> Roots { get { return roots; } }
         public static RuntimePlatform Platform { get { return Application.platform; } set { Application.platform = value; } }
 
@@ -42,7 +45,7 @@ namespace UnityEngine
             foreach (var r in roots.ToArray()) Kill(r);
             roots.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); pendingOps.Clear();
             frame = 0; levelStart = 0; pendingScene = null;
-            OpenedUrls.Clear(); Errors.Clear(); QuitRequested = false; WebCamImage = null;
+            OpenedUrls.Clear(); Errors.Clear(); QuitRequested = false; WebCamImage = null; BundleScenes.Clear();
             Directory.CreateDirectory(persistentDataPath);
             Directory.CreateDirectory(temporaryCachePath);
             Application.dataPath = dataPath;
@@ -93,13 +96,23 @@ namespace UnityEngine
             foreach (var c in go.transform.m_Children) Pick(c.gameObject, name, ref best);
         }
 
-        /// <summary>Clicks a Button (its onClick) or switches a Toggle on; prints why not and returns false if it can't.</summary>
+        /// <summary>Clicks a Button (its onClick) or switches a Toggle on; on an active object with neither, presses and
+        /// releases the pointer over its pointer handlers (a draggable button); prints why not and returns false if it can't.</summary>
         public static bool Click(string path)
         {
             var go = Find(path);
             var button = go == null ? null : go.GetComponent<Button>();
             var toggle = go == null ? null : go.GetComponent<Toggle>();
             Selectable s = button ?? (Selectable)toggle;
+            var up = go == null ? null : go.GetComponent<EventSystems.IPointerUpHandler>();
+            if (s == null && up != null && go.activeInHierarchy)
+            {
+                var data = new EventSystems.PointerEventData(EventSystems.EventSystem.current);
+                var down = go.GetComponent<EventSystems.IPointerDownHandler>();
+                try { if (down != null) down.OnPointerDown(data); up.OnPointerUp(data); }
+                catch (Exception e) { Report(e); }
+                return true;
+            }
             if (!Usable(path, go, s, "click")) return false;
             if (button != null) button.onClick.Invoke();
             else toggle.isOn = true;
@@ -183,7 +196,7 @@ namespace UnityEngine
             System.Threading.Thread.Sleep(1); // a frame takes real time too, so the app's worker threads move on while it plays
         }
 
-        internal static bool SceneExists(string name) { return File.Exists(ScenePath(name)); }
+        internal static bool SceneExists(string name) { return File.Exists(ScenePath(name)) || BundleScenes.ContainsKey(name); }
         static string ScenePath(string name) { return Path.Combine(Path.Combine(Application.dataPath, "Scenes"), name + ".xml"); }
 
         internal static void LoadLater(string name, AsyncOperation op)
@@ -198,6 +211,7 @@ namespace UnityEngine
             foreach (var r in roots.ToArray()) if (!r.m_DontDestroy) Kill(r);
             Application.loadedLevelName = name;
             levelStart = Now;
+            if (!File.Exists(ScenePath(name))) { BundleScenes[name](); return; }
             var loaded = ViewLoader.Load(ScenePath(name));
             foreach (var go in loaded) { go.m_InScene = true; roots.Add(go); }
             foreach (var go in loaded) UpdateActive(go);

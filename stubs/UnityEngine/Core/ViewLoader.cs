@@ -18,9 +18,10 @@ namespace UnityEngine
 
         /// <summary>Builds the view's root objects outside the scene, inactive in hierarchy, with every member set
         /// and listener wired; a mistake in the view is reported and skipped.</summary>
-        internal static List<GameObject> Load(string file)
+        internal static List<GameObject> Load(string file) { return Load(XDocument.Load(file), file); }
+
+        internal static List<GameObject> Load(XDocument doc, string file)
         {
-            var doc = XDocument.Load(file);
             var elements = doc.Root.Name == "Scene" ? doc.Root.Elements("GameObject").ToList() : new List<XElement> { doc.Root };
             var parts = new List<Entry>();
             var roots = elements.Select(e => Build(e, null, null, parts)).ToList();
@@ -170,6 +171,14 @@ namespace UnityEngine
                 var tex = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(s) };
                 tex.LoadImage(File.ReadAllBytes(Path.Combine(Application.dataPath, s)));
                 return tex;
+            }
+            if (t == typeof(Material))
+            {
+                // "Shader/Name" or "Shader/Name:texture path"
+                int cut = s.IndexOf(':');
+                var m = new Material(Shader.Find(cut < 0 ? s : s.Substring(0, cut)));
+                if (cut >= 0) m.mainTexture = (Texture)Convert(s.Substring(cut + 1), typeof(Texture2D), root, roots);
+                return m;
             }
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) return Part(Find(s, root, roots), t);
             var v = s.Split(',').Select(x => float.Parse(x, f)).ToArray();

@@ -172,7 +172,19 @@ namespace UnityEngine
     {
         internal byte[] bytes;
         public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle { bytes = binary, name = "" }; }
-        public Object LoadAsset(string name) { return null; }
+        List<GameObject> assets;
+
+        /// <summary>The root object NAME of the view that the bundle's bytes hold, when they hold one (a placeholder bundle
+        /// written as a view stands in for the art); else null, as for a bundle without that asset.</summary>
+        public Object LoadAsset(string name)
+        {
+            if (assets == null)
+            {
+                try { assets = ViewLoader.Load(System.Xml.Linq.XDocument.Parse(System.Text.Encoding.UTF8.GetString(bytes)), "asset bundle"); }
+                catch (System.Xml.XmlException) { assets = new List<GameObject>(); }
+            }
+            return assets.Find(a => a.name == name);
+        }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 }
