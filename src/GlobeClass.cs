@@ -32,9 +32,9 @@ public class GlobeClass : MonoBehaviour
     public static LoginController.AppTypeEnum App_Type = LoginController.AppTypeEnum.IpadAppStore;
 
     /// <summary>
-    /// Also built once from User_Name at type initialisation, not per call.
+    /// Built on each read, so it names the user who is logged in.
     /// </summary>
-    public static string UpdateUrl = "http://app.tileshowroom.example/front/?m=api&a=updatepermissions&username=" + UserDataHelper.User_Name;
+    public static string UpdateUrl { get { return "http://app.tileshowroom.example/front/?m=api&a=updatepermissions&username=" + UserDataHelper.User_Name; } }
 
     /// <summary>
     /// Loads the brand menu and content XML only when not already cached; call ResetProductContent

@@ -97,7 +97,7 @@ public class JSQController : MonoBehaviour {
 								float yu = sum%1;
 								if(yu > 0)
 								{
-									sum++;
+									sum = sum - yu + 1;
 								}
 								floorSumText.text = sum.ToString("0");
 								if(floorzhuanPrice.text != string.Empty)
@@ -194,7 +194,7 @@ public class JSQController : MonoBehaviour {
 										float yu = sum%1;
 										if(yu > 0)
 										{
-											sum++;
+											sum = sum - yu + 1;
 										}
 										wallSumText.text = sum.ToString("0");
 										if(wallzhuanPrice.text != string.Empty)

@@ -96,18 +96,24 @@ public class DesignTests
         return path;
     }
 
-    /// <summary>Presses and releases the left mouse button at a screen point, a frame each, as the player's mouse.</summary>
-    static void ClickAt(Vector2 point)
+    /// <summary>Presses the left mouse button at a screen point, holds it a frame there or moved to another, and
+    /// releases it, as the player's mouse.</summary>
+    static void DragTo(Vector2 from, Vector2 to)
     {
-        Input.mousePosition = point;
+        Input.mousePosition = from;
         Input.mouseButtons[0] = Input.mouseButtonsDown[0] = true;
         Player.RunFrames(1);
-        Input.mouseButtonsDown[0] = Input.mouseButtons[0] = false;
+        Input.mouseButtonsDown[0] = false;
+        Input.mousePosition = to;
+        Player.RunFrames(1);
+        Input.mouseButtons[0] = false;
         Input.mouseButtonsUp[0] = true;
         Player.RunFrames(1);
         Input.mouseButtonsUp[0] = false;
         Player.RunFrames(5);
     }
+
+    static void ClickAt(Vector2 point) { DragTo(point, point); }
 
     static Material Look(string path)
     {
@@ -121,6 +127,11 @@ public class DesignTests
         app.Click("Canvas/WindowsUI/Products/List/" + cid);
     }
 
+    static void NoErrors()
+    {
+        Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
+    }
+
     [Fact]
     public void J26_PaveFloorThenUndoAndRedo()
     {
@@ -128,6 +139,7 @@ public class DesignTests
         {
             Pick(app, "10", "1001");
             Assert.Equal("1001", TextureController.UserTexture.SelectTexture.name);
+            Assert.Contains("<productclick id=\"", File.ReadAllText(Path.Combine(app.ServerDir, "store.xml")));
             ClickAt(FloorPoint);
             var floor = Look("Room/Floor");
             Assert.Equal("常规铺贴@cg01@1001", floor.mainTexture.name);
@@ -139,7 +151,119 @@ public class DesignTests
             Assert.Equal("Default", Look("Room/Floor").mainTexture.name);
             app.Click("Canvas/WindowsUI/Huanyuan");
             Assert.Equal("常规铺贴@cg01@1001", Look("Room/Floor").mainTexture.name);
-            Assert.Empty(Player.Errors);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J27_ConventionalPatternFromTheLibraryPavesTheWall()
+    {
+        using (var app = Open("Convention:cg01 Convention:cg02"))
+        {
+            Assert.Equal("cg02", Player.Find("Canvas/WindowsUI/ConventionList").transform.GetChild(1).name);
+            Pick(app, "10", "1002");
+            app.Click("Canvas/WindowsUI/ConventionList/cg02");
+            ClickAt(WallPoint);
+            var wall = Look("Room/Wall");
+            Assert.Equal("常规铺贴@cg02@1002", wall.mainTexture.name);
+            Assert.Equal(new Vector2(1000f / (600 * 2), 1000f / 600), wall.mainTextureScale);   // cg02 lays two tiles across
+            Assert.Equal("1002", ConventionController.UserConvention.CvMode.GetComponent<ConventionMode>().Zhuan.GetComponent<MeshRenderer>().materials[0].mainTexture.name);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J28_IrregularPatternTakesTheProductOnItsChosenPiece()
+    {
+        using (var app = Open("Irregular:bgz01"))
+        {
+            app.Click("Canvas/WindowsUI/Irregular");
+            app.Click("Canvas/WindowsUI/IrregularWindows/ModeList/bgz01");
+            app.Click("Canvas/WindowsUI/IrregularWindows/ButtonList/1");
+            Pick(app, "10", "1001");
+            Assert.Equal("1001", Player.Find("Canvas/WindowsUI/IrregularWindows/ButtonList/1/ProductImage").GetComponent<RawImage>().texture.name);
+            app.Click("Canvas/WindowsUI/IrregularWindows/OK");
+            ClickAt(WallPoint);
+            var wall = Look("Room/Wall");
+            Assert.Equal("不规则铺贴@bgz01@1001", wall.mainTexture.name);
+            Assert.Equal(new Vector2(2.5f, 1000f / 300), wall.mainTextureScale);   // the pattern's 400 x 300 mm
+            Assert.False(Player.Find("Room/WallZF").GetComponent<MeshRenderer>().enabled);   // no grout over an irregular pattern
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J29_CombinationIsSavedAsUserProductUntilTwentyAreKept()
+    {
+        using (var app = Open("Combination-huapian:hp01"))
+        {
+            app.Click("Canvas/WindowsUI/Combination");
+            app.Click("Canvas/WindowsUI/CombinationWindows/HuapianList/hp01");
+            Pick(app, "10", "1001");
+            app.Click("Canvas/WindowsUI/CombinationWindows/Save");
+            string folder = GlobeClass.GetZDYHP_Path();
+            Assert.True(File.Exists(folder + "/hp01@1001.jpg"));
+            Assert.False(app.Shown("Canvas/WindowsUI/CombinationWindows"));
+            Assert.Equal("组合铺贴@hp01@1001", TextureController.UserTexture.SelectTexture.name);
+            Assert.Equal(new Vector2(800, 800), new Vector2(TextureController.UserTexture.width, TextureController.UserTexture.height));
+            app.Click("Canvas/WindowsUI/Products/Xilie/ZDYHP");
+            Assert.True(app.Shown("Canvas/WindowsUI/Products/List/hp01@1001.jpg"));
+
+            for (int n = 1; n < 20; n++) File.WriteAllBytes(folder + "/hp" + n + ".jpg", new byte[1]);
+            app.Click("Canvas/WindowsUI/Combination");
+            app.Click("Canvas/WindowsUI/CombinationWindows/Save");
+            Assert.Contains("您只能保存20张组合图片", app.Box());
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J30_InlayIsDesignedThenPlacedOnTheFloor()
+    {
+        using (var app = Open("Pinhua:ph03"))
+        {
+            app.Click("Canvas/WindowsUI/Pinhua");
+            app.Click("Canvas/WindowsUI/PinhuaWindows/ModeList/ph03");
+            Assert.Equal("1000", app.Find("Canvas/WindowsUI/PinhuaWindows/MonomerPanel/Diameter").GetComponent<InputField>().text);
+            Pick(app, "10", "1001");
+            app.Type("Canvas/WindowsUI/PinhuaWindows/MonomerPanel/Diameter", "800");
+            app.Click("Canvas/WindowsUI/PinhuaWindows/Save");
+            ClickAt(FloorPoint);
+            var inlay = PinhuaController.UserController.PinhuaMode;
+            Assert.Equal("ph03", inlay.name);
+            Assert.Equal(0.8f, inlay.GetComponent<PinhuaMonomer>().Diameter);
+            Assert.Equal("1001", inlay.GetComponent<MeshRenderer>().materials[0].mainTexture.name);
+            Assert.Equal(0.5f, inlay.transform.position.z, 1);   // where the click met the floor
+            Assert.Equal("Default", Look("Room/Floor").mainTexture.name);   // the click placed the inlay and paved nothing
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J31_SingleTileIsPlacedSetMovedAndTurned()
+    {
+        using (var app = Open())
+        {
+            Pick(app, "10", "1001");
+            app.Click("Canvas/WindowsUI/Modes/Creat");
+            ClickAt(FloorPoint);
+            var tile = app.Find("Room/Product0");
+            Assert.Equal("1001", tile.transform.Find("Zhuan").GetComponent<MeshRenderer>().material.mainTexture.name);
+            ClickAt(FloorPoint);   // within 0.18 s of the last release: a double click opens the tile's settings
+            Assert.True(app.Shown("Canvas/WindowsUI/SetCreatWindows"));
+            app.Find("Canvas/WindowsUI/SetCreatWindows/ZhuanFeng").GetComponent<Toggle>().isOn = false;
+            Assert.False(tile.transform.Find("ZhuanFeng").gameObject.activeSelf);
+
+            var there = new Vector2(600, 150);
+            app.Click("Canvas/WindowsUI/Move");
+            DragTo(FloorPoint, there);
+            Assert.Equal(new Vector3(0.56f, 0, 1.27f).ToString(), tile.transform.position.ToString());
+            app.Find("Canvas/WindowsUI/Move").GetComponent<Toggle>().isOn = false;
+            app.Click("Canvas/WindowsUI/Rotate");
+            ClickAt(there);
+            Assert.Equal(45, tile.transform.eulerAngles.y, 3);
+            Assert.Null(Player.Find("Room/Product1"));
+            NoErrors();
         }
     }
 }

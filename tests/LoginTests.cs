@@ -210,7 +210,7 @@ public class LoginTests
             Assert.Equal("+852", (string)user.Attribute("coutrycode"));
             Assert.Equal("4", (string)user.Attribute("type"));
             Assert.Equal("1", (string)user.Attribute("brand"));
-            Assert.Null(LogIn(app, "alice", "pw1"));
+            Assert.Equal(Md5("pw1"), (string)user.Attribute("password"));
         }
     }
 

@@ -18,8 +18,6 @@ public class PeiZhuanTests
     static AppHost LogIn()
     {
         var app = new AppHost();
-        // DataHelper fixes its connection string when it is first used; every test has new folders.
-        DataHelper.Strcn = "data source=" + app.Data + "/Data/Data.db";
         app.Type("Login/LoginWindows/UserNameInputField", "demo");
         app.Type("Login/LoginWindows/PassWordInputField", "123456");
         app.Click("Login/LoginWindows/Login");
@@ -30,7 +28,7 @@ public class PeiZhuanTests
     /// <summary>The cells shown, in order, and the page label: "104,103,102 1/2".</summary>
     static string Cells(AppHost app)
     {
-        var list = app.Find(List).transform;
+        var list = app.Find("PeiZhuan/ScenePanel/SList").transform;
         var names = new List<string>();
         for (int i = 0; i < list.childCount; i++) if (list.GetChild(i).gameObject.activeSelf) names.Add(list.GetChild(i).name);
         return string.Join(",", names) + " " + app.Text("PeiZhuan/ScenePanel/PageText");
@@ -228,6 +226,7 @@ public class PeiZhuanTests
             app.Click("MainMenu/PeiZhuan");
             Assert.True(app.Until(() => Application.loadedLevelName == "PeiZhuan" && app.Shown(List + "102"), 2));
             Assert.True(FloatingController.Init == ball && ApplicationController.Init == checks && ball != null && checks != null);
+            Assert.Empty(Player.Errors);
         }
     }
 
