@@ -1,6 +1,7 @@
 // Jobs of the design scene (J26-J41): a room stand-in opened as the app opens a downloaded room, and the design UI it brings.
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -263,6 +264,86 @@ public class DesignTests
             ClickAt(there);
             Assert.Equal(45, tile.transform.eulerAngles.y, 3);
             Assert.Null(Player.Find("Room/Product1"));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J32_ProductIsScaledTurnedAndCroppedIntoATile()
+    {
+        using (var app = Open())
+        {
+            Pick(app, "10", "1001");
+            app.Click("Canvas/WindowsUI/Cut");
+            var cut = CutController.UserCut;
+            Assert.Equal("16", cut.Width.text);
+            app.Click("Canvas/WindowsUI/CutWindows/Enlarge");
+            Assert.Equal("32x32(2)", app.Text("Canvas/WindowsUI/CutWindows/Size"));
+            var before = cut.Tex;
+            app.Click("Canvas/WindowsUI/CutWindows/RightRotation");
+            Assert.NotSame(before, cut.Tex);
+            Assert.Equal(before.GetPixel(31 - 5, 2), cut.Tex.GetPixel(2, 5));   // turned a quarter clockwise
+            app.Type("Canvas/WindowsUI/CutWindows/Width", "99");
+            Assert.Equal("32", cut.Width.text);   // no wider than the picture
+            Assert.False(cut.WidthAdd.interactable);
+            app.Type("Canvas/WindowsUI/CutWindows/Width", "20");
+            app.Type("Canvas/WindowsUI/CutWindows/Height", "8");
+            Assert.Equal(new Vector2(187.5f, 75), cut.Area.sizeDelta);
+            app.Click("Canvas/WindowsUI/CutWindows/OK");
+            Assert.Equal(20, TextureController.UserTexture.SelectTexture.width);
+            Assert.Equal(8, TextureController.UserTexture.height);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J33_PhotoIsCroppedAndUploadedAsUserProduct()
+    {
+        using (var app = Open())
+        {
+            app.Click("Canvas/WindowsUI/Photo");
+            Assert.Contains("没有该功能权限", app.Box());   // demo has no paid permissions
+            app.Click("MessageBoxCanvas/Ok");
+            Assert.Contains(GlobeClass.UpdateUrl, Player.OpenedUrls);
+
+            // What OpenFile_Click does once the Windows open dialog returns a picture.
+            var photo = new Texture2D(1, 1, TextureFormat.RGB24, false);
+            photo.LoadImage(File.ReadAllBytes(Image(app, "photo", 40, 20)));
+            app.Find("Canvas/WindowsUI/Cut").GetComponent<Toggle>().isOn = true;
+            CutController.IsFromPhoto = true;
+            CutController.UserCut.GetProduct(photo);
+
+            app.Click("Canvas/WindowsUI/CutWindows/OK");
+            Assert.Contains("是否需要上传到‘自定义产品’栏目中？", app.Box());
+            app.Click("MessageBoxCanvas/Ok");
+            string cid = TextureController.UserTexture.SelectTexture.name;
+            var row = XDocument.Load(Path.Combine(app.ServerDir, "store.xml")).Root.Elements("product").Single();
+            Assert.Equal("u" + (string)row.Attribute("id"), cid);
+            Assert.Equal("40X20mm", (string)row.Attribute("size"));
+            string folder = GlobeClass.GetUserProduct_Path();
+            Assert.True(File.Exists(folder + "/" + row.Attribute("id").Value + ".jpg"));
+            Assert.Equal(cid, (string)XDocument.Load(folder + "/products_content.xml").Root.Element("xml").Attribute("cid"));
+            app.Click("Canvas/WindowsUI/Products/Xilie/" + GlobeClass.UserProductPid);
+            Assert.True(app.Shown("Canvas/WindowsUI/Products/List/" + cid));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J34_GroutPatternAndColourReachEveryStrip()
+    {
+        using (var app = Open())
+        {
+            app.Click("Canvas/WindowsUI/Cut");
+            app.Click("Canvas/WindowsUI/CutWindows/ZhuanFeng/List/3");
+            app.Click("Canvas/WindowsUI/CutWindows/ZhuanFengColor/List/2");
+            var cut = CutController.UserCut;
+            Assert.Equal(3, cut.ZhuanfengIndex);
+            Assert.Same(cut.ZhuanfengList[3], Look("Room/FloorZF").mainTexture);
+            Assert.Same(cut.ZhuanfengList[3], PinhuaController.UserController.Zhuanfeng);
+            Assert.Equal(Color.black, Look("Room/WallZF").color);
+            Assert.Equal(Color.black, IrregularController.UserIrregular.ZhuanFengColor);
+            Assert.Equal(Color.black, ConventionController.UserConvention.CvMode.GetComponent<ConventionMode>().Zhuan.GetComponent<MeshRenderer>().materials[1].color);
             NoErrors();
         }
     }

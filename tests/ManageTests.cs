@@ -366,7 +366,7 @@ public class ManageTests
         {
             app.Click(Menu + "Xilie1/DIYMode");
             app.Click("DIYMode/Square/List/cg01/AddBtn");
-            Assert.Equal("Convention", UserDataHelper.SelectModeByType("Convention").Rows.Cast<System.Data.DataRow>().Single(r => (string)r["mode_name"] == "cg01")["mode_type"]);
+            Assert.Equal("cg01", UserDataHelper.SelectModeByType("Convention").Rows[0]["mode_name"]);
             Assert.True(app.Shown("DIYMode/Square/List/cg02/AddBtn") && Player.Find("DIYMode/Square/List/cg01") == null);
             app.Click("DIYMode/Set/IsSelect");
             app.Click("DIYMode/Square/List/cg01/DeleteBtn");
