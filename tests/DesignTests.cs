@@ -128,6 +128,15 @@ public class DesignTests
         app.Click("Canvas/WindowsUI/Products/List/" + cid);
     }
 
+    /// <summary>Paves the floor with product 1001 and saves the design as a plan; returns the plan's folder name.</summary>
+    static string SavePlan(AppHost app)
+    {
+        Pick(app, "10", "1001");
+        ClickAt(FloorPoint);
+        app.Click("Canvas/WindowsUI/Save");
+        return UserDataHelper.GetPlan().Rows[0]["plan_name"].ToString();
+    }
+
     static void NoErrors()
     {
         Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
@@ -344,6 +353,85 @@ public class DesignTests
             Assert.Equal(Color.black, Look("Room/WallZF").color);
             Assert.Equal(Color.black, IrregularController.UserIrregular.ZhuanFengColor);
             Assert.Equal(Color.black, ConventionController.UserConvention.CvMode.GetComponent<ConventionMode>().Zhuan.GetComponent<MeshRenderer>().materials[1].color);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J35_PlanIsSavedOnlyWithAProduct()
+    {
+        using (var app = Open())
+        {
+            app.Click("Canvas/WindowsUI/Save");
+            Assert.Contains("必须使用一种产品才可以保存方案", app.Box());
+            app.Click("MessageBoxCanvas/Ok");
+            string name = SavePlan(app);
+            Assert.StartsWith("A1001", name);
+            Assert.Equal("A1001", UserDataHelper.GetPlan().Rows[0]["scene_number"]);
+            string folder = GlobeClass.GetUserPlan_Path() + "/" + name;
+            Assert.True(File.Exists(folder + "/SceneImage.jpg") && File.Exists(folder + "/Floor.jpg"));
+            var floor = XDocument.Load(folder + "/plan.xml").Root.Elements("xml").Single(x => (string)x.Attribute("modename") == "Floor");
+            Assert.Equal("常规铺贴@cg01@1001", (string)floor.Attribute("productname"));
+            Assert.Equal("cg01", (string)XDocument.Load(folder + "/paving.xml").Root.Element("xml").Attribute("pavingnum"));
+            // The request form follows with the products used.
+            Assert.False(app.Shown("Canvas/WindowsUI"));
+            Assert.Equal("场景编号：A1001", app.Text("Canvas/DemandWindows/SceneNumber"));
+            Assert.Equal("风格：现代", app.Text("Canvas/DemandWindows/SceneStyle"));
+            Assert.Equal("产品编号：DL8001", app.Text("Canvas/PlanWindows/List/1001/ProductNumber"));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J36_SavedPlanIsRestoredIntoItsRoom()
+    {
+        using (var app = Open())
+        {
+            app.Click("Canvas/WindowsUI/Cut");
+            app.Click("Canvas/WindowsUI/CutWindows/ZhuanFeng/List/2");
+            string name = SavePlan(app);
+            // As the plan list (J43) opens a plan: the request, then the room.
+            PlanController.IsLoadPlan = true;
+            PlanController.LoadPlanName = name;
+            Application.LoadLevel("A1001");
+            app.Wait(1);
+            Assert.Equal("常规铺贴@cg01@1001", Look("Room/Floor").mainTexture.name);
+            Assert.Equal(new Vector2(1.25f, 1.25f), Look("Room/Floor").mainTextureScale);
+            Assert.Equal(2, CutController.UserCut.ZhuanfengIndex);
+            Assert.False(app.Shown("WaitingBoxCanvas"));
+
+            string folder = GlobeClass.GetUserPlan_Path() + "/" + name;
+            File.WriteAllText(folder + "/plan.xml", File.ReadAllText(folder + "/plan.xml").Replace("'3.0'", "'2.0'"));
+            PlanController.IsLoadPlan = true;
+            PlanController.LoadPlanName = name;
+            Application.LoadLevel("A1001");
+            app.Wait(1);
+            Assert.Contains("由于系统功能更新，您当前的方案已经不可用！", app.Box());
+            Assert.Equal("Default", Look("Room/Floor").mainTexture.name);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J37_ServiceRequestIsSubmittedForTheSavedPlan()
+    {
+        using (var app = Open())
+        {
+            SavePlan(app);
+            app.Click("Canvas/DemandWindows/PutInThePosition/TypeList/DesignDemand");
+            Assert.False(app.Shown("Canvas/DemandWindows/PutInThePosition/ProductDemand"));
+            app.Type("Canvas/DemandWindows/PutInThePosition/DesignDemand/SizeAndTotal/SizeInputField", "30");
+            app.Click("Canvas/DemandWindows/Sumbit");
+            Assert.Contains("提交成功", app.Box());
+            app.Click("MessageBoxCanvas/Ok");
+            Assert.True(app.Shown("Canvas/WindowsUI"));
+            Assert.False(app.Shown("Canvas/DemandWindows"));
+            var plan = XDocument.Load(Path.Combine(app.ServerDir, "store.xml")).Root.Element("plan");
+            Assert.Equal("设计需求", (string)plan.Attribute("location"));
+            Assert.Equal("我需要此类空间的设计风格\n房间尺寸：30㎡", (string)plan.Attribute("content"));
+            Assert.Equal("1001$常规铺贴$cg01", (string)plan.Attribute("detail"));
+            Assert.Equal("A1001", (string)plan.Attribute("caseid"));
+            Assert.Equal("现代", (string)plan.Attribute("style"));
             NoErrors();
         }
     }
