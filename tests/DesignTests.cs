@@ -143,6 +143,21 @@ public class DesignTests
     }
 
     [Fact]
+    public void J24_ProductHandedOverIsSelectedInItsSeries()
+    {
+        LoadProduct.ProductId = "2001";   // as ProductSceneList hands it over before it opens the room
+        using (var app = Open())
+        {
+            Assert.True(app.Find("Canvas/WindowsUI/Products/Xilie/11").GetComponent<Toggle>().isOn);
+            Assert.True(app.Shown("Canvas/WindowsUI/Products/List/2002"));
+            Assert.Equal("2001", TextureController.UserTexture.SelectTexture.name);
+            Assert.Equal(new Vector2(200, 1000), new Vector2(TextureController.UserTexture.width, TextureController.UserTexture.height));
+            Assert.Equal("", LoadProduct.ProductId);
+            NoErrors();
+        }
+    }
+
+    [Fact]
     public void J26_PaveFloorThenUndoAndRedo()
     {
         using (var app = Open())
@@ -156,6 +171,7 @@ public class DesignTests
             Assert.Equal(new Vector2(1.25f, 1.25f), floor.mainTextureScale);   // 1000 mm floor over 800 mm tiles
             Assert.Equal(new Vector2(1.25f, 1.25f), Look("Room/FloorZF").mainTextureScale);
             Assert.True(UIController.UIObject.ChexiaoBtn.interactable);
+            Assert.False(app.Find("Canvas/WindowsUI/VR").GetComponent<Toggle>().interactable);   // VR only in panoramic rooms
 
             app.Click("Canvas/WindowsUI/Chexiao");
             Assert.Equal("Default", Look("Room/Floor").mainTexture.name);
@@ -193,10 +209,12 @@ public class DesignTests
             Pick(app, "10", "1001");
             Assert.Equal("1001", Player.Find("Canvas/WindowsUI/IrregularWindows/ButtonList/1/ProductImage").GetComponent<RawImage>().texture.name);
             app.Click("Canvas/WindowsUI/IrregularWindows/OK");
+            IrregularController.UserIrregular.SizeScale.value = 0.5f;   // the player drags the size slider
+            Assert.Equal("50%", app.Text("Canvas/WindowsUI/IrregularWindows/Size/SizeText"));
             ClickAt(WallPoint);
             var wall = Look("Room/Wall");
             Assert.Equal("不规则铺贴@bgz01@1001", wall.mainTexture.name);
-            Assert.Equal(new Vector2(2.5f, 1000f / 300), wall.mainTextureScale);   // the pattern's 400 x 300 mm
+            Assert.Equal(new Vector2(5, 1000f / 150), wall.mainTextureScale);   // the pattern's 400 x 300 mm at half size
             Assert.False(Player.Find("Room/WallZF").GetComponent<MeshRenderer>().enabled);   // no grout over an irregular pattern
             NoErrors();
         }
@@ -432,6 +450,76 @@ public class DesignTests
             Assert.Equal("1001$常规铺贴$cg01", (string)plan.Attribute("detail"));
             Assert.Equal("A1001", (string)plan.Attribute("caseid"));
             Assert.Equal("现代", (string)plan.Attribute("style"));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J38_VrViewerIsAddedInvitedAndSentTheDesign()
+    {
+        using (var app = Open(panoramic: true))
+        {
+            app.Click("Canvas/WindowsUI/VR");
+            string panel = "Canvas/WindowsUI/VRWindows/VRPanel/";
+            app.Type(panel + "AddUser/NameInputField", "张三");
+            app.Type(panel + "AddUser/PhonenumberInputField", "13900000000");
+            app.Click(panel + "AddUser/Add");
+            string id = (string)XDocument.Load(Path.Combine(app.ServerDir, "store.xml")).Root.Element("vruser").Attribute("id");
+            string row = panel + "UserList/List/" + id + "/";
+            Assert.Equal("姓名：张三", app.Text(row + "NameText"));
+            Assert.Equal("离线", app.Text(row + "StateText"));
+            Assert.Equal("", app.Find(panel + "AddUser/NameInputField").GetComponent<InputField>().text);
+            TileServer.SetVrOnline(id, "1");
+            app.Wait(31);   // the online states are asked for every 30 s
+            Assert.Equal("在线", app.Text(row + "StateText"));
+
+            app.Click(row + "Select");
+            app.Click(panel + "Resend");
+            Assert.Contains("邀请码发送成功", app.Box());
+            app.Click("MessageBoxCanvas/Ok");
+            app.Click(panel + "Upload");
+            Assert.Contains("提交成功！", app.Box());
+            var plan = XDocument.Load(Path.Combine(app.ServerDir, "store.xml")).Root.Element("vrplan");
+            Assert.Equal("A1001", (string)plan.Attribute("scenename"));
+            Assert.Contains("paving.xml", (string)plan.Attribute("files"));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J40_ScannedProductCodeBecomesThePavingTexture()
+    {
+        using (var app = Open())
+        {
+            var code = new Texture2D(200, 200);
+            code.SetPixels32(new global::BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 200, Height = 200 } }
+                .Write("http://app.lanredex.com/front/?a=product&id=2001"));
+            Player.WebCamImage = Path.Combine(app.Dir, "qr.png");
+            File.WriteAllBytes(Player.WebCamImage, code.EncodeToPNG());
+            app.Click("Canvas/WindowsUI/QR");
+            Assert.True(app.Until(() => app.Box() != null, 10));
+            Assert.Contains("产品加载完毕，您可以直接点击铺贴位置进行铺贴！", app.Box());
+            Assert.False(app.Shown("Canvas/WindowsUI/QRWindows"));
+            Assert.Equal(16, TextureController.UserTexture.width);   // the local picture of product 2001
+            ClickAt(FloorPoint);
+            Assert.Equal(new Vector2(62.5f, 62.5f), Look("Room/Floor").mainTextureScale);   // 1000 mm over the picture's 16 px
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J41_RelatedProductSceneIsDownloadedAndOpened()
+    {
+        using (var app = Open())
+        {
+            Assert.False(app.Find("Canvas/WindowsUI/PSB/List/1").GetComponent<Toggle>().interactable);   // the room shown
+            Assert.Equal("A1001 木纹", app.Text("Canvas/WindowsUI/PSB/List/2/MainPanel/ProductName"));
+            Assert.True(app.Shown("Canvas/WindowsUI/PSB/List/2/ProductImage"));
+            app.Click("Canvas/WindowsUI/PSB/List/2");
+            app.Wait(1);
+            Assert.Equal("A1001B", Application.loadedLevelName);
+            Assert.Equal("1", PressData.ByteToStruct(File.ReadAllBytes(GlobeClass.GetScene_Path() + "/A1001B.unity3d")).Version);
+            Assert.False(app.Find("Canvas/WindowsUI/PSB/List/2").GetComponent<Toggle>().interactable);
             NoErrors();
         }
     }

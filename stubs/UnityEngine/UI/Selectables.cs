@@ -126,6 +126,23 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value { get; set; }
+        public class SliderEvent : UnityEvent<float> { }
+
+        private float m_Value;
+        private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        // A change raises onValueChanged.
+        public float value
+        {
+            get { return m_Value; }
+            set
+            {
+                if (m_Value == value) return;
+                m_Value = value;
+                onValueChanged.Invoke(m_Value);
+            }
+        }
     }
 }
