@@ -3,8 +3,6 @@ namespace Awesomium.Core
 {
     public enum LogLevel
     {
-        None,
-        Normal,
         Verbose
     }
 
@@ -18,10 +16,9 @@ namespace Awesomium.Core
         public bool FileAccessFromFileURL { get; set; }
     }
 
-    /// <summary>An in-memory session; it only carries its preferences.</summary>
+    /// <summary>An in-memory session.</summary>
     public class WebSession
     {
-        internal WebPreferences Preferences;
     }
 
     public static class WebCore
@@ -35,7 +32,7 @@ namespace Awesomium.Core
 
         public static WebSession CreateWebSession(WebPreferences prefs)
         {
-            return new WebSession { Preferences = prefs };
+            return new WebSession();
         }
     }
 }

@@ -110,13 +110,13 @@ namespace UnityEngine
             {
                 var p = line.Split('\t');
                 string v = Uri.UnescapeDataString(p[2]);
-                values[Uri.UnescapeDataString(p[1])] = p[0] == "int" ? int.Parse(v) : p[0] == "float" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                values[Uri.UnescapeDataString(p[1])] = p[0] == "int" ? int.Parse(v) : (object)v;
             }
         }
 
         public static void Save()
         {
-            System.IO.File.WriteAllLines(File, values.Select(kv => (kv.Value is int ? "int" : kv.Value is float ? "float" : "string") + "\t"
+            System.IO.File.WriteAllLines(File, values.Select(kv => (kv.Value is int ? "int" : "string") + "\t"
                 + Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))).ToArray());
         }
 
@@ -128,14 +128,11 @@ namespace UnityEngine
 
         static void Set(string key, object value) { values[key] = value; Save(); }
 
-        public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
-        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
+        public static int GetInt(string key) { return Get(key, 0); }
+        public static string GetString(string key) { return Get(key, ""); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); Save(); }
-        public static void DeleteAll() { values.Clear(); Save(); }
     }
 }

@@ -3,17 +3,15 @@ using System.Collections;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -24,9 +22,8 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1 : 0; } }
     }
 }

@@ -82,7 +82,6 @@ namespace UnityEngine
         public Transform transform { get { return m_GameObject.transform; } }
         public string tag { get { return m_GameObject.tag; } }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
     }
 
     public class Behaviour : Component
@@ -110,12 +109,8 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Player.StopCoroutines(this, c => c.name == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Player.StopCoroutines(this, c => c.routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Player.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { Player.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Player.invokes.Add(new Player.Call { owner = this, method = methodName, at = Player.Now + time }); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

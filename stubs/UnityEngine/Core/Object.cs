@@ -20,7 +20,6 @@ namespace UnityEngine
         }
 
         public int GetInstanceID() { return id; }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static bool operator ==(Object x, Object y)
         {
@@ -30,12 +29,10 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y) { return !(x == y); }
         public static implicit operator bool(Object o) { return o != null; }
 
-        public static Object Instantiate(Object original) { return Clone(original, null, default(Quaternion)); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, default(Quaternion)); }
+        public static Object Instantiate(Object original) { return Clone(original); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
 
-        public static void Destroy(Object obj, float t = 0) { if (obj != null) Player.destroyQueue.Add(new KeyValuePair<Object, double>(obj, Player.Now + t)); }
-        public static void DestroyImmediate(Object obj) { if (obj != null) Player.Kill(obj); }
+        public static void Destroy(Object obj) { if (obj != null) Player.destroyQueue.Add(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -58,7 +55,7 @@ namespace UnityEngine
             foreach (var child in go.transform.m_Children) Collect(child.gameObject, list);
         }
 
-        static Object Clone(Object original, Vector3? position, Quaternion rotation)
+        static Object Clone(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var src = original as GameObject ?? (original as Component)?.gameObject;
@@ -70,7 +67,6 @@ namespace UnityEngine
             go.name = src.name + "(Clone)";
             go.m_Instantiated = go.m_InScene = true;
             Player.roots.Add(go);
-            if (position != null) { go.transform.position = position.Value; go.transform.rotation = rotation; }
             Player.UpdateActive(go);
             return map[original];
         }

@@ -14,7 +14,7 @@ namespace UnityEngine
         internal class Call { public MonoBehaviour owner; public string method; public double at; }
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
-        internal static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
+        internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly List<Call> invokes = new List<Call>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> methods = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
@@ -36,7 +36,6 @@ namespace UnityEngine
         /// builds the scene's root objects. A scene with neither a view nor an entry loads nothing, as in Unity.</summary>
         public static readonly Dictionary<string, Action> BundleScenes = new Dictionary<string, Action>();
         public static List<GameObject> Roots { get { return roots; } }
-        public static RuntimePlatform Platform { get { return Application.platform; } set { Application.platform = value; } }
 
         /// <summary>Sets the folders and resets the engine: no objects, time 0, caches empty, PlayerPrefs read
         /// again, platform WindowsPlayer, no webcam image.</summary>
@@ -119,7 +118,7 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Types text into an InputField: sets text (raising onValueChanged), then raises onEndEdit.</summary>
+        /// <summary>Types text into an InputField: sets text, then raises onEndEdit.</summary>
         public static bool Type(string path, string text)
         {
             var go = Find(path);
@@ -191,8 +190,7 @@ namespace UnityEngine
                 }
             foreach (var b in Object.FindAll<MonoBehaviour>()) if (b.m_Started && b.isActiveAndEnabled) Send(b, "LateUpdate");
             StepCoroutines(true);
-            foreach (var d in destroyQueue.ToArray())
-                if (d.Value <= Now + 1e-9) { destroyQueue.Remove(d); Kill(d.Key); }
+            foreach (var d in destroyQueue.ToArray()) { destroyQueue.Remove(d); Kill(d); }
             System.Threading.Thread.Sleep(1); // a frame takes real time too, so the app's worker threads move on while it plays
         }
 

@@ -32,14 +32,14 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; }
     }
 
     public struct LocationInfo
     {
-        public float latitude { get; private set; }
-        public float longitude { get; private set; }
+        public float latitude { get; }
+        public float longitude { get; }
     }
 
     public sealed class LocationService
@@ -66,8 +66,6 @@ namespace UnityEngine
 
     public class UnityException : SystemException
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
-        public UnityException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

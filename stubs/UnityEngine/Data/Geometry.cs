@@ -9,21 +9,17 @@ namespace UnityEngine
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
         public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-        public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
-        public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
-        public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
         public Vector2 min { get { return new Vector2(Math.Min(x, x + width), Math.Min(y, y + height)); } }
         public Vector2 max { get { return new Vector2(Math.Max(x, x + width), Math.Max(y, y + height)); } }
         public bool Contains(Vector2 p) { return p.x >= min.x && p.x < max.x && p.y >= min.y && p.y < max.y; }
         public bool Contains(Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
-        public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
     }
 
     public struct Bounds
     {
         public Vector3 center, extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
+        public Vector3 size { get { return extents * 2; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
 
@@ -57,18 +53,15 @@ namespace UnityEngine
             distance = Math.Max(near, 0);
             return true;
         }
-        public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
-        public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
     }
 
     public struct Ray
     {
         Vector3 o, d;
         public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-        public Vector3 origin { get { return o; } set { o = value; } }
-        public Vector3 direction { get { return d; } set { d = value.normalized; } }
+        public Vector3 origin { get { return o; } }
+        public Vector3 direction { get { return d; } }
         public Vector3 GetPoint(float distance) { return o + d * distance; }
-        public override string ToString() { return "Origin: " + o + ", Dir: " + d; }
     }
 
     public struct RaycastHit
@@ -87,10 +80,6 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        public int value { get; set; }
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
         { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 } };
         static int next = 8;
@@ -104,13 +93,6 @@ namespace UnityEngine
                 if (!layers.TryGetValue(name, out n)) layers[name] = n = next++;
             }
             return n;
-        }
-
-        public static int GetMask(params string[] names)
-        {
-            int m = 0;
-            foreach (string s in names) m |= 1 << NameToLayer(s);
-            return m;
         }
     }
 

@@ -18,7 +18,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
@@ -32,24 +31,23 @@ namespace UnityEngine
             shader = source.shader; color = source.color; mainTexture = source.mainTexture;
             mainTextureScale = source.mainTextureScale; mainTextureOffset = source.mainTextureOffset;
             floats = new Dictionary<string, float>(source.floats);
-            vectors = new Dictionary<string, Vector4>(source.vectors);
         }
 
         public float GetFloat(string name) { float f; return floats.TryGetValue(name, out f) ? f : 0; }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public void SetVector(string name, Vector4 value) { vectors[name] = value; }
+        public void SetVector(string name, Vector4 value) { }
     }
 
     public sealed class Mesh : Object
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public Vector3[] vertices { get; } = new Vector3[0];
         public Color[] colors { get; set; } = new Color[0];
     }
 
     public sealed class MeshFilter : Component
     {
         Mesh m;
-        public Mesh mesh { get { return m ?? (m = new Mesh()); } set { m = value; } }
+        public Mesh mesh { get { return m ?? (m = new Mesh()); } }
     }
 
     public class Renderer : Component
@@ -75,7 +73,7 @@ namespace UnityEngine
             set { mats = value; owner = 0; }
         }
 
-        public Material material { get { return materials[0]; } set { materials = new[] { value }; } }
+        public Material material { get { return materials[0]; } }
 
         // World box of the mesh's vertices, or of a unit cube when the object has no mesh data.
         public Bounds bounds

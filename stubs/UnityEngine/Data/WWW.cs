@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public byte[] bytes { get; private set; }
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
         public float progress { get { return 1; } }
 
         public string text

@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.EventSystems: UIBehaviour, EventSystem, raycasters, event data and handler interfaces.
+// Stands in for Unity's UnityEngine.EventSystems: UIBehaviour, EventSystem, RaycastResult, PointerEventData and handler interfaces.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -30,29 +30,13 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class BaseRaycaster : UIBehaviour
-    {
-        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
-    }
-
     public struct RaycastResult
     {
     }
 
-    public abstract class AbstractEventData
+    public class PointerEventData
     {
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
         }
 

@@ -1,4 +1,4 @@
-// Stands in for Unity's UI graphics: Graphic, MaskableGraphic, Text, Image, RawImage and GraphicRaycaster.
+// Stands in for Unity's UI graphics: Graphic, Text, Image, RawImage and GraphicRaycaster.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -11,17 +11,13 @@ namespace UnityEngine.UI
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         private string m_Text = "";
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 
-        public int fontSize { get; set; } = 14;
+        public int fontSize { get; } = 14;
 
         // No font is loaded: wide (CJK) characters count a full font size, the others half of it.
         public virtual float preferredWidth
@@ -36,22 +32,22 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
 
         public float fillAmount { get; set; } = 1;
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
     }
 
-    public class GraphicRaycaster : BaseRaycaster
+    public class GraphicRaycaster : UIBehaviour
     {
         // Nothing is rendered, so no graphic is ever hit.
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
         }
     }

@@ -11,9 +11,9 @@ namespace UnityEngine.UI
 
         public Vector2 velocity { get; set; }
 
-        public Scrollbar horizontalScrollbar { get; set; }
+        public Scrollbar horizontalScrollbar { get; }
 
-        public Scrollbar verticalScrollbar { get; set; }
+        public Scrollbar verticalScrollbar { get; }
     }
 
     public class LayoutElement : UIBehaviour
@@ -42,13 +42,9 @@ namespace UnityEngine.UI
     // Preferred size as Unity computes it (no padding): columns x cells plus spacing between them.
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
 
         public Vector2 spacing { get; set; }
-
-        public Constraint constraint { get; set; }
 
         public int constraintCount { get; set; } = 2;
 
@@ -56,11 +52,7 @@ namespace UnityEngine.UI
         {
             get
             {
-                int n = ChildCount();
-                int columns;
-                if (constraint == Constraint.FixedColumnCount) columns = constraintCount;
-                else if (constraint == Constraint.FixedRowCount) columns = (int)System.Math.Ceiling(n / (float)constraintCount - 0.001f);
-                else columns = (int)System.Math.Ceiling(System.Math.Sqrt(n));
+                int columns = (int)System.Math.Ceiling(System.Math.Sqrt(ChildCount()));
                 return (cellSize.x + spacing.x) * columns - spacing.x;
             }
         }
@@ -69,17 +61,10 @@ namespace UnityEngine.UI
         {
             get
             {
-                int n = ChildCount();
-                int rows;
-                if (constraint == Constraint.FixedColumnCount) rows = (int)System.Math.Ceiling(n / (float)constraintCount - 0.001f);
-                else if (constraint == Constraint.FixedRowCount) rows = constraintCount;
-                else
-                {
-                    RectTransform rt = transform as RectTransform;
-                    float width = rt != null ? rt.rect.width : preferredWidth;
-                    int columns = System.Math.Max(1, (int)System.Math.Floor((width + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
-                    rows = (int)System.Math.Ceiling(n / (float)columns);
-                }
+                RectTransform rt = transform as RectTransform;
+                float width = rt != null ? rt.rect.width : preferredWidth;
+                int columns = System.Math.Max(1, (int)System.Math.Floor((width + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
+                int rows = (int)System.Math.Ceiling(ChildCount() / (float)columns);
                 return (cellSize.y + spacing.y) * rows - spacing.y;
             }
         }

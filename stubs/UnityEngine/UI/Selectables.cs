@@ -16,7 +16,7 @@ namespace UnityEngine.UI
 
         private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
     }
 
     public class Toggle : Selectable
@@ -27,7 +27,7 @@ namespace UnityEngine.UI
         private ToggleGroup m_Group;
         private ToggleEvent m_OnValueChanged = new ToggleEvent();
 
-        public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public ToggleEvent onValueChanged { get { return m_OnValueChanged; } }
 
         // Joining a group while on and active turns the group's other toggles off.
         public ToggleGroup group
@@ -88,40 +88,21 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
 
         private string m_Text = "";
-        private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
 
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-
-        // Shown only while the text is empty (TextFormat watches its enabled).
-        public Graphic placeholder { get; set; }
-
-        // A change raises onValueChanged.
-        public string text
-        {
-            get { return m_Text; }
-            set
-            {
-                if (value == null) value = "";
-                if (m_Text == value) return;
-                m_Text = value;
-                if (placeholder != null) placeholder.enabled = m_Text.Length == 0;
-                onValueChanged.Invoke(m_Text);
-            }
-        }
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
     public class Scrollbar : Selectable
     {
-        public float value { get; set; }
+        public float value { get; }
 
-        public float size { get; set; } = 0.2f;
+        public float size { get; } = 0.2f;
     }
 
     public class Slider : Selectable
@@ -131,7 +112,7 @@ namespace UnityEngine.UI
         private float m_Value;
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
 
         // A change raises onValueChanged.
         public float value
