@@ -372,6 +372,8 @@ public class LoginController : MonoBehaviour
                 default:
                     if (Results.Length == 8)
                     {
+                        UserDataHelper.User_Name = UserName;
+                        UserDataHelper.Brand = Results[0];
                         yield return StartCoroutine("GetSceneClickCount");
                         try
                         {
@@ -391,8 +393,6 @@ public class LoginController : MonoBehaviour
                             }
                             PlayerPrefs.SetString(UserName, Password);
                             UserDataHelper.ExpirationTime = DateTime.Parse(Results[5]);
-                            UserDataHelper.User_Name = UserName;
-                            UserDataHelper.Brand = Results[0];
                             UserDataHelper.PeopleName = Results[1];
                             UserDataHelper.PhoneNumber = Results[2];
                             UserDataHelper.Sex = Results[3];
@@ -623,6 +623,7 @@ public class LoginController : MonoBehaviour
             GlobeClass.SceneClicks = SceneCountList;
 
         }
+        ProductConllection.ConllectionList.Clear();
         Post = new WWWForm();
         Post.AddField("a", "Get_Userfavorite");
         Post.AddField("username", UserDataHelper.User_Name);

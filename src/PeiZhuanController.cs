@@ -240,12 +240,12 @@ public class PeiZhuanController : MonoBehaviour
         }
     }
     /// <summary>
-    /// Clears the search box first, so filter changes and search text never apply at the same time.
-    /// SelectText keeps its old value, which means typing that same text again will not search.
+    /// Clears the search box and the last search first, so filter changes and search text never apply at the same time.
     /// </summary>
     private void LoadSceneList()
     {
         SelectTextBox.text = string.Empty;
+        SelectText = string.Empty;
         ArrayList list = new ArrayList();
         DataTable table = DataHelper.SelectSceneByTypeAndStyle(FunctionSpace, SpaceStyle, ProductCate, Is720, Sort);
         switch (LoadClass)

@@ -76,6 +76,38 @@ public class LoginTests
     }
 
     [Fact]
+    public void J01_ANewLoginKnowsOnlyItsOwnFavourites()
+    {
+        using (var app = new AppHost())
+        {
+            OpenRegistration(app, "4");
+            FillRegistration(app, "alice", "pw1", "pw1", "13900000001");
+            app.Click(Reg + "VerificationCodeInputField/GetVerificationCode");
+            app.Type(Reg + "VerificationCodeInputField", TileServer.LastCode);
+            app.Type(Reg + "InviteCodeInputField", "TILE2024");
+            Assert.Contains("账户注册成功", Submit(app, Reg + "Sumbit"));
+            foreach (var user in new[] { "demo", "alice" })
+            {
+                Assert.Null(LogIn(app, user, user == "demo" ? "123456" : "pw1"));
+                Assert.True(app.Until(() => Application.loadedLevelName == "PeiZhuan", 120));
+                app.Click("MainMenu/Product");
+                Assert.True(app.Until(() => app.Shown("Product/XiLie1/Mask/XiLie1List/10")));
+                app.Click("Product/XiLie1/Mask/XiLie1List/10");
+                app.Click("Product/ProductPanel/Grid/PList/1001/Collection");
+                Assert.Null(app.Box());
+                Assert.Single(XDocument.Load(Path.Combine(app.ServerDir, "store.xml")).Root.Elements("favorite"),
+                    f => (string)f.Attribute("user") == user && (string)f.Attribute("proid") == "1001");
+                app.Click("MainMenu/Manage");
+                Assert.True(app.Until(() => app.Shown("ManageMenu/CloseApplication")));
+                app.Click("ManageMenu/CloseApplication");
+                app.Click("MessageBoxCanvas/Ok");
+                Assert.True(app.Until(() => Application.loadedLevelName == "Login"));
+            }
+            Assert.Empty(Player.Errors);
+        }
+    }
+
+    [Fact]
     public void J01_LoginRefusalsShowTheirBoxes()
     {
         using (var app = new AppHost())

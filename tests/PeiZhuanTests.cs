@@ -96,6 +96,15 @@ public class PeiZhuanTests
             app.Type("PeiZhuan/SelectTextBox", "");
             Player.RunFrames(10);
             Assert.Equal("103 1/1", Cells(app));
+
+            // a sort change clears the search, so the same number searches again
+            app.Type("PeiZhuan/SelectTextBox", "A1001");
+            Player.RunFrames(10);
+            Assert.Equal("101 1/1", Cells(app));
+            app.Click("PeiZhuan/Sort/Area");
+            app.Type("PeiZhuan/SelectTextBox", "A1001");
+            Player.RunFrames(10);
+            Assert.Equal("101 1/1", Cells(app));
             Assert.Empty(Player.Errors);
         }
     }

@@ -13,7 +13,6 @@ public class ProductTests
     /// <summary>Logs demo in through the Login scene (which goes on to PeiZhuan), then opens the product scene from the main menu.</summary>
     static AppHost Open()
     {
-        ProductConllection.ConllectionList.Clear(); // a new process starts with no favourites known
         var app = new AppHost();
         app.Type("Login/LoginWindows/UserNameInputField", "demo");
         app.Type("Login/LoginWindows/PassWordInputField", "123456");
@@ -129,7 +128,7 @@ public class ProductTests
             Assert.Contains("已经收藏过了", app.Box());
             app.Click("MessageBoxCanvas/Ok");
 
-            // a later session does not know it yet (login asks before the user is set): the server refuses
+            // when the app's list doesn't hold it, the server refuses
             ProductConllection.ConllectionList.Clear();
             app.Click(Grid + "1001/Collection");
             Assert.Contains("已经收藏过了", app.Box());
