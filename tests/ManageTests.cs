@@ -191,6 +191,10 @@ public class ManageTests
             string share = File.ReadAllText(Path.Combine(app.Data, "ShareOutbox/share-1.txt"));
             Assert.Contains("platform=WeChatTimeline", share);
             Assert.Contains("image=" + GlobeClass.GetUserPlan_Path() + "/" + name + "/SceneImage.jpg", share);
+            app.Click("ShareCanvas/ShareBox"); // a press inside the box keeps the window, one outside closes it
+            Assert.True(app.Shown("ShareCanvas"));
+            app.Click("ShareCanvas");
+            Assert.False(app.Shown("ShareCanvas"));
             Assert.Empty(Player.Errors);
         }
     }
@@ -414,7 +418,8 @@ public class ManageTests
             app.Click(Menu + "Xilie2/UserManage/List/MessageSet");
             var toggle = app.Find("MessageSet/Switch").GetComponent<Toggle>();
             Assert.True(toggle.isOn);
-            toggle.isOn = false;
+            app.Click("MessageSet/Switch");
+            Assert.False(toggle.isOn);
             Assert.Equal(0, PlayerPrefs.GetInt("Message"));
             Assert.Empty(Player.Errors);
         }

@@ -75,6 +75,8 @@ public class PeiZhuanTests
             app.Click("PeiZhuan/Filters/SpaceStyleList/22");
             Assert.Equal(" 1/0", Cells(app));
             app.Click("PeiZhuan/Filters/SpaceStyleList/all");
+            app.Click("PeiZhuan/Change720");
+            Assert.Equal("104,101,102 1/2", Cells(app));
             app.Click("PeiZhuan/LoadClass/DownLoad");
             Assert.Equal(" 1/0", Cells(app));
             Assert.Empty(Player.Errors);

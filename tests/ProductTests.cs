@@ -100,7 +100,12 @@ public class ProductTests
             Assert.Equal("效果图1", app.Text("Product/ProductContent/ButtonList/List/xiaoguo1/Label"));
             Assert.NotNull(app.Find("Product/ProductContent/Image").GetComponent<Image>().sprite);
             var qr = (Texture2D)app.Find("Product/ProductContent/QrCodeImage").GetComponent<RawImage>().texture;
-            Assert.Equal("http://app.catalogue.example/front/?a=product&id=1001", new BarcodeReader().Decode(qr.GetPixels(0, 0, 256, 256).Select(c => (Color32)c).ToArray(), 256, 256).Text);
+            const string Url = "http://app.catalogue.example/front/?a=product&id=1001";
+            Assert.Equal(Url, new BarcodeReader().Decode(qr.GetPixels(0, 0, 256, 256).Select(c => (Color32)c).ToArray(), 256, 256).Text);
+            // upright: the code's top row is the texture's last, as Unity's rows start at the bottom
+            var modules = new ZXing.BarcodeWriterGeneric { Format = ZXing.BarcodeFormat.QR_CODE,
+                Options = new ZXing.QrCode.QrCodeEncodingOptions { CharacterSet = "UTF-8", Width = 256, Height = 256 } }.Encode(Url);
+            Assert.True(Enumerable.Range(0, 256 * 256).All(i => modules[i % 256, i / 256] == (qr.GetPixel(i % 256, 255 - i / 256).r < 0.5f)));
 
             app.Click("Product/ProductContent/ButtonList/List/peijian1");
             Assert.Equal("DL8001-J", app.Text("Product/ProductContent/ProductText/ProducnName"));

@@ -14,7 +14,7 @@ using System.Xml.Linq;
 
 /// <summary>
 /// `mono TileServer.exe --port N --data DIR`. Requests keep the hosts that the client names
-/// (app.tileapp.example, app.tileshowroom.example, app.lanredex.com); a request made straight to
+/// (app.tileapp.example, app.tileshowroom.example, app.tile-planner.example, app.lanredex.com); a request made straight to
 /// 127.0.0.1 or localhost counts as app.tileapp.example. Every request is printed.
 /// </summary>
 public static partial class TileServer
@@ -195,6 +195,15 @@ public static partial class TileServer
                 break;
             case "app.tileshowroom.example":
                 if (action == "updatepermissions") reply = ReadInside(Path.Combine(ContentDir, "pages"), "updatepermissions.html");
+                break;
+            case "app.tile-planner.example":
+                // The hot-spot page of a product in a room scene (FocusController).
+                if (path == "/jiajushop.php")
+                {
+                    string page = "<html><head><meta charset=\"utf-8\"><title>" + HttpUtility.HtmlEncode(query["product_id"]) + "</title></head><body><p>场景 "
+                        + HttpUtility.HtmlEncode(query["scene_id"]) + " 的产品 " + HttpUtility.HtmlEncode(query["product_id"]) + "</p></body></html>";
+                    reply = new KeyValuePair<string, byte[]>("jiajushop.html", Encoding.UTF8.GetBytes(page));
+                }
                 break;
             case "app.lanredex.com":
                 // The QR lookup: the reply text is the address of the product's paving image.

@@ -23,16 +23,17 @@ public class BarcodeReader
         set { reader.Options.TryHarder = value; }
     }
 
-    /// <summary>Reads a code from width × height pixels; null when none is found.</summary>
+    /// <summary>Reads a code from width × height pixels, the bottom row first as in Unity; null when none is found.</summary>
     public Result Decode(Color32[] rawColor32, int width, int height)
     {
         byte[] rgba = new byte[width * height * 4];
         for (int i = 0; i < width * height; i++)
         {
-            rgba[i * 4] = rawColor32[i].r;
-            rgba[i * 4 + 1] = rawColor32[i].g;
-            rgba[i * 4 + 2] = rawColor32[i].b;
-            rgba[i * 4 + 3] = rawColor32[i].a;
+            Color32 c = rawColor32[(height - 1 - i / width) * width + i % width];
+            rgba[i * 4] = c.r;
+            rgba[i * 4 + 1] = c.g;
+            rgba[i * 4 + 2] = c.b;
+            rgba[i * 4 + 3] = c.a;
         }
         return reader.Decode(rgba, width, height, RGBLuminanceSource.BitmapFormat.RGBA32);
     }

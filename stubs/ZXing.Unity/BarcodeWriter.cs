@@ -23,7 +23,7 @@ public class BarcodeWriter
         set { writer.Options = value; }
     }
 
-    /// <summary>The code as Options.Width × Options.Height pixels (larger if the code needs it), black on white, row by row.</summary>
+    /// <summary>The code as Options.Width × Options.Height pixels (larger if the code needs it), black on white, row by row from the bottom row up, as Unity's Color32[].</summary>
     public Color32[] Write(string contents)
     {
         BitMatrix matrix = writer.Encode(contents);
@@ -33,7 +33,7 @@ public class BarcodeWriter
             for (int x = 0; x < matrix.Width; x++)
             {
                 byte v = matrix[x, y] ? (byte)0 : (byte)255;
-                pixels[y * matrix.Width + x] = new Color32(v, v, v, 255);
+                pixels[(matrix.Height - 1 - y) * matrix.Width + x] = new Color32(v, v, v, 255);
             }
         }
         return pixels;

@@ -95,8 +95,10 @@ namespace UnityEngine
             foreach (var c in go.transform.m_Children) Pick(c.gameObject, name, ref best);
         }
 
-        /// <summary>Clicks a Button (its onClick) or switches a Toggle on; on an active object with neither, presses and
-        /// releases the pointer over its pointer handlers (a draggable button); prints why not and returns false if it can't.</summary>
+        /// <summary>Clicks a Button (its onClick) or flips a Toggle, as Unity's click does (a group that allows no switching
+        /// off keeps its last toggle on); on an active object with neither, presses and releases the pointer over its pointer
+        /// handlers (a draggable button), or else the mouse, a frame each, at the centre of its rectangle (a press on empty
+        /// screen); prints why not and returns false if it can't.</summary>
         public static bool Click(string path)
         {
             var go = Find(path);
@@ -104,8 +106,9 @@ namespace UnityEngine
             var toggle = go == null ? null : go.GetComponent<Toggle>();
             Selectable s = button ?? (Selectable)toggle;
             var up = go == null ? null : go.GetComponent<EventSystems.IPointerUpHandler>();
-            if (s == null && up != null && go.activeInHierarchy)
+            if (s == null && go != null && go.activeInHierarchy)
             {
+                if (up == null) { PressMouse(go); return true; }
                 var data = new EventSystems.PointerEventData(EventSystems.EventSystem.current);
                 var down = go.GetComponent<EventSystems.IPointerDownHandler>();
                 try { if (down != null) down.OnPointerDown(data); up.OnPointerUp(data); }
@@ -114,8 +117,20 @@ namespace UnityEngine
             }
             if (!Usable(path, go, s, "click")) return false;
             if (button != null) button.onClick.Invoke();
-            else toggle.isOn = true;
+            else toggle.isOn = !toggle.isOn;
             return true;
+        }
+
+        static void PressMouse(GameObject go)
+        {
+            var rt = go.transform as RectTransform;
+            Input.mousePosition = rt == null ? go.transform.position : rt.TransformPoint(new Vector3(rt.rect.x + rt.rect.width / 2, rt.rect.y + rt.rect.height / 2, 0));
+            Input.mouseButtons[0] = Input.mouseButtonsDown[0] = true;
+            RunFrames(1);
+            Input.mouseButtons[0] = Input.mouseButtonsDown[0] = false;
+            Input.mouseButtonsUp[0] = true;
+            RunFrames(1);
+            Input.mouseButtonsUp[0] = false;
         }
 
         /// <summary>Types text into an InputField: sets text, then raises onEndEdit.</summary>
