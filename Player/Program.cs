@@ -43,6 +43,7 @@ public static class Program
                     UnityEngine.Player.Type(cut < 0 ? rest : rest.Substring(0, cut), cut < 0 ? "" : rest.Substring(cut + 1));
                     break;
                 case "wait": UnityEngine.Player.RunSeconds(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); continue;
+                case "file": WindowsApi.NextFile = rest; continue;
                 case "show": Console.Write(UnityEngine.Player.Show(rest.Length == 0 ? null : rest)); continue;
                 case "quit": return 0;
                 default: Console.Error.WriteLine("unknown command: " + verb); continue;

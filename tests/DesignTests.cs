@@ -15,9 +15,10 @@ public class DesignTests
     /// Logs in as demo (the content sync brings brand 1's files), keeps the pattern models as the pattern library
     /// (J52) would, puts their placeholder bundles where the download would, and opens room A1001 as SceneList does.
     /// </summary>
-    static AppHost Open(string modes = "", bool panoramic = false)
+    static AppHost Open(string modes = "", bool panoramic = false, string permissions = null)
     {
         var app = new AppHost();
+        if (permissions != null) TileServer.SetPermissions("demo", permissions);
         app.Type("Login/LoginWindows/UserNameInputField", "demo");
         app.Type("Login/LoginWindows/PassWordInputField", "123456");
         app.Click("Login/LoginWindows/Login");
@@ -332,14 +333,11 @@ public class DesignTests
             Assert.Contains("没有该功能权限", app.Box());   // demo has no paid permissions
             app.Click("MessageBoxCanvas/Ok");
             Assert.Contains(GlobeClass.UpdateUrl, Player.OpenedUrls);
-
-            // What OpenFile_Click does once the Windows open dialog returns a picture.
-            var photo = new Texture2D(1, 1, TextureFormat.RGB24, false);
-            photo.LoadImage(File.ReadAllBytes(Image(app, "photo", 40, 20)));
-            app.Find("Canvas/WindowsUI/Cut").GetComponent<Toggle>().isOn = true;
-            CutController.IsFromPhoto = true;
-            CutController.UserCut.GetProduct(photo);
-
+        }
+        using (var app = Open(permissions: "010003"))   // the upload permission
+        {
+            WindowsApi.NextFile = Image(app, "photo", 40, 20);
+            app.Click("Canvas/WindowsUI/Photo");
             app.Click("Canvas/WindowsUI/CutWindows/OK");
             Assert.Contains("是否需要上传到‘自定义产品’栏目中？", app.Box());
             app.Click("MessageBoxCanvas/Ok");
@@ -435,7 +433,12 @@ public class DesignTests
     {
         using (var app = Open())
         {
-            SavePlan(app);
+            string image = GlobeClass.GetUserPlan_Path() + "/" + SavePlan(app) + "/SceneImage.jpg";
+            WindowsApi.NextFile = Path.Combine(app.Dir, "room");
+            app.Click("Canvas/DemandWindows/SaveToPicture");
+            Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(Path.Combine(app.Dir, "room.jpg")));
+            Assert.Contains("保存成功", app.Box());
+            app.Click("MessageBoxCanvas/Ok");
             app.Click("Canvas/DemandWindows/PutInThePosition/TypeList/DesignDemand");
             Assert.False(app.Shown("Canvas/DemandWindows/PutInThePosition/ProductDemand"));
             app.Type("Canvas/DemandWindows/PutInThePosition/DesignDemand/SizeAndTotal/SizeInputField", "30");

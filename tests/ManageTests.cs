@@ -161,6 +161,12 @@ public class ManageTests
             const string Form = "Plan/DemandWindows/DemandPanel/Panel/";
             Assert.Equal("风格：现代", app.Text(Form + "SceneStyle"));
             Assert.Equal("该产品已经下架", app.Text(Form + "ProductList/Mask/List/9999/ProductNumber"));
+            app.Click("Plan/DemandWindows/SaveToPicture");   // no answer: the save dialog is cancelled
+            Assert.Null(app.Box());
+            WindowsApi.NextFile = Path.Combine(app.Dir, "room");
+            app.Click("Plan/DemandWindows/SaveToPicture");
+            Assert.Equal(File.ReadAllBytes(GlobeClass.GetUserPlan_Path() + "/" + name + "/SceneImage.jpg"), File.ReadAllBytes(Path.Combine(app.Dir, "room.jpg")));
+            Assert.Contains("保存成功", Answer(app));
             app.Type(Form + "PutInThePosition/ProductDemand/Sum/InputField", "20");
             app.Click(Form + "PutInThePosition/ProductDemand/SelectList/Install");
             app.Click("Plan/DemandWindows/Sumbit");
