@@ -12,8 +12,8 @@ public class DesignTests
     static readonly Vector2 FloorPoint = new Vector2(512, 100), WallPoint = new Vector2(512, 500);
 
     /// <summary>
-    /// Logs in as demo (the content sync brings brand 1's files), keeps the pattern models as the pattern library
-    /// (J52) would, puts their placeholder bundles where the download would, and opens room A1001 as SceneList does.
+    /// Logs in as demo (the content sync brings brand 1's files, the pattern models' placeholder bundles among them),
+    /// keeps the pattern models as the pattern library (J52) would, and opens room A1001 as SceneList does.
     /// </summary>
     static AppHost Open(string modes = "", bool panoramic = false, string permissions = null)
     {
@@ -25,7 +25,6 @@ public class DesignTests
         Assert.True(app.Until(() => Application.loadedLevelName == "PeiZhuan"), "login");
         foreach (var mode in modes.Split(' ').Where(m => m != ""))
             UserDataHelper.InsertMode(mode.Split(':')[1], mode.Split(':')[0]);
-        Bundles(app);
         Player.BundleScenes["A1001"] = () => Room(panoramic);
         Player.BundleScenes["A1001B"] = () => Room(panoramic);
         PSBLoadProduct.ParentName = "A1001";
@@ -73,22 +72,6 @@ public class DesignTests
         go.AddComponent<BoxCollider>();
         go.AddComponent<MeshRenderer>().material.mainTexture = new Texture2D(4, 4) { name = "Default" };
         return go;
-    }
-
-    /// <summary>Placeholder pattern bundles, each a view of the model with only what the code looks up.</summary>
-    static void Bundles(AppHost app)
-    {
-        string t = Image(app, "Default", 16, 16), i = Image(app, "Irregular", 16, 16);
-        Bundle("cg01", "<GameObject name='cg01'><ConventionMode Zhuan='Zhuan' WidthScale='1' HeightScale='1' /><GameObject name='Zhuan'><MeshRenderer materials='Unlit/Texture:" + t + ";Unlit/Color' /></GameObject></GameObject>");
-        Bundle("cg02", "<GameObject name='cg02'><ConventionMode Zhuan='Zhuan' WidthScale='2' HeightScale='1' /><GameObject name='Zhuan'><MeshRenderer materials='Unlit/Texture:" + t + ";Unlit/Color' /></GameObject></GameObject>");
-        Bundle("bgz01", "<GameObject name='bgz01'><IrregularMode width='400' height='300' /><GameObject name='Zhuan'><MeshRenderer materials='Unlit/Texture:" + i + ";Unlit/Texture:" + i + ";Unlit/Color' /></GameObject></GameObject>");
-        Bundle("hp01", "<GameObject name='hp01'><CombinationMode Width='400' Height='400' /><MeshRenderer materials='Unlit/Texture:" + t + ";Unlit/Texture:" + t + "' /></GameObject>");
-        Bundle("ph03", "<GameObject name='ph03' tag='pinhua' layer='Pinhua'><PinhuaTypeObject Type='monomer' PinhuaCameraSize='1' /><PinhuaMonomer /><MeshRenderer materials='Unlit/Texture:" + t + "' /><BoxCollider size='1,0.01,1' /></GameObject>");
-    }
-
-    static void Bundle(string name, string view)
-    {
-        File.WriteAllText(GlobeClass.GetAssetBunlde_Path() + "/" + name, view);
     }
 
     static string Image(AppHost app, string name, int w, int h)
@@ -401,10 +384,15 @@ public class DesignTests
     [Fact]
     public void J36_SavedPlanIsRestoredIntoItsRoom()
     {
-        using (var app = Open())
+        using (var app = Open("Pinhua:ph03"))
         {
             app.Click("Canvas/WindowsUI/Cut");
             app.Click("Canvas/WindowsUI/CutWindows/ZhuanFeng/List/2");
+            app.Click("Canvas/WindowsUI/Pinhua");
+            app.Click("Canvas/WindowsUI/PinhuaWindows/ModeList/ph03");
+            Pick(app, "10", "1002");
+            app.Click("Canvas/WindowsUI/PinhuaWindows/Save");
+            ClickAt(new Vector2(600, 150));   // a floor inlay beside the point that SavePlan paves
             string name = SavePlan(app);
             // As the plan list (J43) opens a plan: the request, then the room.
             PlanController.IsLoadPlan = true;
@@ -414,6 +402,7 @@ public class DesignTests
             Assert.Equal("常规铺贴@cg01@1001", Look("Room/Floor").mainTexture.name);
             Assert.Equal(new Vector2(1.25f, 1.25f), Look("Room/Floor").mainTextureScale);
             Assert.Equal(2, CutController.UserCut.ZhuanfengIndex);
+            Assert.Equal("1002", Look("ph03").mainTexture.name);   // the inlay is back on the floor
             Assert.False(app.Shown("WaitingBoxCanvas"));
 
             string folder = GlobeClass.GetUserPlan_Path() + "/" + name;
@@ -485,6 +474,20 @@ public class DesignTests
             var plan = XDocument.Load(Path.Combine(app.ServerDir, "store.xml")).Root.Element("vrplan");
             Assert.Equal("A1001", (string)plan.Attribute("scenename"));
             Assert.Contains("paving.xml", (string)plan.Attribute("files"));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J41b_HotSpotShowsTheProductPageOfTheRoom()
+    {
+        using (var app = Open())
+        {
+            ModeStaticClass.ModeClass.FocusBtnClick(new GameObject("1001").AddComponent<Button>());   // the room's hot spot of product 1001
+            app.Wait(2);
+            var view = app.Find("WebView").GetComponent<Awesomium.Unity.WebUIComponent>();
+            Assert.Equal("http://app.tile-planner.example/jiajushop.php?scene_id=A1001&product_id=1001", view.Source.ToString());
+            Assert.False(app.Shown("Canvas/FocusWindows/Focus/ErrorText"));
             NoErrors();
         }
     }
