@@ -938,6 +938,7 @@ public class LoadPhothAndCamera : MonoBehaviour
     {
         if (UserDataHelper.Permissions.Substring(1, 1) == "1")
         {
+            StartCoroutine(TakePhoto());
         }
         else
         {
@@ -949,5 +950,26 @@ public class LoadPhothAndCamera : MonoBehaviour
                 }
             });
         }
+    }
+
+    /// <summary>
+    /// 拍照：取摄像头的第一帧作为图片
+    /// </summary>
+    IEnumerator TakePhoto()
+    {
+        WebCamTexture CameraTexture = new WebCamTexture(600, 600);
+        CameraTexture.Play();
+        // Width and height are valid only once a frame has arrived.
+        while (!CameraTexture.didUpdateThisFrame)
+        {
+            yield return 0;
+        }
+        Texture2D texture = new Texture2D(CameraTexture.width, CameraTexture.height, TextureFormat.RGB24, false);
+        texture.SetPixels32(CameraTexture.GetPixels32());
+        texture.Apply();
+        CameraTexture.Stop();
+        CutButton.isOn = true;
+        CutController.IsFromPhoto = true;
+        CutController.UserCut.GetProduct(texture);//上传图片
     }
 }

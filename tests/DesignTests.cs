@@ -338,6 +338,29 @@ public class DesignTests
     }
 
     [Fact]
+    public void J33_CameraPhotoIsCroppedAndOfferedForUpload()
+    {
+        using (var app = Open())
+        {
+            app.Click("Canvas/WindowsUI/Camera");
+            Assert.Contains("没有该功能权限", app.Box());
+        }
+        using (var app = Open(permissions: "010003"))
+        {
+            Player.WebCamImage = Image(app, "camera", 40, 20);
+            app.Click("Canvas/WindowsUI/Camera");
+            Assert.True(app.Until(() => app.Shown("Canvas/WindowsUI/CutWindows"), 5));
+            Assert.Equal("40", CutController.UserCut.Width.text);
+            Assert.Equal("20", CutController.UserCut.Height.text);
+            app.Click("Canvas/WindowsUI/CutWindows/OK");
+            Assert.Contains("是否需要上传到‘自定义产品’栏目中？", app.Box());
+            app.Click("MessageBoxCanvas/Canel");   // kept as the tile, not uploaded
+            Assert.Equal(40, TextureController.UserTexture.SelectTexture.width);
+            NoErrors();
+        }
+    }
+
+    [Fact]
     public void J34_GroutPatternAndColourReachEveryStrip()
     {
         using (var app = Open())

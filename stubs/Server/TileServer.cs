@@ -40,17 +40,6 @@ public static partial class TileServer
             if (args[i] == "--port") port = int.Parse(args[i + 1]);
             if (args[i] == "--data") data = args[i + 1];
         }
-        // Admin verbs for a test or a person, never used by the client:
-        // --set-permissions USER VALUE, --set-expiry USER yyyy-MM-dd, --set-device USER ADVID.
-        for (int i = 0; i + 2 < args.Length; i++)
-        {
-            switch (args[i])
-            {
-                case "--set-permissions": Open(data); SetPermissions(args[i + 1], args[i + 2]); return 0;
-                case "--set-expiry": Open(data); SetExpiry(args[i + 1], DateTime.ParseExact(args[i + 2], "yyyy-MM-dd", CultureInfo.InvariantCulture)); return 0;
-                case "--set-device": Open(data); SetDevice(args[i + 1], args[i + 2]); return 0;
-            }
-        }
         Start(port, data);
         Console.WriteLine("[server] listening on port " + port + ", data " + DataDir + ", content " + ContentDir);
         Thread.Sleep(Timeout.Infinite);
