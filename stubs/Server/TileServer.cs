@@ -66,7 +66,7 @@ public static partial class TileServer
         }
     }
 
-    /// <summary>Sets the data folder without listening, for the hooks and the admin verbs; a new store gets the settings' accounts.</summary>
+    /// <summary>Sets the data folder without listening, for the hooks; a new store gets the settings' accounts.</summary>
     public static void Open(string dataDir)
     {
         DataDir = Path.GetFullPath(dataDir);
