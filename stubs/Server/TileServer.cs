@@ -66,8 +66,8 @@ public static partial class TileServer
         }
     }
 
-    /// <summary>Sets the data folder without listening, for the hooks; a new store gets the settings' accounts.</summary>
-    public static void Open(string dataDir)
+    /// <summary>Sets the data folder; a new store gets the settings' accounts.</summary>
+    static void Open(string dataDir)
     {
         DataDir = Path.GetFullPath(dataDir);
         Store.Open(DataDir, ContentDir);
