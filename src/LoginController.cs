@@ -39,6 +39,7 @@ public class LoginController : MonoBehaviour
     public static string FilePath = string.Empty;
     public static string DeviceId = string.Empty;
     private bool IsDownStart = false;
+    private bool DownError = false;
     private int DownMaxProgress = 0;
     private int DownProgress = 0;
     private Thread DownThread;
@@ -534,11 +535,11 @@ public class LoginController : MonoBehaviour
                                 {
                                     //允许第一次离线登陆
                                     //默认离线访问批数据
+                                    UserDataHelper.User_Name = UserName;
+                                    UserDataHelper.Brand = Brand;
                                     yield return StartCoroutine("GetSceneClickCount");
                                     PlayerPrefs.SetInt("OfflineLoginSum", 1);
                                     UserDataHelper.ExpirationTime = expTime;
-                                    UserDataHelper.User_Name = UserName;
-                                    UserDataHelper.Brand = Brand;
                                     UserDataHelper.Permissions = DataHelper.GetPermissions(UserName);
                                     UserDataHelper.Role = DataHelper.GetRole(UserName);
                                     UserDataHelper.Loginway = "0";
@@ -553,11 +554,11 @@ public class LoginController : MonoBehaviour
                                 {
                                     //可以多次离线登陆
                                     //默认离线访问批数据
+                                    UserDataHelper.User_Name = UserName;
+                                    UserDataHelper.Brand = Brand;
                                     yield return StartCoroutine("GetSceneClickCount");
                                     PlayerPrefs.SetInt("OfflineLoginSum", PlayerPrefs.GetInt("OfflineLoginSum") + 1);
                                     UserDataHelper.ExpirationTime = expTime;
-                                    UserDataHelper.User_Name = UserName;
-                                    UserDataHelper.Brand = Brand;
                                     UserDataHelper.Permissions = DataHelper.GetPermissions(UserName);
                                     UserDataHelper.Role = DataHelper.GetRole(UserName);
                                     UserDataHelper.Loginway = "0";
@@ -1363,11 +1364,14 @@ public class LoginController : MonoBehaviour
             LocalFile.Clear();
         }
 
-        if (File.Exists(FilePath + "/" + UserDataHelper.Brand + "/zips.xml"))
+        if (!DownError)//有文件下载失败时保留旧的配置文件，下次同步重新下载
         {
-            File.Delete(FilePath + "/" + UserDataHelper.Brand + "/zips.xml");
+            if (File.Exists(FilePath + "/" + UserDataHelper.Brand + "/zips.xml"))
+            {
+                File.Delete(FilePath + "/" + UserDataHelper.Brand + "/zips.xml");
+            }
+            File.Move(FilePath + "/" + UserDataHelper.Brand + "/temp/zips.xml", FilePath + "/" + UserDataHelper.Brand + "/zips.xml");
         }
-        File.Move(FilePath + "/" + UserDataHelper.Brand + "/temp/zips.xml", FilePath + "/" + UserDataHelper.Brand + "/zips.xml");
         DownProgress++;
     }
 
@@ -1385,7 +1389,18 @@ public class LoginController : MonoBehaviour
             {
                 Screen.sleepTimeout = SleepTimeout.SystemSetting; //允许屏幕睡眠
                 Application.runInBackground = false;
-                Application.LoadLevel("PeiZhuan");
+                if (DownError)
+                {
+                    IsDownStart = false;
+                    UguiMessageBox.Show("提示", "部分文件下载失败，请下次登录时重新同步", UguiMessageButtonStyle.Ok, Ubtn =>
+                    {
+                        Application.LoadLevel("PeiZhuan");
+                    });
+                }
+                else
+                {
+                    Application.LoadLevel("PeiZhuan");
+                }
             }
         }
     }
@@ -1430,6 +1445,7 @@ public class LoginController : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e.Message);
+            DownError = true;
         }
     }
 

@@ -152,6 +152,26 @@ public class LoginTests
             Assert.True(app.Until(() => Application.loadedLevelName == "PeiZhuan", 120));
             Assert.NotEqual("changed", File.ReadAllText(Path.Combine(files, "1/xml/typeclass.xml")));
             Assert.False(File.Exists(Path.Combine(files, "1/xml/gone.xml")));
+
+            // A sync that loses the server once the list has come says so, and keeps the old list, so the next one fetches the file.
+            File.WriteAllText(zips, Regex.Replace(File.ReadAllText(zips), "(1/xml/typeclass.xml\"[^>]* version=\")[0-9a-f]+", "${1}0"));
+            File.WriteAllText(Path.Combine(files, "1/xml/typeclass.xml"), "changed");
+            app.Load("Login");
+            app.Click(Form + "Login");
+            Assert.True(Player.Click("MessageBoxCanvas/Ok"));
+            Player.RunFrames(1);
+            TileServer.Stop();
+            Assert.True(app.Until(() => app.Box() != null, 120));
+            Assert.Contains("部分文件下载失败", app.Box());
+            app.Click("MessageBoxCanvas/Ok");
+            Assert.True(app.Until(() => Application.loadedLevelName == "PeiZhuan", 5));
+            using (var again = new AppHost(app, server: true))
+            {
+                again.Click(Form + "Login");
+                again.Click("MessageBoxCanvas/Ok");
+                Assert.True(again.Until(() => Application.loadedLevelName == "PeiZhuan", 120));
+                Assert.NotEqual("changed", File.ReadAllText(Path.Combine(files, "1/xml/typeclass.xml")));
+            }
         }
     }
 
