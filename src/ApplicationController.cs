@@ -72,9 +72,9 @@ public class ApplicationController: MonoBehaviour
             foreach(XmlNode node in nodes)
             {
                 SceneCountList.Add(node.Attributes["id"].Value,node.Attributes["usenum"].Value);
-                // Every id from the server must already be in GlobeClass.SceneClicks, because
-                // indexing a missing key gives null and ToString then fails.
-                if (node.Attributes["usenum"].Value != GlobeClass.SceneClicks[node.Attributes["id"].Value].ToString())
+                // An id missing from GlobeClass.SceneClicks, such as a newly added scene, reads as an
+                // empty string and so counts as changed.
+                if (node.Attributes["usenum"].Value != Convert.ToString(GlobeClass.SceneClicks[node.Attributes["id"].Value]))
                 {
                     UpdateList.Add(node.Attributes["id"].Value, node.Attributes["usenum"].Value);
                 }

@@ -273,8 +273,10 @@ public class PeiZhuanTests
             form.AddField("sceneid", "102");
             form.AddField("brandid", "1");
             Assert.Null(new WWW(LoginController.NetworkApi, form).error);
+            GlobeClass.SceneClicks.Remove("104");   // a scene the table doesn't know yet, as one added on the server
             app.Wait(61);
             Assert.Equal("6", GlobeClass.SceneClicks["102"]);
+            Assert.Equal("0", GlobeClass.SceneClicks["104"]);
             Assert.True(app.Until(() => DataHelper.SelectSceneBySceneId("102").Rows[0]["scene_clicksum"].ToString() == "6", 5));
             app.Click("PeiZhuan/Sort/Popularity");
             Assert.Equal("6", app.Text(List + "102/ClickCount/Text"));
