@@ -540,6 +540,7 @@ public class DataHelper : MonoBehaviour
                 ExecuteNonQuery("insert into dbversion (version) values ('" + Version + "')");
                 CreateTable(SceneTable);
                 CreateTable(UserBrandTable);
+                conn.Close();
             }
             else
             {
@@ -555,6 +556,7 @@ public class DataHelper : MonoBehaviour
                     ExecuteNonQuery("insert into dbversion (version) values ('" + Version + "')");
                     CreateTable(SceneTable);
                     CreateTable(UserBrandTable);
+                    conn.Close();
                 }
             }
         }

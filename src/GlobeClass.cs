@@ -9,6 +9,7 @@ using System.Xml;
 using Awesomium.Unity;
 using Awesomium.Core;
 using System.Data;
+using System.Globalization;
 
 /// <summary>
 /// Static holder for the loaded catalog nodes, storage-folder resolvers, texture scaling and web
@@ -102,19 +103,19 @@ public class GlobeClass : MonoBehaviour
     }
 
     /// <summary>
-    /// Accepts the "(x, y, z)" form that Vector3.ToString writes; float.Parse uses the current
-    /// culture, so a comma-decimal locale would misread it.
+    /// Accepts the "(x, y, z)" form that Vector3.ToString writes, with dot decimals whatever the
+    /// device's culture.
     /// </summary>
     public static Vector3 StringToVector3(string text)
     {
         string[] xyz = text.Replace("(", string.Empty).Replace(")", string.Empty).Split(',');  
-        return new Vector3(float.Parse(xyz[0]), float.Parse(xyz[1]), float.Parse(xyz[2]));  
+        return new Vector3(float.Parse(xyz[0], CultureInfo.InvariantCulture), float.Parse(xyz[1], CultureInfo.InvariantCulture), float.Parse(xyz[2], CultureInfo.InvariantCulture));  
     }
 
     public static Vector2 StringToVector2(string text)
     {
         string[] xyz = text.Replace("(", string.Empty).Replace(")", string.Empty).Split(',');  
-        return new Vector2(float.Parse(xyz[0]), float.Parse(xyz[1])); 		
+        return new Vector2(float.Parse(xyz[0], CultureInfo.InvariantCulture), float.Parse(xyz[1], CultureInfo.InvariantCulture)); 		
     }
 
     /// <summary>
@@ -502,10 +503,10 @@ public class GlobeClass : MonoBehaviour
     /// <returns></returns>  
     public static string GetUrlParameter(string Url,string ParameterName)  
     {  
-        // ParameterName is put into the pattern unescaped, and only the URL is lowercased, so a
-        // name with capitals never matches and the returned value is lowercase.
-        Regex UrlRegex = new Regex("(?:^|/?|&)" + ParameterName + "=([^&]*)(?:&|$)");  
-        Match match = UrlRegex.Match(Url.ToLower());   
+        // ParameterName is put into the pattern unescaped; names match in any case and the value
+        // keeps its own.
+        Regex UrlRegex = new Regex("(?:^|\\?|&)" + ParameterName + "=([^&]*)(?:&|$)", RegexOptions.IgnoreCase);  
+        Match match = UrlRegex.Match(Url);   
   
         if (match.Success)  
             return match.Groups[1].Value;  

@@ -36,10 +36,10 @@ public class GridLayoutGroupUpdateSize : MonoBehaviour
         }
         else
         {
-            base.GetComponent<RectTransform>().sizeDelta = new Vector2(mwidth, Height);
+            Width = System.Math.Max(((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredWidth, mwidth);
+            base.GetComponent<RectTransform>().sizeDelta = new Vector2(Width, Height);
         }
-        // Runs after the width step and overwrites its sizeDelta, so the final size uses the width
-        // from this frame's stored Width.
+        // Runs after the width step and overwrites its sizeDelta with the Width that step stored.
         if (((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredHeight != Height && ((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredHeight > mheight)
         {
             Height = ((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredHeight;
@@ -47,7 +47,8 @@ public class GridLayoutGroupUpdateSize : MonoBehaviour
         }
         else
         {
-            base.GetComponent<RectTransform>().sizeDelta = new Vector2(Width, mheight);
+            Height = System.Math.Max(((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredHeight, mheight);
+            base.GetComponent<RectTransform>().sizeDelta = new Vector2(Width, Height);
         }
     }
 }

@@ -67,6 +67,7 @@ public class SendMessageToServer: MonoBehaviour
             GlobeClass.SceneClicks[Scene_id] = (int.Parse(GlobeClass.SceneClicks[Scene_id].ToString()) + 1).ToString();
             DataHelper.AddSceneClick(Scene_id);
         }
+        NetworkObject.Dispose();
     }
 
     public static void SendProductMessage(string Product_Id)
@@ -97,5 +98,6 @@ public class SendMessageToServer: MonoBehaviour
         // The product click is sent without reading the result; errors are dropped.
         WWW NetworkObject = new WWW(LoginController.NetworkApi, message);
         yield return NetworkObject;
+        NetworkObject.Dispose();
     }
 }

@@ -73,7 +73,7 @@ public class UniWebViewEdgeInsets {
 	/// <returns>True if inset1 equals inset2.</returns>
 	public static bool operator == (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2) {
 		// The operators compare the four values, not references.
-		return inset1.Equals(inset2);
+		return object.Equals(inset1, inset2);
 	}
 
 	/// <summary>
@@ -84,6 +84,6 @@ public class UniWebViewEdgeInsets {
 	/// <returns>True if inset1 does not equal inset2.</returns>
 	public static bool operator != (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2) {
 		// This is the exact negation of ==.
-		return !inset1.Equals(inset2);
+		return !object.Equals(inset1, inset2);
 	}
 }

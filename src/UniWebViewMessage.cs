@@ -10,7 +10,7 @@ public struct UniWebViewMessage {
 	public UniWebViewMessage(string rawMessage) {
 		this.rawMessage = rawMessage;
 		// Without "://" in the message, scheme, path and args all stay null.
-		var messageSplits = rawMessage.Split(new string[] {"://"}, System.StringSplitOptions.None);
+		var messageSplits = rawMessage.Split(new string[] {"://"}, 2, System.StringSplitOptions.None);
 		if (messageSplits.Length>=2) {
 			this.scheme = messageSplits[0];
 			
