@@ -224,8 +224,9 @@ public class DemandController : MonoBehaviour
         }
         else
         {
-            // When paving.xml fails to load, the request windows stay closed, and confirming the
-            // message shows the main UI again.
+            // When paving.xml fails to load, the waiting box closes, the request windows stay closed,
+            // and confirming the message shows the main UI again.
+            UguiWaitingBox.Close();
             UguiMessageBox.Show("提示", LoadXml.error, UguiMessageButtonStyle.Ok, (MessageButton) =>
             {
                 UIWindows.SetActive(true);
@@ -484,6 +485,7 @@ public class DemandController : MonoBehaviour
                 if (maxWait < 1)
                 {
                     UguiWaitingBox.Close();
+                    Input.location.Stop();
                 }
                 else
                 {
@@ -624,8 +626,8 @@ public class DemandController : MonoBehaviour
                 filepath = filepath + ".jpg";
             }
 
-          // File.Copy without the overwrite flag throws if the target file already exists.
-          File.Copy(Plan_path + "/SceneImage.jpg", filepath);
+          // A file the user chose that already exists is replaced.
+          File.Copy(Plan_path + "/SceneImage.jpg", filepath, true);
 
           UguiMessageBox.Show("提示", "保存成功");
         }

@@ -80,7 +80,7 @@ public class PSBLoadProduct : MonoBehaviour
         }
         else
         {
-            Tog.interactable = false;
+            Tog.interactable = true;
         }
     }
     IEnumerator LoadScene(string Id)

@@ -129,7 +129,7 @@ public class PlanController : MonoBehaviour
                 {
                     ZFScale = (Vector2)TextureController.UserTexture.ZFScaleList[ModeChild.name];
                 }
-                xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='zhuanfeng' meshenable='" + Meshenable + "' textureindex='" + textureIndex + "' colorindex='" + colorIndex + "' tiling='" + tiling.x + "," + tiling.y + "' offset='" + offset.x + "," + offset.y + "' angle='" + angle + "' zfscale='" + ZFScale + "'/>";
+                xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='zhuanfeng' meshenable='" + Meshenable + "' textureindex='" + textureIndex + "' colorindex='" + colorIndex + "' tiling='" + tiling.x + "," + tiling.y + "' offset='" + offset.x + "," + offset.y + "' angle='" + angle + "' zfscale='" + ZFScale.x + "," + ZFScale.y + "'/>";
             }
             else if (ModeChild.layer == LayerMask.NameToLayer("Pinhua"))
             {
@@ -826,9 +826,9 @@ public class PlanController : MonoBehaviour
         }
 
         CreatPlanXml(Dirpath);
-        // The stored time text uses the "yyyy-MM-dd hh:mm" format, with hh as a 12-hour clock. The
+        // The stored time text uses the "yyyy-MM-dd HH:mm" format, with a 24-hour clock. The
         // folder name comes from DateTime.ToString() instead, so the two strings differ.
-        UserDataHelper.InsertPlan(PlanName, Application.loadedLevelName, time.ToString("yyyy-MM-dd hh:mm"));
+        UserDataHelper.InsertPlan(PlanName, Application.loadedLevelName, time.ToString("yyyy-MM-dd HH:mm"));
 
         DemandController.UserDemand.SetDemand(PlanName, Application.loadedLevelName, Dirpath);
     }
@@ -1043,7 +1043,8 @@ public class PlanController : MonoBehaviour
                                     // model.
                                     LoadAsset.assetBundle.Unload(false);
                                     Mode01.name = "ph01";
-                                    // When a pinhua already exists, the old object is destroyed.
+                                    // When a pinhua already exists, the old object is destroyed and
+                                    // the new one takes its place.
                                     if (PinhuaController.UserController.PinhuaMode == null)
                                     {
                                         PinhuaController.UserController.PinhuaMode = Mode01;
@@ -1051,6 +1052,7 @@ public class PlanController : MonoBehaviour
                                     else
                                     {
                                         Destroy(PinhuaController.UserController.PinhuaMode);
+                                        PinhuaController.UserController.PinhuaMode = Mode01;
                                     }
                                     // Each texture attribute is present only if that texture was
                                     // saved. Absent ones leave the model's built-in texture.
@@ -1140,6 +1142,7 @@ public class PlanController : MonoBehaviour
                                     else
                                     {
                                         Destroy(PinhuaController.UserController.PinhuaMode);
+                                        PinhuaController.UserController.PinhuaMode = Mode02;
                                     }
                                     if (xmlNode.Attributes["zhuanjiao"] != null)
                                     {
@@ -1255,6 +1258,7 @@ public class PlanController : MonoBehaviour
                                     else
                                     {
                                         Destroy(PinhuaController.UserController.PinhuaMode);
+                                        PinhuaController.UserController.PinhuaMode = Modex;
                                     }
 
                                     // The material index matches the texture-i and productname-i
@@ -1310,6 +1314,11 @@ public class PlanController : MonoBehaviour
                 UguiWaitingBox.Close();
                 UguiMessageBox.Show("提示", "由于系统功能更新，您当前的方案已经不可用！");
             }
+        }
+        else
+        {
+            UguiWaitingBox.Close();
+            UguiMessageBox.Show("提示", LoadXml.error);
         }
     }
 }

@@ -54,6 +54,7 @@ public class ScanQRcode :MonoBehaviour
     }
 
     void OnDestroy() {
+        StopScanQR();
         DisplayPicture.texture = null;
     }
 
@@ -86,20 +87,21 @@ public class ScanQRcode :MonoBehaviour
         //开启视频
         CameraTexture.Play();
 
-        //修正方向
-        float ModifyHorizontal = CameraTexture.videoVerticallyMirrored ? -1 : 1;
-        // Flips the preview vertically when the camera feed is mirrored.
-        DisplayPicture.GetComponent<RectTransform>().localScale = new Vector3(1, ModifyHorizontal, 1);
-
         while (true) {
             //成功开启摄像头
             if (CameraTexture.didUpdateThisFrame) {
-                // Width and height are valid only once a frame has arrived, so the decode thread
-                // starts here and the loop ends.
+                // Width, height and mirroring are valid only once a frame has arrived, so the
+                // decode thread starts here and the loop ends.
                 if (!ScanQRState) {
+                    //修正方向
+                    float ModifyHorizontal = CameraTexture.videoVerticallyMirrored ? -1 : 1;
+                    // Flips the preview vertically when the camera feed is mirrored.
+                    DisplayPicture.GetComponent<RectTransform>().localScale = new Vector3(1, ModifyHorizontal, 1);
 
                     W = CameraTexture.width;
                     H = CameraTexture.height;
+                    // A code the last scan's thread read after it was cancelled is not this scan's.
+                    ResultText = string.Empty;
                     ScanQRState = true;
                     Line.gameObject.SetActive(true);
 

@@ -67,10 +67,11 @@ public class VRController : MonoBehaviour {
 				}
 			}
 		}
-		// The coroutine restarts itself by name rather than looping. This lets CloseVRList end the
-		// chain with StopCoroutine("RefreshState"), which only works on coroutines started by
-		// string. Each round waits 30 seconds before polling.
-		yield return StartCoroutine("RefreshState");
+		// The coroutine restarts itself by name rather than looping, and ends without waiting for
+		// the next round. This lets CloseVRList end the chain with StopCoroutine("RefreshState"),
+		// which only works on coroutines started by string. Each round waits 30 seconds before
+		// polling.
+		StartCoroutine("RefreshState");
 	}
 	
 	/// <summary>

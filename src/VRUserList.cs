@@ -183,11 +183,9 @@ public class VRUserList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
             {
                 CreatScene(pageIndex + 1);
                 List.transform.DOLocalMoveX(0, 0f);
-                // These lines set both buttons back on right after CreatScene has set them for the
-                // page edges, so on the first or last page the button that should stay off comes
-                // back on.
-                NextBtn.interactable = true;
-                ProBtn.interactable = true;
+                // Sets the buttons again for the page edges, as CreatScene does.
+                NextBtn.interactable = pageIndex < pageSum;
+                ProBtn.interactable = pageIndex > 1;
             });
         }
     }
@@ -204,8 +202,8 @@ public class VRUserList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
             {
                 CreatScene(pageIndex - 1);
                 List.transform.DOLocalMoveX(0, 0f);
-                NextBtn.interactable = true;
-                ProBtn.interactable = true;
+                NextBtn.interactable = pageIndex < pageSum;
+                ProBtn.interactable = pageIndex > 1;
             });
         }
     }

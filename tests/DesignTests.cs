@@ -427,6 +427,9 @@ public class DesignTests
             Assert.Equal(2, CutController.UserCut.ZhuanfengIndex);
             Assert.Equal("1002", Look("ph03").mainTexture.name);   // the inlay is back on the floor
             Assert.False(app.Shown("WaitingBoxCanvas"));
+            PlanController.UserPlan.RestorePlan(name);   // restored again over the inlay now in the room
+            app.Wait(1);
+            Assert.True(PinhuaController.UserController.PinhuaMode != null, "the restored inlay is the one kept");
 
             string folder = GlobeClass.GetUserPlan_Path() + "/" + name;
             File.WriteAllText(folder + "/plan.xml", File.ReadAllText(folder + "/plan.xml").Replace("'3.0'", "'2.0'"));
@@ -436,6 +439,15 @@ public class DesignTests
             app.Wait(1);
             Assert.Contains("由于系统功能更新，您当前的方案已经不可用！", app.Box());
             Assert.Equal("Default", Look("Room/Floor").mainTexture.name);
+            app.Click("MessageBoxCanvas/Ok");
+
+            File.Delete(folder + "/plan.xml");
+            PlanController.IsLoadPlan = true;
+            PlanController.LoadPlanName = name;
+            Application.LoadLevel("A1001");
+            app.Wait(1);
+            Assert.NotNull(app.Box());
+            Assert.False(app.Shown("WaitingBoxCanvas"));
             NoErrors();
         }
     }
@@ -445,10 +457,12 @@ public class DesignTests
     {
         using (var app = Open())
         {
-            string image = GlobeClass.GetUserPlan_Path() + "/" + SavePlan(app) + "/SceneImage.jpg";
-            WindowsApi.NextFile = Path.Combine(app.Dir, "room");
+            string name = SavePlan(app), folder = GlobeClass.GetUserPlan_Path() + "/" + name, image = folder + "/SceneImage.jpg";
+            string room = Path.Combine(app.Dir, "room.jpg");
+            File.WriteAllBytes(room, new byte[1]);   // an older picture that the user chooses to replace
+            WindowsApi.NextFile = room;
             app.Click("Canvas/DemandWindows/SaveToPicture");
-            Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(Path.Combine(app.Dir, "room.jpg")));
+            Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(room));
             Assert.Contains("保存成功", app.Box());
             app.Click("MessageBoxCanvas/Ok");
             app.Click("Canvas/DemandWindows/PutInThePosition/TypeList/DesignDemand");
@@ -465,6 +479,12 @@ public class DesignTests
             Assert.Equal("1001$常规铺贴$cg01", (string)plan.Attribute("detail"));
             Assert.Equal("A1001", (string)plan.Attribute("caseid"));
             Assert.Equal("现代", (string)plan.Attribute("style"));
+
+            File.Delete(folder + "/paving.xml");   // a design folder without its material list
+            DemandController.UserDemand.SetDemand(name, "A1001", folder);
+            app.Wait(1);
+            Assert.NotNull(app.Box());
+            Assert.False(app.Shown("WaitingBoxCanvas"));
             NoErrors();
         }
     }
@@ -532,6 +552,14 @@ public class DesignTests
             Assert.Equal(16, TextureController.UserTexture.width);   // the local picture of product 2001
             ClickAt(FloorPoint);
             Assert.Equal(new Vector2(62.5f, 62.5f), Look("Room/Floor").mainTextureScale);   // 1000 mm over the picture's 16 px
+
+            Player.WebCamImage = Image(app, "blank", 40, 40);   // no code in sight: the scan goes on
+            app.Click("Canvas/WindowsUI/QR");
+            var scan = ScanQRcode.UserQR;
+            Assert.True(app.Until(() => scan.ScanQRState, 5));
+            Application.LoadLevel("A1001");   // the room is left while it scans
+            app.Wait(1);
+            Assert.False(scan.ScanQRState);
             NoErrors();
         }
     }
@@ -549,6 +577,12 @@ public class DesignTests
             Assert.Equal("A1001B", Application.loadedLevelName);
             Assert.Equal("1", PressData.ByteToStruct(File.ReadAllBytes(GlobeClass.GetScene_Path() + "/A1001B.unity3d")).Version);
             Assert.False(app.Find("Canvas/WindowsUI/PSB/List/2").GetComponent<Toggle>().interactable);
+
+            TileServer.Stop();   // room A1001's variant can't be downloaded: the room shown can be picked again
+            app.Click("Canvas/WindowsUI/PSB/List/1");
+            app.Wait(1);
+            Assert.Contains("文件下载失败", app.Box());
+            Assert.True(app.Find("Canvas/WindowsUI/PSB/List/2").GetComponent<Toggle>().interactable);
             NoErrors();
         }
     }
