@@ -109,6 +109,7 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Player.StopCoroutines(this, c => c.name == methodName); }
+        public void StopCoroutine(Coroutine routine) { Player.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { Player.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Player.invokes.Add(new Player.Call { owner = this, method = methodName, at = Player.Now + time }); }
