@@ -30,6 +30,8 @@ public class DemandList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
     ArrayList Items = new ArrayList();
     public int pageCount = 5;
     int pageIndex = 1;
+    // The thumbnail loop of the page shown, so that a new page can stop it.
+    Coroutine setDemand;
     [NonSerialized]
     public string SceneImagePath = string.Empty;
 
@@ -124,6 +126,10 @@ public class DemandList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
                      {
                          StartCoroutine(GetDemands());
                      }
+                     else
+                     {
+                         RefreshBtn.SetActive(true);
+                     }
                  });
         }
     }
@@ -147,8 +153,9 @@ public class DemandList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
         {
             pageSum++;
         }
-        // The current page number is kept across a refresh, so a reload stays on the same page.
-        CreatDemand(pageIndex);
+        // The current page number is kept across a refresh, so a reload stays on the same page,
+        // unless the list has shrunk below it; then the last page (or page 1) is shown.
+        CreatDemand(Math.Min(pageIndex, Math.Max(pageSum, 1)));
     }
 
     /// <summary>
@@ -193,7 +200,9 @@ public class DemandList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
                 break;
             }
         }
-        StartCoroutine(SetDemand(templist, pageIndex));
+        // The loop of the page shown before is stopped, so it writes no rows of this page.
+        if (setDemand != null) StopCoroutine(setDemand);
+        setDemand = StartCoroutine(SetDemand(templist, pageIndex));
     }
     /// <summary>
     /// 设置每一个需求项
@@ -218,8 +227,8 @@ public class DemandList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
             ObjcetList[i].transform.FindChild("State").GetComponent<Text>().text = temp.State;
             ObjcetList[i].transform.name = temp.Demand_Number;
             loadtexture = new WWW(temp.Scene_Image);
-            // Thumbnails download one after another. The user can change page while this loop is
-            // waiting, which is why the page number is checked again afterwards.
+            // Thumbnails download one after another. A page change while this loop is waiting
+            // stops it (CreatDemand); the page number is also checked again afterwards.
             yield return loadtexture;
             if (string.IsNullOrEmpty(loadtexture.error))
             {

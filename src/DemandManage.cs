@@ -26,6 +26,7 @@ public class DemandManage : MonoBehaviour {
         {
             uguiShowProduct.Show(ApplyTextureByGuiSprit(loadtexture.texture), DList.DemandWindows.Find("DemandPanel/Panel/SceneNumber").GetComponent<Text>().text);
         }
+        loadtexture.Dispose();
         Resources.UnloadUnusedAssets();
     }
 

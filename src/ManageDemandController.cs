@@ -156,6 +156,7 @@ public class ManageDemandController : MonoBehaviour {
             BackGameObject.SetActive(false);
             DemandWindows.SetActive(true);
         } else {
+            UguiWaitingBox.Close();
             UguiMessageBox.Show("提示", LoadXml.error);
         }
     }
@@ -326,9 +327,10 @@ public class ManageDemandController : MonoBehaviour {
                     yield return new WaitForSeconds(1);
                     maxWait--;
                 }
-                // On timeout the service is not stopped and no coordinates are sent.
+                // On timeout the service is stopped and no coordinates are sent.
                 if (maxWait < 1) {
                     UguiWaitingBox.Close();
+                    Input.location.Stop();
                 } else {
                     if (Input.location.status == LocationServiceStatus.Failed) {
                         UguiWaitingBox.Close();
@@ -345,8 +347,13 @@ public class ManageDemandController : MonoBehaviour {
         UguiWaitingBox.Show("提交中...");
         yield return 0;
 
-        // The image is read again from disk at submit time, so SceneImage.jpg must still exist
-        // under Plan_path.
+        // The image is read again from disk at submit time; if SceneImage.jpg is gone from
+        // Plan_path, nothing is sent and the user is told.
+        if (!System.IO.File.Exists(Plan_path + "/SceneImage.jpg")) {
+            UguiWaitingBox.Close();
+            UguiMessageBox.Show("提示", "方案图片不存在，无法提交");
+            yield break;
+        }
         byte[] bytes = System.IO.File.ReadAllBytes(Plan_path + "/SceneImage.jpg");
         //请求api
         WWWForm message = new WWWForm();
@@ -427,8 +434,8 @@ public class ManageDemandController : MonoBehaviour {
                 savefilepath += ".jpg";
             }
             // Copies the original image file unchanged rather than re-encoding the downscaled
-            // sprite.
-            System.IO.File.Copy(Plan_path + "/SceneImage.jpg", savefilepath);
+            // sprite, over a file of that name if the user picked one.
+            System.IO.File.Copy(Plan_path + "/SceneImage.jpg", savefilepath, true);
             UguiMessageBox.Show("提示", "保存成功");
         }
     }

@@ -20,7 +20,7 @@ public class ManageMenu : MonoBehaviour {
 		// and hides the demand menu instead.
 		if(UserDataHelper.Loginway == "1")
 		{
-			StartCoroutine (GetManageItem ("UserInformation"));
+			StartCoroutine ("GetManageItem", "UserInformation");
 		}else if(UserDataHelper.Loginway == "0")
 		{
 			Destroy (Xilie2Object.Find ("UserManage/List/UserInformation").gameObject);
@@ -90,10 +90,10 @@ public class ManageMenu : MonoBehaviour {
 		{
 			SelectXilie2 = Tog;
 			Tog.interactable = false;
-			// Any earlier content load that is still waiting is stopped, so only the latest
-			// selection builds a panel.
-			StopAllCoroutines ();
-			StartCoroutine (GetManageItem (Tog.name));
+			// Any earlier content load that is still waiting is stopped by name, so only the latest
+			// selection builds a panel; an update check keeps running.
+			StopCoroutine ("GetManageItem");
+			StartCoroutine ("GetManageItem", Tog.name);
 
 		}else Tog.interactable = true;
 	}

@@ -138,6 +138,7 @@ public class ManagePaving : MonoBehaviour {
                                 if (string.IsNullOrEmpty(LoadTexture.error)) {
                                     pack.transform.FindChild("ProductImage").GetComponent<Image>().sprite = GlobeClass.CreatSprite(LoadTexture.texture, 80, 80);
                                 }
+                                LoadTexture.Dispose();
                                 pack.transform.SetParent(pav.transform.FindChild("ProductList").transform, false);
                                 pack.transform.localScale = new Vector3(1, 1, 1);
                                 // ShowProduct finds the product by this row's name, which is set

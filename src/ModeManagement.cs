@@ -125,9 +125,8 @@ public class ModeManagement : MonoBehaviour {
 			FileInfo[] HtmlFiles = new DirectoryInfo(path).GetFiles("*.jpg");
 			ArrayList modeitems = new ArrayList();
 			foreach(FileInfo tempfile in HtmlFiles){
-				// Takes the extension off the file name, for example "a.jpg" becomes "a". If the
-				// same text appears earlier in the name, that part is removed too.
-				string modename = tempfile.Name.Replace(tempfile.Extension,string.Empty);
+				// Takes the extension off the end of the file name, for example "a.jpg" becomes "a".
+				string modename = Path.GetFileNameWithoutExtension(tempfile.Name);
 				if(!UserDataHelper.ExistsModeByName(modename))
 				{
 					modeitems.Add(new ModeItem(modename,tempfile.FullName,ModeType));

@@ -202,7 +202,10 @@ public class PlanList : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDrag
                 break;
             }
         }
-        StartCoroutine(SetList(templist)); 
+        // Started by name, so the loop of the page shown before can be stopped by the same name
+        // and writes no slots of this page.
+        StopCoroutine("SetList");
+        StartCoroutine("SetList", templist); 
     }
 
     /// <summary>
@@ -240,6 +243,7 @@ public class PlanList : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDrag
             else {
                 Debug.Log(LoadTexture.error); 
             } 
+            LoadTexture.Dispose();
         }
 
         LoadTexture = null;
@@ -290,16 +294,13 @@ public class PlanList : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDrag
                 for (int index = 0; index < Items.Count; index++) {
                     PlanItem temp = (PlanItem)Items[index];
                     if (temp.Plan_Name == temname) {
-                        Items.RemoveAt(index);
-                        // Page count is recalculated before the database delete, so if the delete
-                        // fails the in-memory list and page count are already reduced while the
-                        // page is not rebuilt.
-                        pageSum = Items.Count / pageCount;
-                        if (Items.Count % pageCount > 0) {
-                            pageSum = pageSum + 1;
-                        }
-                         
+                        // The list and page count change only once the database delete succeeds.
                         if (UserDataHelper.DeletePlan(temname)) {
+                            Items.RemoveAt(index);
+                            pageSum = Items.Count / pageCount;
+                            if (Items.Count % pageCount > 0) {
+                                pageSum = pageSum + 1;
+                            }
 
                             string temppath = temp.Plan_Path;
                             string zippath = temp.Plan_Path + ".zip"; 

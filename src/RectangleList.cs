@@ -106,7 +106,10 @@ public class RectangleList : MonoBehaviour, IDragHandler, IEndDragHandler, IBegi
                 break;
             }
         }
-        StartCoroutine(SetMode(templist));       
+        // Started by name, so the loop of the page shown before can be stopped by the same name
+        // and writes no slots of this page.
+        StopCoroutine("SetMode");
+        StartCoroutine("SetMode", templist);       
        
     }
     /// <summary>
@@ -144,6 +147,7 @@ public class RectangleList : MonoBehaviour, IDragHandler, IEndDragHandler, IBegi
                 }
                 ObjcetList[i].SetActive(true);
             }
+            LoadTexture.Dispose();
         }
         LoadTexture = null;
         // Swiping is re-enabled only after the whole page has loaded, so a swipe cannot start a

@@ -102,7 +102,10 @@ public class SquareList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
                 break;
             }
         }
-        StartCoroutine(SetMode(templist));
+        // Started by name, so the loop of the page shown before can be stopped by the same name
+        // and writes no slots of this page.
+        StopCoroutine("SetMode");
+        StartCoroutine("SetMode", templist);
         
     }
 
@@ -138,6 +141,7 @@ public class SquareList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
                 }
                 ObjcetList[i].SetActive(true);
             }
+            LoadTexture.Dispose();
         }
         LoadTexture = null;
         // Swipes are only accepted once every thumbnail on the page has been handled.

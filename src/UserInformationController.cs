@@ -16,6 +16,8 @@ public class UserInformationController : MonoBehaviour {
     private string VerificationCodeID = string.Empty;
     private string SelectBrandTypeId = string.Empty;
     private int WaitVerificationCodeTime;
+    // The button of the last code request, so a tab change that ends its countdown can give it back.
+    private Button VerificationCodeBtn;
     private int AddressCount;
 
     /// <summary>
@@ -50,6 +52,13 @@ public class UserInformationController : MonoBehaviour {
         if (Tog.isOn)
         {
             StopAllCoroutines();
+            // That also ends a code countdown, so its button is given back as the countdown's end
+            // leaves it.
+            if (VerificationCodeBtn != null)
+            {
+                VerificationCodeBtn.interactable = true;
+                VerificationCodeBtn.transform.Find("Text").GetComponent<Text>().text = "点击获取验证码";
+            }
             Tog.interactable = false;
             switch (Tog.name)
             {
@@ -218,6 +227,7 @@ public class UserInformationController : MonoBehaviour {
         if(PhoneNumber!=string.Empty)
         {
          Btn.interactable=false;
+         VerificationCodeBtn = Btn;
 
          StartCoroutine(GetVerificationCode(Btn,CoutryCode,PhoneNumber));
         }

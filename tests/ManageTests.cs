@@ -1,5 +1,6 @@
 // Jobs of the management scene (J42-J55), driven as Player drives Manage after a login and the main menu's Manage button,
 // against the server stand-in.
+using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -51,6 +52,30 @@ public class ManageTests
     }
 
     static string A(XElement row, string name) { return (string)row.Attribute(name); }
+
+    /// <summary>How many children of the object at this path are active (0 while there is no such object).</summary>
+    static int Active(string path)
+    {
+        GameObject go = Player.Find(path);
+        return go == null ? 0 : Enumerable.Range(0, go.transform.childCount).Count(i => go.transform.GetChild(i).gameObject.activeSelf);
+    }
+
+    /// <summary>Posts a service request as DemandController submits one.</summary>
+    static void PostRequest(string location)
+    {
+        var form = new WWWForm();
+        form.AddField("a", "saveplan");
+        form.AddBinaryData("post", new Texture2D(80, 60).EncodeToJPG(90));
+        form.AddField("style", "现代");
+        form.AddField("caseid", "A1001");
+        form.AddField("location", location);
+        form.AddField("content", "我需要此类空间的设计风格");
+        form.AddField("detail", "1001$常规铺贴$cg01*9999$拼花$ph03");
+        form.AddField("brandid", "1");
+        form.AddField("name", "demo");
+        form.AddField("coordinates", "");
+        Assert.Equal("1", new WWW(LoginController.NetworkApi, form).text);
+    }
 
     /// <summary>Clicks the box's button and returns the box's text.</summary>
     static string Answer(AppHost app, string button = "Ok")
@@ -167,6 +192,9 @@ public class ManageTests
             app.Click("Plan/DemandWindows/SaveToPicture");
             Assert.Equal(File.ReadAllBytes(GlobeClass.GetUserPlan_Path() + "/" + name + "/SceneImage.jpg"), File.ReadAllBytes(Path.Combine(app.Dir, "room.jpg")));
             Assert.Contains("保存成功", Answer(app));
+            WindowsApi.NextFile = Path.Combine(app.Dir, "room.jpg");   // the file saved just now, picked again
+            app.Click("Plan/DemandWindows/SaveToPicture");
+            Assert.Contains("保存成功", Answer(app));
             app.Type(Form + "PutInThePosition/ProductDemand/Sum/InputField", "20");
             app.Click(Form + "PutInThePosition/ProductDemand/SelectList/Install");
             app.Click("Plan/DemandWindows/Sumbit");
@@ -179,6 +207,32 @@ public class ManageTests
             Assert.Equal("我需要此类风格的产品\n数量：20\n服务：上门安装", A(request, "content"));
             Assert.Equal("1001$常规铺贴$cg01*1002$常规铺贴$cg01", A(request, "detail"));
             Assert.True(File.Exists(Path.Combine(app.ServerDir, "uploads/plans/" + A(request, "id") + ".jpg")));
+            Assert.Empty(Player.Errors);
+        }
+    }
+
+    [Fact]
+    public void J45_ServiceRequestWithoutThePlanFiles()
+    {
+        using (var app = Open("111103"))
+        {
+            string[] names = { SavePlan("A1001", 1), SavePlan("A1001", 2) };
+            string dir = GlobeClass.GetUserPlan_Path() + "/";
+            File.Delete(dir + names[1] + "/paving.xml");
+            app.Click(Menu + "Xilie1/LocalPlan");
+            app.Wait(1);
+            app.Click(Rows + "2*" + names[1] + "/Demand");
+            app.Wait(1);
+            Assert.Contains("paving.xml", Answer(app));
+            Assert.False(app.Shown("WaitingBoxCanvas"));
+            app.Click(Rows + "1*" + names[0] + "/Demand");
+            app.Wait(1);
+            File.Delete(dir + names[0] + "/SceneImage.jpg");
+            app.Click("Plan/DemandWindows/Sumbit");
+            app.Wait(1);
+            Assert.Contains("方案图片不存在", Answer(app));
+            Assert.False(app.Shown("WaitingBoxCanvas"));
+            Assert.Empty(Server(app, "plan"));
             Assert.Empty(Player.Errors);
         }
     }
@@ -210,22 +264,7 @@ public class ManageTests
     {
         using (var app = Open())
         {
-            foreach (string location in new[] { "设计需求", "配砖需求" })
-            {
-                // The request as DemandController submits one.
-                var form = new WWWForm();
-                form.AddField("a", "saveplan");
-                form.AddBinaryData("post", new Texture2D(80, 60).EncodeToJPG(90));
-                form.AddField("style", "现代");
-                form.AddField("caseid", "A1001");
-                form.AddField("location", location);
-                form.AddField("content", "我需要此类空间的设计风格");
-                form.AddField("detail", "1001$常规铺贴$cg01*9999$拼花$ph03");
-                form.AddField("brandid", "1");
-                form.AddField("name", "demo");
-                form.AddField("coordinates", "");
-                Assert.Equal("1", new WWW(LoginController.NetworkApi, form).text);
-            }
+            foreach (string location in new[] { "设计需求", "配砖需求" }) PostRequest(location);
             string[] ids = Server(app, "plan").Select(p => A(p, "id")).ToArray();
             TileServer.SetPlanStatus(ids[0], "1");
             app.Click(Menu + "Xilie1/DemandManage");
@@ -247,6 +286,31 @@ public class ManageTests
             Assert.Equal(new[] { ids[1] }, Server(app, "plan").Select(p => A(p, "id")).ToArray());
             Assert.Null(Player.Find(List + ids[0]));
             Assert.Empty(Player.Errors);
+        }
+    }
+
+    [Fact]
+    public void J47_ListAfterADeleteWhileLoadingAndAFailedFetch()
+    {
+        using (var app = Open())
+        {
+            for (int i = 0; i < 3; i++) PostRequest("设计需求");
+            const string Panel = "DemandManage/ListPanel/", List = Panel + "Mask/List";
+            app.Click(Menu + "Xilie1/DemandManage");
+            app.Wait(1);
+            // A delete while the page's later thumbnails still load: the two left are shown, and no row of the old list.
+            Player.Click(Panel + "Refresh");
+            Assert.True(Player.RunUntil(() => Active(List) == 1, 5));
+            Player.Click(List + "/" + app.Find(List).transform.GetChild(0).name + "/Delete");
+            Player.Click("MessageBoxCanvas/Ok");
+            app.Wait(1);
+            Assert.Equal(2, Server(app, "plan").Length);
+            Assert.Equal(2, Active(List));
+            Assert.Empty(Player.Errors);
+            TileServer.Stop();
+            app.Click(Panel + "Refresh");
+            Assert.Contains("网络连接错误，是否重试", Answer(app, "Canel"));
+            Assert.True(app.Shown(Panel + "Refresh"));
         }
     }
 
@@ -291,6 +355,24 @@ public class ManageTests
             Assert.Contains("手机号码修改成功", Answer(app));
             Assert.Equal("13900000001", app.Text("UserInformation/Information/ShowInformation/PhoneNumber/PhoneNumberText"));
             Assert.Equal("13900000001", A(Server(app, "user").Single(), "tel"));
+            Assert.Empty(Player.Errors);
+        }
+    }
+
+    [Fact]
+    public void J49_CodeButtonBackAfterATabChange()
+    {
+        using (var app = Open())
+        {
+            const string Phone = "UserInformation/Information/ModifyPhoneNumber/";
+            app.Click("UserInformation/Information/ShowInformation/ModifyPhone");
+            app.Type(Phone + "PhoneNumber/InputField", "13900000001");
+            app.Click(Phone + "Verification/GetCode");
+            app.Click("UserInformation/Type/AddressManage");
+            app.Click("UserInformation/Type/Information");
+            app.Click("UserInformation/Information/ShowInformation/ModifyPhone");
+            Assert.True(app.Find(Phone + "Verification/GetCode").GetComponent<Button>().interactable);
+            Assert.Equal("点击获取验证码", app.Text(Phone + "Verification/GetCode/Text"));
             Assert.Empty(Player.Errors);
         }
     }
@@ -385,6 +467,31 @@ public class ManageTests
             app.Click("DIYMode/CombinationMenu/zjbdx");
             app.Click("DIYMode/Set/All");
             Assert.True(app.Shown("DIYMode/Rectangle/List/zjbdx01/AddBtn") && !app.Shown("DIYMode/Square"));
+            Assert.Empty(Player.Errors);
+        }
+    }
+
+    [Fact]
+    public void J52_AddWhileThumbnailsLoad()
+    {
+        using (var app = Open("111103"))
+        {
+            string zjbdx = GlobeClass.GetZjbdxImage_Path();
+            File.Copy(zjbdx + "/zjbdx01.jpg", zjbdx + "/zjbdx02.jpg");
+            // Each add falls on the first pattern while the second one's thumbnail still loads; then only that one is shown.
+            Player.Click(Menu + "Xilie1/DIYMode");
+            foreach (string list in new[] { "DIYMode/Square/List", "DIYMode/Rectangle/List" })
+            {
+                if (list.Contains("Rectangle"))
+                {
+                    app.Click("DIYMode/ModeType/Combination");
+                    Player.Click("DIYMode/CombinationMenu/zjbdx");
+                }
+                Assert.True(Player.RunUntil(() => Active(list) == 1, 5));
+                Player.Click(list + "/" + app.Find(list).transform.GetChild(0).name + "/AddBtn");
+                app.Wait(1);
+                Assert.Equal(1, Active(list));
+            }
             Assert.Empty(Player.Errors);
         }
     }
