@@ -30,6 +30,12 @@ public class CameraRotation : MonoBehaviour
         // x drives yaw and y drives pitch, so they are read from the swapped Euler components.
         x = transform.eulerAngles.y;
         y = transform.eulerAngles.x;
+        // Euler x reads 0..360, so a camera pitched up (e.g. 350) is taken as -10 to match the
+        // pitch limits.
+        if (y > 180)
+        {
+            y -= 360;
+        }
 
         rotation = transform.rotation;
         Fieldofview = transform.GetComponent<Camera>().fieldOfView;
@@ -142,6 +148,12 @@ public class CameraRotation : MonoBehaviour
                 if (Input.touchCount > 1)
                 {
                     IsChange = false;
+                    // A new pinch is measured from where its two fingers land.
+                    if (Input.GetTouch(1).phase == TouchPhase.Began)
+                    {
+                        oldPosition1 = Input.GetTouch(0).position;
+                        oldPosition2 = Input.GetTouch(1).position;
+                    }
                     if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved)
                     {
                         Vector2 tempPosition1 = Input.GetTouch(0).position;

@@ -158,10 +158,9 @@ public class CombinationClass : MonoBehaviour {
                             btn.GetComponent<ToggleValueChange>().ValueChange += Texture_Click;
 
 
-                            // The button for material 0 starts selected. If material 0 is not
-                            // Unlit/Texture, no button gets this and SelectTexture keeps its
-                            // earlier value.
-                            if (i == 0)
+                            // The first button, that of the first Unlit/Texture material, starts
+                            // selected.
+                            if (ButtonList.childCount == 1)
                             {
                                 btn.GetComponent<Toggle>().isOn = true;
                                 SelectTexture = btn;
@@ -226,7 +225,7 @@ public class CombinationClass : MonoBehaviour {
                             btn.GetComponent<ToggleValueChange>().ValueChange += Texture_Click;
 
 
-                            if (i == 0)
+                            if (ButtonList.childCount == 1)
                             {
                                 btn.GetComponent<Toggle>().isOn = true;
                                 SelectTexture = btn;
@@ -256,6 +255,7 @@ public class CombinationClass : MonoBehaviour {
                 break;
 	    }
 
+        LoadAsset.Dispose();
         LoadAsset = null;
         // Frees assets left over from the previous model once the new one is in place.
         Resources.UnloadUnusedAssets();
@@ -422,10 +422,11 @@ public class CombinationClass : MonoBehaviour {
         // brings the count to 20.
         if (files.Length < 19)
         {
-            // Both files carry the same second-resolution timestamp. A second save within the same
-            // second overwrites the first pair.
-            System.IO.File.WriteAllBytes(GlobeClass.GetZJBDX_Path() + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + "ZJ.png", ZjByte);
-            System.IO.File.WriteAllBytes(GlobeClass.GetZJBDX_Path() + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + "BDX.png", BdxByte);
+            // Both files carry the same second-resolution timestamp, read once. A second save
+            // within the same second overwrites the first pair.
+            string time = System.DateTime.Now.ToString("yyyyMMddHHmmss");
+            System.IO.File.WriteAllBytes(GlobeClass.GetZJBDX_Path() + "/" + time + "ZJ.png", ZjByte);
+            System.IO.File.WriteAllBytes(GlobeClass.GetZJBDX_Path() + "/" + time + "BDX.png", BdxByte);
 
             UIController.UIObject.Combination_Canel();
             if (LoadProduct.LoadProductObject.XilieName == "ZJBDX")

@@ -99,6 +99,9 @@ public class ConventionController : MonoBehaviour {
              // The model's flags and scales are read only after it is instantiated, so they stay
              // at their previous values until this load ends.
              ModeNoZhuanFeng = go.GetComponent<ConventionMode>().NoZhuanFeng;
+                // A model from a load that ended while this one ran is replaced, so the camera
+                // holds only one.
+                Destroy(CvMode);
                 CvMode = go;
                 // A texture chosen before the model finished loading is applied here, since
                 // setModeTexture does nothing while CvMode is null.
@@ -116,6 +119,7 @@ public class ConventionController : MonoBehaviour {
         {
             UguiMessageBox.Show("提示", "缺少文件，加载失败");
         }
+        LoadAsset.Dispose();
     }
     /// <summary>
     /// 纹理发生改变时激发

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using System.Security;
 
 /// <summary>
 /// 裁切功能类,控制裁剪功能的启动，同时也控制裁剪图片后用于更换地面，墙面的贴图。
@@ -202,8 +203,7 @@ public class CutController : MonoBehaviour
                     }
                 }
                 
-                // A zero or empty size collapses the crop area. This also keeps SetFoorTex from
-                // building a texture with no pixels through this path.
+                // A zero or empty size collapses the crop area; SetFoorTex then builds nothing.
                 if (Width.text != "0" && Height.text != "0" && Width.text != string.Empty && Height.text != string.Empty)
                 {
                     // Converts the requested pixel size into display units at the same ratio
@@ -306,7 +306,9 @@ public class CutController : MonoBehaviour
     /// </summary>
     public void SetFoorTex()
     {
-        if (Product.GetComponent<RawImage>().texture != null && Width.text != string.Empty && Height.text != string.Empty)
+        // A size of 0, which the minus buttons can reach, is refused like an empty one: it has
+        // no pixels to crop.
+        if (Product.GetComponent<RawImage>().texture != null && Width.text != string.Empty && Height.text != string.Empty && Width.text != "0" && Height.text != "0")
         {
             int x = 0;
             int y = 0;
@@ -487,7 +489,8 @@ public class CutController : MonoBehaviour
                         // The root must be "note", because the other branch looks it up with
                         // SelectSingleNode("note").
                         string xmlText = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?><note>content</note>";
-                        string content = "<xml src='" + Rulest[3] + "' puthumb='" + Rulest[2] + "' parentid='" + GlobeClass.UserProductPid + "' cid='" + Rulest[0] + "' title='" + Rulest[1] + "' ptitle='自定义产品' size='" + BigTexture.width.ToString() + "X" + BigTexture.height.ToString() + "mm'" + " />";
+                        // The server's values are escaped so a quote or markup in them stays text.
+                        string content = "<xml src='" + SecurityElement.Escape(Rulest[3]) + "' puthumb='" + SecurityElement.Escape(Rulest[2]) + "' parentid='" + GlobeClass.UserProductPid + "' cid='" + SecurityElement.Escape(Rulest[0]) + "' title='" + SecurityElement.Escape(Rulest[1]) + "' ptitle='自定义产品' size='" + BigTexture.width.ToString() + "X" + BigTexture.height.ToString() + "mm'" + " />";
                         File.WriteAllText(dirPath + "/products_content.xml", xmlText.Replace("content", content));    //内容保存到本地路径
                     }
                     GlobeClass.ResetProductContent();

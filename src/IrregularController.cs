@@ -83,6 +83,9 @@ public class IrregularController : MonoBehaviour
             go.transform.SetParent(PublicModeClass.UserMode.IrregularCamera);
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localPosition = new Vector3(0, 0, 5);
+            // A model from a load that ended while this one ran is replaced, so the camera holds
+            // only one.
+            Destroy(UIMode);
             UIMode = go;
             CreatButtonList();
             SetZhuanFengColor(ZhuanFengColor);
@@ -106,6 +109,7 @@ public class IrregularController : MonoBehaviour
         {
             UguiMessageBox.Show("提示","缺少文件，加载失败");
         }
+        LoadAsset.Dispose();
     }
 
     public void UpdateRenderTexture()
@@ -124,8 +128,8 @@ public class IrregularController : MonoBehaviour
         PublicModeClass.UserMode.IrregularCamera.GetComponent<Camera>().targetTexture.antiAliasing = AAY;
         PublicModeClass.UserMode.IrregularCamera.GetComponent<Camera>().targetTexture.anisoLevel = 16;
         PublicModeClass.UserMode.IrregularCamera.GetComponent<Camera>().targetTexture.filterMode = FilterMode.Trilinear;
-        // Each call allocates a new RenderTexture; the previous one is only dropped as a reference
-        // here, not released.
+        // Each call allocates a new RenderTexture; the previous one is freed as it is replaced.
+        Destroy(OverRenderTexture);
         OverRenderTexture = PublicModeClass.UserMode.IrregularCamera.GetComponent<Camera>().targetTexture;
         IrregularObject.GetComponent<RawImage>().texture = OverRenderTexture;
     }
@@ -161,9 +165,9 @@ public class IrregularController : MonoBehaviour
                 }
                 BaseButton.GetComponent<Toggle>().group = ButtonList.GetComponent<ToggleGroup>();
                 BaseButton.GetComponent<ToggleValueChange>().ValueChange += new ToggleValueChange.ToggleValueChangeEventHandler(IrregularButton_ValueChange);
-                // Only the first material's button starts selected and Index resets to 0 to match
-                // it.
-                if (i == 0)
+                // Only the first button, that of the first Unlit/Texture material, starts
+                // selected and Index resets to its material index to match it.
+                if (ButtonList.childCount == 1)
                 {
                     BaseButton.GetComponent<Toggle>().isOn = true;
                 }
@@ -172,7 +176,7 @@ public class IrregularController : MonoBehaviour
                     BaseButton.GetComponent<Toggle>().isOn = false;
                 }
                 mt = null;
-                Index = 0;
+                Index = int.Parse(ButtonList.GetChild(0).name);
             }
         }
         Resources.UnloadUnusedAssets();

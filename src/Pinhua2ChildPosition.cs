@@ -185,14 +185,14 @@ public class Pinhua2ChildPosition : MonoBehaviour
 
         if (PinhuaController.UserController.DaZhuanBoDaXian == true)        //’˝◊º ˙≥…≤®¥Û◊ÓÕÊæﬂµƒƒ«Õ¯¡¨∏®÷∑¬ ±ﬂøÚÿ¨≤ª «ÃÿºÚÃÂµ„µªR“≤π“µ„µÙ ˝¡ø¡πö¡π
         {
-            // Uses the strip's scale as it stands before it is resized below, so the tiling
-            // reflects the previous layout.
-            scaleX = centenupcenten.localScale.x / 0.8f;
+            // Tiled from the width the middle strip is given below: a third of the centre's
+            // width, or what the two 0.8 ends leave.
+            scaleX = (centen.localScale.x / 3 < 0.8f ? centen.localScale.x / 3 : centen.localScale.x - 1.6f) / 0.8f;
             scaleY = 150.0f / Bodaxian.height * GlobeClass.PinhuaScale();
         }
         else
         {
-            scaleX = centenupcenten.localScale.x/0.8f;
+            scaleX = (centen.localScale.x / 3 < 0.8f ? centen.localScale.x / 3 : centen.localScale.x - 1.6f) / 0.8f;
             scaleY = centenupcenten.localScale.z/0.15f;
         }
         // When a third of the width is under 0.8, each top and bottom strip takes a third;
@@ -271,12 +271,13 @@ public class Pinhua2ChildPosition : MonoBehaviour
 
         if (PinhuaController.UserController.DaZhuanBoDaXian == true)
         {
-            scaleX = centenleftcenten.localScale.x / 0.8f;
+            // Likewise from the length the side middle strip is given below along the depth.
+            scaleX = (centen.localScale.z / 3 < 0.8f ? centen.localScale.z / 3 : centen.localScale.z - 1.6f) / 0.8f;
             scaleY = 150.0f / Bodaxian.height * GlobeClass.PinhuaScale();
         }
         else
         {
-            scaleX = centenleftcenten.localScale.x/0.8f;
+            scaleX = (centen.localScale.z / 3 < 0.8f ? centen.localScale.z / 3 : centen.localScale.z - 1.6f) / 0.8f;
             scaleY = centenleftcenten.localScale.z/0.15f;
         }
 

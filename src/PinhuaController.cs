@@ -204,15 +204,16 @@ public class PinhuaController : MonoBehaviour {
     /// </summary>
     public void SavePinhua()
     {
+        float number;
         if (PinhuaMode != null)
         {
             // UIPinhua is dereferenced here before the null test on the next condition, so a
             // preview must be loaded before this is called.
             if (UIPinhua.GetComponent<PinhuaTypeObject>().Type != PinhuaType.monomer)
             {
-                // Empty inputs abort the save without any message; non-numeric text still reaches
-                // float.Parse and throws.
-                if (UIPinhua != null && WidthInput.text != string.Empty && HeightInput.text != string.Empty)
+                // Empty or non-numeric inputs abort the save without any message, so placement is
+                // never armed with a size that the floor copy cannot take.
+                if (UIPinhua != null && float.TryParse(WidthInput.text, out number) && float.TryParse(HeightInput.text, out number))
                 {
                     this.Zhuanjiao = ZhuanjiaoBtn.FindChild("ProductImage").GetComponent<RawImage>().texture as Texture2D;
                     this.Bodaxian = BodaxianBtn.FindChild("ProductImage").GetComponent<RawImage>().texture as Texture2D;
@@ -258,7 +259,7 @@ public class PinhuaController : MonoBehaviour {
             } 
             else
             {
-                if (DiameterInput.text != string.Empty)
+                if (float.TryParse(DiameterInput.text, out number))
                 {
                     if (PinhuaMode.name == UIPinhua.name)
                     {
@@ -282,7 +283,7 @@ public class PinhuaController : MonoBehaviour {
         {
             if (UIPinhua.GetComponent<PinhuaTypeObject>().Type != PinhuaType.monomer)
             {
-                if (UIPinhua != null && WidthInput.text != string.Empty && HeightInput.text != string.Empty)
+                if (UIPinhua != null && float.TryParse(WidthInput.text, out number) && float.TryParse(HeightInput.text, out number))
                 {
                     this.Zhuanjiao = ZhuanjiaoBtn.FindChild("ProductImage").GetComponent<RawImage>().texture as Texture2D;
                     this.Bodaxian = BodaxianBtn.FindChild("ProductImage").GetComponent<RawImage>().texture as Texture2D;
@@ -296,7 +297,7 @@ public class PinhuaController : MonoBehaviour {
             } 
             else
             {
-                if (DiameterInput.text != string.Empty)
+                if (float.TryParse(DiameterInput.text, out number))
                 {
                     CreatPinhua = true;
                 }
@@ -320,7 +321,10 @@ public class PinhuaController : MonoBehaviour {
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit, 100) && hit.collider.tag == "floor" && CreatPinhua)
             {
-                StartCoroutine(LoadAssetBundle(hit));
+                // A click while an earlier placement still loads replaces that load, so only one
+                // pattern is placed and tracked.
+                StopCoroutine("LoadAssetBundle");
+                StartCoroutine("LoadAssetBundle", hit);
             }
         }
 	}
@@ -353,6 +357,7 @@ public class PinhuaController : MonoBehaviour {
                 Pinhua.transform.position = new Vector3(hit.point.x, hit.point.y + 0.001f, hit.point.z);
                 Pinhua.transform.localScale = new Vector3(1, 0.001f, 1);
             }
+                LoadBundle.Dispose();
                 break;
             case PinhuaType.twoBodaxian:
             LoadBundle = new WWW("file://" + GlobeClass.EscapeURL(GlobeClass.GetAssetBunlde_Path() +"/ph02"));
@@ -371,6 +376,7 @@ public class PinhuaController : MonoBehaviour {
                 Pinhua.transform.position = new Vector3(hit.point.x, hit.point.y + 0.001f, hit.point.z);
                 Pinhua.transform.localScale = new Vector3(1, 0.001f, 1);
             }
+                LoadBundle.Dispose();
                 break;
             case PinhuaType.monomer:
                 LoadBundle = new WWW("file://" + GlobeClass.EscapeURL(GlobeClass.GetAssetBunlde_Path() + "/" + UIPinhua.name));
@@ -387,6 +393,7 @@ public class PinhuaController : MonoBehaviour {
                     // Monomers are raised 1 cm and keep their prefab scale.
                     Pinhua.transform.position = new Vector3(hit.point.x, hit.point.y + 0.01f, hit.point.z);
                 }
+                LoadBundle.Dispose();
                 break;
         }
         // On a load error Pinhua stays null, so PinhuaMode becomes null and CreatPinhua is still
@@ -466,7 +473,9 @@ public class PinhuaController : MonoBehaviour {
                 }
                 go.GetComponent<Toggle>().group = ButtonList.GetComponent<ToggleGroup>();
                 go.GetComponent<ToggleValueChange>().ValueChange += new ToggleValueChange.ToggleValueChangeEventHandler(MonomerButton_ValueChange);
-                if (i == 0) { go.GetComponent<Toggle>().isOn = true; }
+                // The first button, that of the first Unlit/Texture material, starts selected;
+                // its change event sets MonomerIndex.
+                if (ButtonList.childCount == 1) { go.GetComponent<Toggle>().isOn = true; }
                 else { go.GetComponent<Toggle>().isOn = false; }
                 tex = null;
             }
@@ -585,6 +594,7 @@ public class PinhuaController : MonoBehaviour {
                 {
                     UguiMessageBox.Show("提示", "缺少文件，加载失败");
                 }
+                LoadAsset.Dispose();
             }
         }
         else
@@ -644,6 +654,7 @@ public class PinhuaController : MonoBehaviour {
             {
                 UguiMessageBox.Show("提示", "缺少文件，加载失败");
             }
+            LoadAsset.Dispose();
         }
     }
 

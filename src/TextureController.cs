@@ -93,6 +93,8 @@ public class TextureController : MonoBehaviour
 			{
 				width = w;
 				height = h;
+				// The render texture of the previous size is freed before a new one replaces it.
+				Destroy(PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture);
 				// The preview render texture size scales with screen height relative to 768 px.
 				float rgx = Screen.height / 768f;
 				if (rgx > 1)
@@ -229,6 +231,15 @@ public class TextureController : MonoBehaviour
 				if (Input.GetMouseButton(0) && IsMove)
 				{
 					float rag = hit.collider.gameObject.GetComponent<Renderer>().material.GetFloat("_Thta");
+					if (Input.GetMouseButtonDown(0))
+					{
+						// A drag starts from this surface's own offset, turned back by the angles
+						// applied below (the mode's JiaoDU on floors, then _Thta).
+						float back = -(rag + (hit.collider.tag == "floor" ? JiaoDU : 0));
+						Vector2 now = hit.collider.gameObject.GetComponent<Renderer>().material.mainTextureOffset;
+						offsetX = now.x * Mathf.Cos(back) - now.y * Mathf.Sin(back);
+						offsetY = now.x * Mathf.Sin(back) + now.y * Mathf.Cos(back);
+					}
 					if (hit.collider.tag == "floor")
 					{
 						int FuX = 1;
@@ -512,6 +523,7 @@ public class TextureController : MonoBehaviour
 						ProZhuan = RecordModePaving(_target, true);
 						PavingProperties[_target.name] = MingCheng;
 						IsSetTex = true;
+						ProZhuanFeng = null;
 						newTexture.wrapMode = TextureWrapMode.Repeat;
 						_target.GetComponent<MeshRenderer>().material.mainTexture = newTexture;
 						_target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(_tilingx, _tilingy);
@@ -534,6 +546,7 @@ public class TextureController : MonoBehaviour
 						ProZhuan = RecordModePaving(_target, true);
 						PavingProperties[_target.name] = MingCheng;
 						IsSetTex = true;
+						ProZhuanFeng = null;
 						newTexture.wrapMode = TextureWrapMode.Repeat;
 						_target.GetComponent<MeshRenderer>().material.mainTexture = newTexture;
 						_target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(_tilingx, _tilingy);
@@ -603,6 +616,7 @@ public class TextureController : MonoBehaviour
 						ProZhuan = RecordModePaving(_target, true);
 						PavingProperties[_target.name] = MingCheng;
 						IsSetTex = true;
+						ProZhuanFeng = null;
 						newTexture.wrapMode = TextureWrapMode.Repeat;
 						_target.GetComponent<MeshRenderer>().material.mainTexture = newTexture;
 						_target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(_tilingx, _tilingy);
@@ -623,6 +637,7 @@ public class TextureController : MonoBehaviour
 						ProZhuan = RecordModePaving(_target, true);
 						PavingProperties[_target.name] = MingCheng;
 						IsSetTex = true;
+						ProZhuanFeng = null;
 						_target.GetComponent<MeshRenderer>().material.mainTexture = SelectTexture;
 						if (_target.GetComponent<MeshRenderer>().material.mainTexture.name != string.Empty)
 						{
@@ -800,8 +815,8 @@ public class TextureController : MonoBehaviour
 			mode.GetComponent<MeshRenderer>().material.mainTextureOffset = zhuan.Offset;
 			mode.transform.localScale = zhuan.ModeLocalScale;
 			PavingProperties[zhuan.ModeName] = zhuan.PavingPropertie;
-			// Grout is restored only when the last paving also recorded grout. A yaoxian paving
-			// clears these records.
+			// Grout is restored only when the last paving also recorded grout: each paving clears
+			// these records and the grout pass records them again when its click hit a strip.
 			if (ProZhuanFeng != null)
 			{
 				ModePaving zhuanfeng = (ModePaving)ProZhuanFeng;

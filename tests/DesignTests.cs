@@ -166,6 +166,37 @@ public class DesignTests
     }
 
     [Fact]
+    public void J26_DragMovesOnlyThePatternOfTheSurfaceDragged()
+    {
+        using (var app = Open())
+        {
+            app.Click("Canvas/WindowsUI/Move");
+            DragTo(FloorPoint, new Vector2(562, 120));
+            Assert.NotEqual(Vector2.zero, Look("Room/Floor").mainTextureOffset);
+            ClickAt(WallPoint);   // pressed without moving: the wall's pattern stays where it is
+            Assert.Equal(Vector2.zero, Look("Room/Wall").mainTextureOffset);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J26_RoomCameraLookingUpKeepsItsPitchWhenTurned()
+    {
+        using (var app = Open())
+        {
+            var eye = new GameObject("Eye");   // a room's look-around camera, pitched 10 degrees up
+            eye.AddComponent<Camera>();
+            eye.transform.rotation = Quaternion.Euler(-10, 0, 0);
+            eye.AddComponent<CameraRotation>();
+            Input.mouseButtons[0] = true;   // held without moving
+            Player.RunFrames(30);
+            Input.mouseButtons[0] = false;
+            Assert.Equal(350, eye.transform.eulerAngles.x, 1);
+            NoErrors();
+        }
+    }
+
+    [Fact]
     public void J27_ConventionalPatternFromTheLibraryPavesTheWall()
     {
         using (var app = Open("Convention:cg01 Convention:cg02"))
@@ -200,6 +231,25 @@ public class DesignTests
             Assert.Equal("不规则铺贴@bgz01@1001", wall.mainTexture.name);
             Assert.Equal(new Vector2(5, 1000f / 150), wall.mainTextureScale);   // the pattern's 400 x 300 mm at half size
             Assert.False(Player.Find("Room/WallZF").GetComponent<MeshRenderer>().enabled);   // no grout over an irregular pattern
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J28_PatternWhoseFirstMaterialIsGroutTakesTheProductOnItsFirstPiece()
+    {
+        using (var app = Open("Irregular:bgz01"))
+        {
+            // The brand's model with its grout colour as material 0 and one tile after it.
+            File.WriteAllText(GlobeClass.GetAssetBunlde_Path() + "/bgz01",
+                "<GameObject name='bgz01'><IrregularMode width='400' height='300' /><GameObject name='Zhuan'>" +
+                "<MeshRenderer materials='Unlit/Color;Unlit/Texture:Resources/Textures/Irregular.png' /></GameObject></GameObject>");
+            app.Click("Canvas/WindowsUI/Irregular");
+            app.Click("Canvas/WindowsUI/IrregularWindows/ModeList/bgz01");
+            Assert.True(app.Find("Canvas/WindowsUI/IrregularWindows/ButtonList/1").GetComponent<Toggle>().isOn);
+            Pick(app, "10", "1001");
+            Assert.Equal("1001", Player.Find("Canvas/WindowsUI/IrregularWindows/ButtonList/1/ProductImage").GetComponent<RawImage>().texture.name);
+            Assert.Equal("1001", IrregularController.UserIrregular.UIMode.transform.Find("Zhuan").GetComponent<MeshRenderer>().materials[1].mainTexture.name);
             NoErrors();
         }
     }
@@ -247,6 +297,31 @@ public class DesignTests
             Assert.Equal("1001", inlay.GetComponent<MeshRenderer>().materials[0].mainTexture.name);
             Assert.Equal(0.5f, inlay.transform.position.z, 1);   // where the click met the floor
             Assert.Equal("Default", Look("Room/Floor").mainTexture.name);   // the click placed the inlay and paved nothing
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void J30_DoubleBorderInlayRetilesItsMiddleStripsWhenResized()
+    {
+        using (var app = Open("Pinhua:ph02"))
+        {
+            app.Click("Canvas/WindowsUI/Pinhua");
+            app.Click("Canvas/WindowsUI/PinhuaWindows/ModeList/ph02");
+            app.Click("Canvas/WindowsUI/PinhuaWindows/Save");
+            ClickAt(FloorPoint);
+            var inlay = PinhuaController.UserController.PinhuaMode;
+            Assert.Equal("ph02", inlay.name);
+            // 4 m by 4 m: the 0.8 m end pieces stay and each middle strip spans 2.4 m, three 0.8 m repeats.
+            app.Type("Canvas/WindowsUI/PinhuaWindows/DefaultPanel/Width", "4000");
+            app.Type("Canvas/WindowsUI/PinhuaWindows/DefaultPanel/Height", "4000");
+            app.Click("Canvas/WindowsUI/PinhuaWindows/Save");
+            app.Wait(0.1f);
+            Assert.Equal(2.4f, inlay.transform.Find("centenupcenten").localScale.x, 3);
+            Assert.Equal(3, inlay.transform.Find("centenupcenten").GetComponent<MeshRenderer>().material.mainTextureScale.x, 3);
+            Assert.Equal(3, inlay.transform.Find("centenbottomcenten").GetComponent<MeshRenderer>().material.mainTextureScale.x, 3);
+            Assert.Equal(3, inlay.transform.Find("centenleftcenten").GetComponent<MeshRenderer>().material.mainTextureScale.x, 3);
+            Assert.Equal(3, inlay.transform.Find("centenrightcenten").GetComponent<MeshRenderer>().material.mainTextureScale.x, 3);
             NoErrors();
         }
     }
