@@ -156,7 +156,8 @@ public class ProductList : MonoBehaviour, IDragHandler, IEventSystemHandler, IEn
                 break;
             }
         }
-        StartCoroutine(SetProduct(templist));
+        StopCoroutine("SetProduct");
+        StartCoroutine("SetProduct", templist);
     }
 
     IEnumerator SetProduct(ArrayList templist)

@@ -120,7 +120,8 @@ public class ProductSceneList : MonoBehaviour, IDragHandler,IEventSystemHandler,
                 break;
             }
         }
-        StartCoroutine(SetScene(TempList));
+        StopCoroutine("SetScene");
+        StartCoroutine("SetScene", TempList);
     }
     /// <summary>
     /// Fills one slot per frame. Swipes stay off until the fill ends, because IsNextOrPro only

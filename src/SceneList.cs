@@ -121,7 +121,8 @@ public class SceneList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDra
                 break;
             }
         }
-        StartCoroutine(SetScene(templist));
+        StopCoroutine("SetScene");
+        StartCoroutine("SetScene", templist);
     }
     IEnumerator SetScene(ArrayList templist)
     {

@@ -155,6 +155,22 @@ public class PeiZhuanTests
     }
 
     [Fact]
+    public void DeleteWhileThePageFillsListsTheRestOnce()
+    {
+        using (var app = LogIn())
+        {
+            foreach (var id in new[] { "104", "103", "102" }) app.Click(List + id + "/DownLoad");
+            Assert.True(Player.Click("PeiZhuan/LoadClass/DownLoad"));
+            Player.RunFrames(1);
+            // the first cell is filled, the rest of the page is still to come
+            Assert.True(Player.Click(List + "104/Delete"));
+            app.Click("MessageBoxCanvas/Ok");
+            Assert.Equal("103,102 1/1", Cells(app));
+            Assert.Empty(Player.Errors);
+        }
+    }
+
+    [Fact]
     public void OpenSceneCountsTheOpenAndLoadsItsBundle()
     {
         using (var app = LogIn())

@@ -207,6 +207,28 @@ public class ProductTests
     }
 
     [Fact]
+    public void J24_DeletingADownloadedSceneWhileThePageFillsListsTheRestOnce()
+    {
+        using (var app = Open())
+        {
+            const string Scenes = "Product/ScenePanel/SceneList/Grid/SList";
+            app.Click("Product/XiLie1/Mask/XiLie1List/10");
+            app.Click(Grid + "1001");
+            app.Click("Product/ProductContent/SceneBtn");
+            foreach (var id in new[] { "104", "103", "102" }) app.Click(Scenes + "/" + id + "/DownLoad");
+            Assert.True(Player.Click("Product/ScenePanel/LoadClass/DownLoad"));
+            Player.RunFrames(1);
+            // the first slot is filled, the rest of the page is still to come
+            Assert.True(Player.Click(Scenes + "/104/Delete"));
+            app.Click("MessageBoxCanvas/Ok");
+            var list = app.Find(Scenes).transform;
+            var shown = Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name);
+            Assert.Equal(new[] { "103", "102" }, shown.ToArray());
+            Assert.Empty(Player.Errors);
+        }
+    }
+
+    [Fact]
     public void J25_HelpShowsTheProductHelpPage()
     {
         using (var app = Open())
