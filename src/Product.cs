@@ -86,7 +86,7 @@ public class Product : MonoBehaviour
             {
                 GameObject Tog = Instantiate(Resources.Load("Profers/XiLieToggle1")) as GameObject;
                 Tog.name = node.Attributes["tid"].Value;
-                Tog.transform.Find("Text").GetComponent<Text>().text = node.Attributes["title"].Value + " ▶";
+                Tog.transform.Find("Text").GetComponent<Text>().text = node.Attributes["title"].Value + " ◀";
                 Tog.transform.SetParent(XiLie1List.transform, false);
                 Tog.transform.localScale = new Vector3(1f, 1f, 1f);
                 Tog.GetComponent<Toggle>().group = XiLie1List.GetComponent<ToggleGroup>();

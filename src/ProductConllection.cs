@@ -64,7 +64,7 @@ public class ProductConllection : MonoBehaviour {
             Base.GetComponent<ButtonClick>().ButtonOnClick += ShowImage;
             Base.name = Item.Id + "*" + Item.PId;
 
-            if (i == sum) {
+            if (i >= sum) {
                 SVG.enabled = true;
             }
 

@@ -201,6 +201,7 @@ public class ProductList : MonoBehaviour, IDragHandler, IEventSystemHandler, IEn
                 ObjcetList[pindex].SetActive(true);
                 pindex++;
             }
+            LoadTexture.Dispose();
 
 
 
@@ -258,7 +259,7 @@ public class ProductList : MonoBehaviour, IDragHandler, IEventSystemHandler, IEn
             ObjcetList[i].SetActive(false);
             ObjcetList[i].name = "object";
             ObjcetList[i].transform.FindChild("ProductName").GetComponent<Text>().text = string.Empty;
-            ObjcetList[i].GetComponent<Image>().sprite = null;
+            ObjcetList[i].transform.FindChild("ProductImage").GetComponent<Image>().sprite = null;
 
         }
         Resources.UnloadUnusedAssets();

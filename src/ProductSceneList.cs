@@ -370,6 +370,7 @@ public class ProductSceneList : MonoBehaviour, IDragHandler,IEventSystemHandler,
                 UguiMessageBox.Show("提示", "DownFileError:" + LoadFileWWW.error);
             }
             DownLoadObject.transform.FindChild("DownLoadPanel").gameObject.SetActive(false);
+            LoadFileWWW.Dispose();
         }
         // Clearing this stops Update from reading progress from a finished request.
         DownLoadObject = null;

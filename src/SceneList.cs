@@ -359,6 +359,7 @@ public class SceneList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDra
                 UguiMessageBox.Show("提示", "DownFileError:" + LoadFileWWW.error);
             }
             DownLoadObject.transform.FindChild("DownLoadPanel").gameObject.SetActive(false);
+            LoadFileWWW.Dispose();
         }
 
         // Clearing this stops Update from reading LoadFileWWW.

@@ -138,6 +138,7 @@ public class uguiShowProduct : MonoBehaviour {
         {
             UguiMessageBox.Show("提示", "获取图片失败",UguiMessageButtonStyle.Ok, ubtn => { Close(); });
         }
+        NetworkObject.Dispose();
         Resources.UnloadUnusedAssets();
     }
     #endregion
@@ -157,7 +158,13 @@ public class uguiShowProduct : MonoBehaviour {
                 // The ScrollRect is turned off during a two-finger gesture so the pinch does not
                 // also drag the content.
                 SR.enabled = false;  //取消拉动
-                if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved)
+                // A new pinch starts from the positions its fingers touched down at.
+                if (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Began)
+                {
+                    oldPosition1 = Input.GetTouch(0).position;
+                    oldPosition2 = Input.GetTouch(1).position;
+                }
+                else if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved)
                 {
                     Vector2 nowPosition1 = Input.GetTouch(0).position;
                     Vector2 nowPosition2 = Input.GetTouch(1).position;
@@ -185,8 +192,7 @@ public class uguiShowProduct : MonoBehaviour {
                             Scale += 0.05f;
                         }
                     }
-                    // These are stored only on frames where a touch moved. The first comparison of
-                    // a new pinch uses the previous pinch's positions.
+                    // These are stored again on frames where a touch moved.
                     oldPosition1 = nowPosition1;
                     oldPosition2 = nowPosition2;
                 }

@@ -40,7 +40,7 @@ public class ProductTests
     {
         using (var app = Open())
         {
-            Assert.Equal("大理石系列 ▶", app.Text("Product/XiLie1/Mask/XiLie1List/10/Text"));
+            Assert.Equal("大理石系列 ◀", app.Text("Product/XiLie1/Mask/XiLie1List/10/Text"));
             app.Click("Product/XiLie1/Mask/XiLie1List/10");
             Assert.Equal(new[] { "1001", "1002" }, Cells(app));
             Assert.Equal("编号：DL8001", app.Text(Grid + "1001/ProductName"));
