@@ -121,7 +121,8 @@ public class SceneList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDra
                 break;
             }
         }
-        StartCoroutine(SetScene(templist));
+        StopCoroutine("SetScene");
+        StartCoroutine("SetScene", templist);
     }
     IEnumerator SetScene(ArrayList templist)
     {
@@ -358,6 +359,7 @@ public class SceneList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDra
                 UguiMessageBox.Show("提示", "DownFileError:" + LoadFileWWW.error);
             }
             DownLoadObject.transform.FindChild("DownLoadPanel").gameObject.SetActive(false);
+            LoadFileWWW.Dispose();
         }
 
         // Clearing this stops Update from reading LoadFileWWW.

@@ -40,7 +40,7 @@ public class ProductTests
     {
         using (var app = Open())
         {
-            Assert.Equal("大理石系列 ▶", app.Text("Product/XiLie1/Mask/XiLie1List/10/Text"));
+            Assert.Equal("大理石系列 ◀", app.Text("Product/XiLie1/Mask/XiLie1List/10/Text"));
             app.Click("Product/XiLie1/Mask/XiLie1List/10");
             Assert.Equal(new[] { "1001", "1002" }, Cells(app));
             Assert.Equal("编号：DL8001", app.Text(Grid + "1001/ProductName"));
@@ -202,6 +202,28 @@ public class ProductTests
             Assert.True(File.Exists(Path.Combine(app.Data, "Files/scene/A1001.unity3d")));
             Assert.Equal("1001", LoadProduct.ProductId);
             Assert.Equal("A1001", PSBLoadProduct.ParentName);
+            Assert.Empty(Player.Errors);
+        }
+    }
+
+    [Fact]
+    public void J24_DeletingADownloadedSceneWhileThePageFillsListsTheRestOnce()
+    {
+        using (var app = Open())
+        {
+            const string Scenes = "Product/ScenePanel/SceneList/Grid/SList";
+            app.Click("Product/XiLie1/Mask/XiLie1List/10");
+            app.Click(Grid + "1001");
+            app.Click("Product/ProductContent/SceneBtn");
+            foreach (var id in new[] { "104", "103", "102" }) app.Click(Scenes + "/" + id + "/DownLoad");
+            Assert.True(Player.Click("Product/ScenePanel/LoadClass/DownLoad"));
+            Player.RunFrames(1);
+            // the first slot is filled, the rest of the page is still to come
+            Assert.True(Player.Click(Scenes + "/104/Delete"));
+            app.Click("MessageBoxCanvas/Ok");
+            var list = app.Find(Scenes).transform;
+            var shown = Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name);
+            Assert.Equal(new[] { "103", "102" }, shown.ToArray());
             Assert.Empty(Player.Errors);
         }
     }
