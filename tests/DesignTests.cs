@@ -615,11 +615,15 @@ public class DesignTests
     {
         using (var app = Open())
         {
-            var code = new Texture2D(200, 200);
-            code.SetPixels32(new global::BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 200, Height = 200 } }
-                .Write("http://app.lanredex.com/front/?a=product&id=2001"));
-            Player.WebCamImage = Path.Combine(app.Dir, "qr.png");
-            File.WriteAllBytes(Player.WebCamImage, code.EncodeToPNG());
+            System.Action<string> show = link =>   // the camera sees a QR code of the link
+            {
+                var code = new Texture2D(200, 200);
+                code.SetPixels32(new global::BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 200, Height = 200 } }
+                    .Write(link));
+                Player.WebCamImage = Path.Combine(app.Dir, "qr.png");
+                File.WriteAllBytes(Player.WebCamImage, code.EncodeToPNG());
+            };
+            show("http://app.lanredex.com/front/?a=product&id=2001");
             app.Click("Canvas/WindowsUI/QR");
             Assert.True(app.Until(() => app.Box() != null, 10));
             Assert.Contains("产品加载完毕，您可以直接点击铺贴位置进行铺贴！", app.Box());
@@ -635,6 +639,17 @@ public class DesignTests
             Application.LoadLevel("A1001");   // the room is left while it scans
             app.Wait(1);
             Assert.False(scan.ScanQRState);
+
+            // A link naming the brand before the id, of a catalogue product whose cid has capitals (the seed's are
+            // digits), scanned with the server down: the id is read whole with its case and the local picture is used.
+            string catalogue = GlobeClass.GetXml_Path() + "/products_content.xml";
+            File.WriteAllText(catalogue, File.ReadAllText(catalogue).Replace("cid=\"2002\"", "cid=\"MW2002\""));
+            GlobeClass.ProductNodes = null;   // read again, as after a login
+            TileServer.Stop();
+            show("http://app.lanredex.com/front/?a=product&brandid=1&id=MW2002");
+            app.Click("Canvas/WindowsUI/QR");
+            Assert.True(app.Until(() => app.Box() != null, 10));
+            Assert.Contains("产品加载完毕", app.Box());
             NoErrors();
         }
     }
