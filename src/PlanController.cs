@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine.UI;
 using System.Xml.Xsl;
+using System.Globalization;
 
 public class PlanController : MonoBehaviour
 {
@@ -100,7 +101,7 @@ public class PlanController : MonoBehaviour
                         // The productname attribute keeps the texture's name. On load it is
                         // written back as the texture name, and the material list and product
                         // checks parse that name.
-                        xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='zhuan' texturename='" + ModeChild.name + ".jpg' productname='" + texture.name + "' tiling='" + tiling.x + "," + tiling.y + "' offset='" + offset.x + "," + offset.y + "' angle='" + angle + "'/>";
+                        xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='zhuan' texturename='" + ModeChild.name + ".jpg' productname='" + texture.name + "' tiling='" + tiling.x.ToString(CultureInfo.InvariantCulture) + "," + tiling.y.ToString(CultureInfo.InvariantCulture) + "' offset='" + offset.x.ToString(CultureInfo.InvariantCulture) + "," + offset.y.ToString(CultureInfo.InvariantCulture) + "' angle='" + angle.ToString(CultureInfo.InvariantCulture) + "'/>";
                     }
                 }
                 catch (Exception e)
@@ -129,7 +130,7 @@ public class PlanController : MonoBehaviour
                 {
                     ZFScale = (Vector2)TextureController.UserTexture.ZFScaleList[ModeChild.name];
                 }
-                xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='zhuanfeng' meshenable='" + Meshenable + "' textureindex='" + textureIndex + "' colorindex='" + colorIndex + "' tiling='" + tiling.x + "," + tiling.y + "' offset='" + offset.x + "," + offset.y + "' angle='" + angle + "' zfscale='" + ZFScale.x + "," + ZFScale.y + "'/>";
+                xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='zhuanfeng' meshenable='" + Meshenable + "' textureindex='" + textureIndex + "' colorindex='" + colorIndex + "' tiling='" + tiling.x.ToString(CultureInfo.InvariantCulture) + "," + tiling.y.ToString(CultureInfo.InvariantCulture) + "' offset='" + offset.x.ToString(CultureInfo.InvariantCulture) + "," + offset.y.ToString(CultureInfo.InvariantCulture) + "' angle='" + angle.ToString(CultureInfo.InvariantCulture) + "' zfscale='" + ZFScale.x.ToString(CultureInfo.InvariantCulture) + "," + ZFScale.y.ToString(CultureInfo.InvariantCulture) + "'/>";
             }
             else if (ModeChild.layer == LayerMask.NameToLayer("Pinhua"))
             {
@@ -156,7 +157,7 @@ public class PlanController : MonoBehaviour
                             // Position uses four decimals, while rotation and scale use three.
                             // LoadPlan parses all three with StringToVector3 and applies them as
                             // local values.
-                            xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='housepinhua' texturename='" + ModeChild.name + ".jpg' productname='" + texture.name + "' position='" + position.ToString("0.0000") + "' rotation='" + rotation.ToString("0.000") + "' scale='" + scale.ToString("0.000") + "' iszhuanfeng='" + draguse.IsZhuanFeng + "' zfcolorindex='" + draguse.ZFColorIndex + "' zfindex='" + draguse.ZFIndex + "'/>";
+                            xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='housepinhua' texturename='" + ModeChild.name + ".jpg' productname='" + texture.name + "' position='" + string.Format(CultureInfo.InvariantCulture, "({0:0.0000}, {1:0.0000}, {2:0.0000})", position.x, position.y, position.z) + "' rotation='" + string.Format(CultureInfo.InvariantCulture, "({0:0.000}, {1:0.000}, {2:0.000})", rotation.x, rotation.y, rotation.z) + "' scale='" + string.Format(CultureInfo.InvariantCulture, "({0:0.000}, {1:0.000}, {2:0.000})", scale.x, scale.y, scale.z) + "' iszhuanfeng='" + draguse.IsZhuanFeng + "' zfcolorindex='" + draguse.ZFColorIndex + "' zfindex='" + draguse.ZFIndex + "'/>";
                         }
                     }
                     else if (texture.format == TextureFormat.ARGB32 || texture.format == TextureFormat.RGBA32)
@@ -165,7 +166,7 @@ public class PlanController : MonoBehaviour
                         if (JPGByteX.Length > 0)
                         {
                             File.WriteAllBytes(Dirpath + "/" + ModeChild.name + ".png", JPGByteX);
-                            xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='housepinhua' texturename='" + ModeChild.name + ".png' productname='" + texture.name + "' position='" + position.ToString("0.0000") + "' rotation='" + rotation.ToString("0.000") + "' scale='" + scale.ToString("0.000") + "' iszhuanfeng='" + draguse.IsZhuanFeng + "' zfcolorindex='" + draguse.ZFColorIndex + "' zfindex='" + draguse.ZFIndex + "'/>";
+                            xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='housepinhua' texturename='" + ModeChild.name + ".png' productname='" + texture.name + "' position='" + string.Format(CultureInfo.InvariantCulture, "({0:0.0000}, {1:0.0000}, {2:0.0000})", position.x, position.y, position.z) + "' rotation='" + string.Format(CultureInfo.InvariantCulture, "({0:0.000}, {1:0.000}, {2:0.000})", rotation.x, rotation.y, rotation.z) + "' scale='" + string.Format(CultureInfo.InvariantCulture, "({0:0.000}, {1:0.000}, {2:0.000})", scale.x, scale.y, scale.z) + "' iszhuanfeng='" + draguse.IsZhuanFeng + "' zfcolorindex='" + draguse.ZFColorIndex + "' zfindex='" + draguse.ZFIndex + "'/>";
                         }
                     }
 
@@ -224,10 +225,10 @@ public class PlanController : MonoBehaviour
                     xmlTemp += "\n<xml modename='" + Mode.name.ToString() + "' type='pinhua' dazhuancut='" + PinhuaController.UserController.DaZhuanBoDaXian
                         + "' zhuanfengindex='" + CutController.UserCut.ZhuanfengIndex
                         + "' zhuanfengcolorindex='" + CutController.UserCut.ZhuanfengColorIndex
-                        + "'" + ChildTexturePath + " size='" + PinhuaChildSize.x + ","
-                        + PinhuaChildSize.y + "' position='" + PinhuaChildPos.x + ","
-                        + PinhuaChildPos.y + "," + PinhuaChildPos.z
-                        + "' rotation='" + PinhuaChildRotation.x + "," + PinhuaChildRotation.y + "," + PinhuaChildRotation.z + "' angle='" + PinhuaChildAngle.ToString("0.000") + "'/>";
+                        + "'" + ChildTexturePath + " size='" + PinhuaChildSize.x.ToString(CultureInfo.InvariantCulture) + ","
+                        + PinhuaChildSize.y.ToString(CultureInfo.InvariantCulture) + "' position='" + PinhuaChildPos.x.ToString(CultureInfo.InvariantCulture) + ","
+                        + PinhuaChildPos.y.ToString(CultureInfo.InvariantCulture) + "," + PinhuaChildPos.z.ToString(CultureInfo.InvariantCulture)
+                        + "' rotation='" + PinhuaChildRotation.x.ToString(CultureInfo.InvariantCulture) + "," + PinhuaChildRotation.y.ToString(CultureInfo.InvariantCulture) + "," + PinhuaChildRotation.z.ToString(CultureInfo.InvariantCulture) + "' angle='" + PinhuaChildAngle.ToString("0.000", CultureInfo.InvariantCulture) + "'/>";
 
                     break;
                 case "ph02":
@@ -264,10 +265,10 @@ public class PlanController : MonoBehaviour
                     xmlTemp += "\n<xml modename='" + Mode.name.ToString() + "' type='pinhua' dazhuancut='" + PinhuaController.UserController.DaZhuanBoDaXian
                         + "' zhuanfengindex='" + CutController.UserCut.ZhuanfengIndex
                         + "' zhuanfengcolorindex='" + CutController.UserCut.ZhuanfengColorIndex
-                        + "'" + ChildTextureString + " size='" + PinhuaChildSizeX.x + ","
-                        + PinhuaChildSizeX.y + "' position='" + PinhuaChildPositionX.x + ","
-                        + PinhuaChildPositionX.y + "," + PinhuaChildPositionX.z
-                        + "' rotation='" + PinhuaChildRotationX.x + "," + PinhuaChildRotationX.y + "," + PinhuaChildRotationX.z + "' angle='" + PinhuaChildAngleX.ToString("0.000") + "'/>";
+                        + "'" + ChildTextureString + " size='" + PinhuaChildSizeX.x.ToString(CultureInfo.InvariantCulture) + ","
+                        + PinhuaChildSizeX.y.ToString(CultureInfo.InvariantCulture) + "' position='" + PinhuaChildPositionX.x.ToString(CultureInfo.InvariantCulture) + ","
+                        + PinhuaChildPositionX.y.ToString(CultureInfo.InvariantCulture) + "," + PinhuaChildPositionX.z.ToString(CultureInfo.InvariantCulture)
+                        + "' rotation='" + PinhuaChildRotationX.x.ToString(CultureInfo.InvariantCulture) + "," + PinhuaChildRotationX.y.ToString(CultureInfo.InvariantCulture) + "," + PinhuaChildRotationX.z.ToString(CultureInfo.InvariantCulture) + "' angle='" + PinhuaChildAngleX.ToString("0.000", CultureInfo.InvariantCulture) + "'/>";
 
                     break;
 
@@ -298,9 +299,9 @@ public class PlanController : MonoBehaviour
                     Vector3 pinhuacPosition = Mode.transform.position;
                     Vector3 pinhuacRotation = new Vector3(Mode.transform.rotation.eulerAngles.x, Mode.transform.rotation.eulerAngles.y, Mode.transform.rotation.eulerAngles.z);
 
-                    xmlTemp += "\n<xml modename='" + Mode.name.ToString() + "' type='pinhua'" + textureString + " size='" + pinhuacSize + "' position='" + pinhuacPosition.x + ","
-                        + pinhuacPosition.y + "," + pinhuacPosition.z
-                        + "' rotation='" + pinhuacRotation.x + "," + pinhuacRotation.y + "," + pinhuacRotation.z + "'/>";
+                    xmlTemp += "\n<xml modename='" + Mode.name.ToString() + "' type='pinhua'" + textureString + " size='" + pinhuacSize.ToString(CultureInfo.InvariantCulture) + "' position='" + pinhuacPosition.x.ToString(CultureInfo.InvariantCulture) + ","
+                        + pinhuacPosition.y.ToString(CultureInfo.InvariantCulture) + "," + pinhuacPosition.z.ToString(CultureInfo.InvariantCulture)
+                        + "' rotation='" + pinhuacRotation.x.ToString(CultureInfo.InvariantCulture) + "," + pinhuacRotation.y.ToString(CultureInfo.InvariantCulture) + "," + pinhuacRotation.z.ToString(CultureInfo.InvariantCulture) + "'/>";
 
 
                     break;
@@ -927,10 +928,10 @@ public class PlanController : MonoBehaviour
                                 // material list and product checks read it from there.
                                 Zhuan.GetComponent<MeshRenderer>().material.mainTexture.name = xmlNode.Attributes["productname"].Value;
                                 string[] tilingText = xmlNode.Attributes["tiling"].Value.Split(new char[] { ',' });
-                                Vector2 tiling = new Vector2(float.Parse(tilingText[0]), float.Parse(tilingText[1]));
+                                Vector2 tiling = new Vector2(float.Parse(tilingText[0], CultureInfo.InvariantCulture), float.Parse(tilingText[1], CultureInfo.InvariantCulture));
                                 string[] offsetText = xmlNode.Attributes["offset"].Value.Split(new char[] { ',' });
-                                Vector2 offset = new Vector2(float.Parse(offsetText[0]), float.Parse(offsetText[1]));
-                                float angle = float.Parse(xmlNode.Attributes["angle"].Value);
+                                Vector2 offset = new Vector2(float.Parse(offsetText[0], CultureInfo.InvariantCulture), float.Parse(offsetText[1], CultureInfo.InvariantCulture));
+                                float angle = float.Parse(xmlNode.Attributes["angle"].Value, CultureInfo.InvariantCulture);
                                 // Offset, tiling and _Thta angle are set after the texture,
                                 // matching the fields saved in CreatPlanXml.
                                 Zhuan.GetComponent<MeshRenderer>().material.mainTextureOffset = offset;
@@ -960,10 +961,10 @@ public class PlanController : MonoBehaviour
                                 Zhuanfeng.GetComponent<MeshRenderer>().enabled = true;
 
                                 string[] zftilingText = xmlNode.Attributes["tiling"].Value.Split(new char[] { ',' });
-                                Vector2 zftiling = new Vector2(float.Parse(zftilingText[0]), float.Parse(zftilingText[1]));
+                                Vector2 zftiling = new Vector2(float.Parse(zftilingText[0], CultureInfo.InvariantCulture), float.Parse(zftilingText[1], CultureInfo.InvariantCulture));
                                 string[] zfoffsetText = xmlNode.Attributes["offset"].Value.Split(new char[] { ',' });
-                                Vector2 zfoffset = new Vector2(float.Parse(zfoffsetText[0]), float.Parse(zfoffsetText[1]));
-                                float zfangle = float.Parse(xmlNode.Attributes["angle"].Value);
+                                Vector2 zfoffset = new Vector2(float.Parse(zfoffsetText[0], CultureInfo.InvariantCulture), float.Parse(zfoffsetText[1], CultureInfo.InvariantCulture));
+                                float zfangle = float.Parse(xmlNode.Attributes["angle"].Value, CultureInfo.InvariantCulture);
 
                                 // The saved indices select entries from CutController's lists, so
                                 // those lists must keep their order between save and load.
@@ -1100,14 +1101,14 @@ public class PlanController : MonoBehaviour
                                     PinhuaController.UserController.ZhuanfengColor = CutController.UserCut.ZhuanfengColor[int.Parse(xmlNode.Attributes["zhuanfengcolorindex"].Value)];
 
                                     string[] positionText = xmlNode.Attributes["position"].Value.Split(new char[] { ',' });
-                                    Vector3 position = new Vector3(float.Parse(positionText[0]), float.Parse(positionText[1]), float.Parse(positionText[2]));
+                                    Vector3 position = new Vector3(float.Parse(positionText[0], CultureInfo.InvariantCulture), float.Parse(positionText[1], CultureInfo.InvariantCulture), float.Parse(positionText[2], CultureInfo.InvariantCulture));
                                     string[] rotationText = xmlNode.Attributes["rotation"].Value.Split(new char[] { ',' });
-                                    Vector3 rotation = new Vector3(float.Parse(rotationText[0]), float.Parse(rotationText[1]), float.Parse(rotationText[2]));
+                                    Vector3 rotation = new Vector3(float.Parse(rotationText[0], CultureInfo.InvariantCulture), float.Parse(rotationText[1], CultureInfo.InvariantCulture), float.Parse(rotationText[2], CultureInfo.InvariantCulture));
                                     string[] sizeText = xmlNode.Attributes["size"].Value.Split(new char[] { ',' });
-                                    Vector2 size = new Vector2(float.Parse(sizeText[0]), float.Parse(sizeText[1]));
+                                    Vector2 size = new Vector2(float.Parse(sizeText[0], CultureInfo.InvariantCulture), float.Parse(sizeText[1], CultureInfo.InvariantCulture));
 
                                     Mode01.transform.position = position;
-                                    Mode01.GetComponent<PinhuaChildPosition>().Angle = float.Parse(xmlNode.Attributes["angle"].Value);
+                                    Mode01.GetComponent<PinhuaChildPosition>().Angle = float.Parse(xmlNode.Attributes["angle"].Value, CultureInfo.InvariantCulture);
                                     Mode01.transform.rotation = Quaternion.Euler(rotation);
                                     Mode01.GetComponent<PinhuaChildPosition>().w = size.x;
                                     Mode01.GetComponent<PinhuaChildPosition>().h = size.y;
@@ -1200,14 +1201,14 @@ public class PlanController : MonoBehaviour
                                     PinhuaController.UserController.ZhuanfengColor = CutController.UserCut.ZhuanfengColor[int.Parse(xmlNode.Attributes["zhuanfengcolorindex"].Value)];
 
                                     string[] positionText = xmlNode.Attributes["position"].Value.Split(new char[] { ',' });
-                                    Vector3 position = new Vector3(float.Parse(positionText[0]), float.Parse(positionText[1]), float.Parse(positionText[2]));
+                                    Vector3 position = new Vector3(float.Parse(positionText[0], CultureInfo.InvariantCulture), float.Parse(positionText[1], CultureInfo.InvariantCulture), float.Parse(positionText[2], CultureInfo.InvariantCulture));
                                     string[] rotationText = xmlNode.Attributes["rotation"].Value.Split(new char[] { ',' });
-                                    Vector3 rotation = new Vector3(float.Parse(rotationText[0]), float.Parse(rotationText[1]), float.Parse(rotationText[2]));
+                                    Vector3 rotation = new Vector3(float.Parse(rotationText[0], CultureInfo.InvariantCulture), float.Parse(rotationText[1], CultureInfo.InvariantCulture), float.Parse(rotationText[2], CultureInfo.InvariantCulture));
                                     string[] sizeText = xmlNode.Attributes["size"].Value.Split(new char[] { ',' });
-                                    Vector2 size = new Vector2(float.Parse(sizeText[0]), float.Parse(sizeText[1]));
+                                    Vector2 size = new Vector2(float.Parse(sizeText[0], CultureInfo.InvariantCulture), float.Parse(sizeText[1], CultureInfo.InvariantCulture));
 
                                     Mode02.transform.position = position;
-                                    Mode02.GetComponent<Pinhua2ChildPosition>().Angle = float.Parse(xmlNode.Attributes["angle"].Value);
+                                    Mode02.GetComponent<Pinhua2ChildPosition>().Angle = float.Parse(xmlNode.Attributes["angle"].Value, CultureInfo.InvariantCulture);
                                     Mode02.transform.rotation = Quaternion.Euler(rotation);
                                     Mode02.GetComponent<Pinhua2ChildPosition>().w = size.x;
                                     Mode02.GetComponent<Pinhua2ChildPosition>().h = size.y;
@@ -1283,12 +1284,12 @@ public class PlanController : MonoBehaviour
                                     }
 
                                     string[] positionText = xmlNode.Attributes["position"].Value.Split(new char[] { ',' });
-                                    Vector3 position = new Vector3(float.Parse(positionText[0]), float.Parse(positionText[1]), float.Parse(positionText[2]));
+                                    Vector3 position = new Vector3(float.Parse(positionText[0], CultureInfo.InvariantCulture), float.Parse(positionText[1], CultureInfo.InvariantCulture), float.Parse(positionText[2], CultureInfo.InvariantCulture));
                                     string[] rotationText = xmlNode.Attributes["rotation"].Value.Split(new char[] { ',' });
-                                    Vector3 rotation = new Vector3(float.Parse(rotationText[0]), float.Parse(rotationText[1]), float.Parse(rotationText[2]));
+                                    Vector3 rotation = new Vector3(float.Parse(rotationText[0], CultureInfo.InvariantCulture), float.Parse(rotationText[1], CultureInfo.InvariantCulture), float.Parse(rotationText[2], CultureInfo.InvariantCulture));
                                     // A custom pinhua has a single size value, applied as
                                     // Diameter.
-                                    float size = float.Parse(xmlNode.Attributes["size"].Value);
+                                    float size = float.Parse(xmlNode.Attributes["size"].Value, CultureInfo.InvariantCulture);
 
                                     Modex.transform.position = position;
                                     Modex.transform.rotation = Quaternion.Euler(rotation);

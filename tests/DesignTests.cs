@@ -528,6 +528,43 @@ public class DesignTests
     }
 
     [Fact]
+    public void J36_PlanSavedWithCommaDecimalsIsRestoredTheSame()
+    {
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // a device with comma decimals
+        try
+        {
+            using (var app = Open("Pinhua:ph03"))
+            {
+                app.Click("Canvas/WindowsUI/Pinhua");
+                app.Click("Canvas/WindowsUI/PinhuaWindows/ModeList/ph03");
+                Pick(app, "10", "1002");
+                app.Type("Canvas/WindowsUI/PinhuaWindows/MonomerPanel/Diameter", "850");
+                app.Click("Canvas/WindowsUI/PinhuaWindows/Save");
+                ClickAt(new Vector2(600, 150));
+                app.Click("Canvas/WindowsUI/Modes/Creat");
+                ClickAt(new Vector2(400, 150));   // and a single tile
+                app.Click("Canvas/WindowsUI/Modes/Creat");
+                Vector3 inlay = PinhuaController.UserController.PinhuaMode.transform.position, tile = app.Find("Room/Product0").transform.position;
+                string name = SavePlan(app);
+                PlanController.IsLoadPlan = true;
+                PlanController.LoadPlanName = name;
+                Application.LoadLevel("A1001");
+                app.Wait(1);
+                Assert.Equal(new Vector2(1.25f, 1.25f), Look("Room/Floor").mainTextureScale);
+                Assert.Equal(0.85f, PinhuaController.UserController.PinhuaMode.GetComponent<PinhuaMonomer>().Diameter, 3);
+                Assert.Equal(inlay.ToString("0.000"), PinhuaController.UserController.PinhuaMode.transform.position.ToString("0.000"));
+                Assert.Equal(tile.ToString("0.000"), app.Find("Room/Product0").transform.position.ToString("0.000"));
+                NoErrors();
+            }
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void J37_ServiceRequestIsSubmittedForTheSavedPlan()
     {
         using (var app = Open())
