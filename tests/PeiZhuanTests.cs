@@ -1,4 +1,4 @@
-// Jobs of the scene catalogue, the main menu and the floating ball (J10-J18) and the background checks, driven as Player
+// Jobs of the scene catalogue, the main menu and the floating ball and the background checks, driven as Player
 // drives the PeiZhuan scene after a login, against the server stand-in.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Jobs of the product catalogue scene (J19-J25), reached as the player reaches it: log in, then the main menu's Product button.
+// Jobs of the product catalogue scene, reached as the player reaches it: log in, then the main menu's Product button.
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -36,7 +36,7 @@ public class ProductTests
     }
 
     [Fact]
-    public void J19_BrowsesSeriesAndSubSeriesWithPaging()
+    public void BrowsesSeriesAndSubSeriesWithPaging()
     {
         using (var app = Open())
         {
@@ -71,7 +71,7 @@ public class ProductTests
     }
 
     [Fact]
-    public void J20_SearchesTitlesIgnoringCase()
+    public void SearchesTitlesIgnoringCase()
     {
         using (var app = Open())
         {
@@ -87,7 +87,7 @@ public class ProductTests
     }
 
     [Fact]
-    public void J21_ShowsDetailsImagesAndQrCode()
+    public void ShowsDetailsImagesAndQrCode()
     {
         using (var app = Open())
         {
@@ -121,7 +121,7 @@ public class ProductTests
     }
 
     [Fact]
-    public void J22_AddsAFavouriteOnce()
+    public void AddsAFavouriteOnce()
     {
         using (var app = Open())
         {
@@ -143,7 +143,7 @@ public class ProductTests
     }
 
     [Fact]
-    public void J23_ListsAndRemovesFavouritesOnlineOnly()
+    public void ListsAndRemovesFavouritesOnlineOnly()
     {
         using (var app = Open())
         {
@@ -178,7 +178,7 @@ public class ProductTests
     }
 
     [Fact]
-    public void J24_OpensARoomSceneWithTheProduct()
+    public void OpensARoomSceneWithTheProduct()
     {
         using (var app = Open())
         {
@@ -207,7 +207,7 @@ public class ProductTests
     }
 
     [Fact]
-    public void J24_DeletingADownloadedSceneWhileThePageFillsListsTheRestOnce()
+    public void DeletingADownloadedSceneWhileThePageFillsListsTheRestOnce()
     {
         using (var app = Open())
         {
@@ -229,7 +229,7 @@ public class ProductTests
     }
 
     [Fact]
-    public void J25_HelpShowsTheProductHelpPage()
+    public void HelpShowsTheProductHelpPage()
     {
         using (var app = Open())
         {
