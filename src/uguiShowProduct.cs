@@ -169,9 +169,9 @@ public class uguiShowProduct : MonoBehaviour {
                     Vector2 nowPosition1 = Input.GetTouch(0).position;
                     Vector2 nowPosition2 = Input.GetTouch(1).position;
 
-                    // isEnlarge is true when the finger distance did not grow, so this branch
+                    // isShrink is true when the finger distance did not grow, so this branch
                     // zooms out.
-                    if (isEnlarge(oldPosition1, oldPosition2, nowPosition1, nowPosition2))
+                    if (isShrink(oldPosition1, oldPosition2, nowPosition1, nowPosition2))
                     {
                         if (Scale > MinZoomScale)
                         {
@@ -233,7 +233,7 @@ public class uguiShowProduct : MonoBehaviour {
             ProductImage.GetComponent<RectTransform>().localScale = new Vector3(Scale, Scale, 1f);
     }
 
-    private bool isEnlarge(Vector2 old1, Vector2 old2, Vector2 new1, Vector2 new2)
+    private bool isShrink(Vector2 old1, Vector2 old2, Vector2 new1, Vector2 new2)
     {
         // This is the straight-line distance between the two touches. Equal distances count as
         // true.
