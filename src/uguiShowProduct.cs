@@ -252,7 +252,7 @@ public class uguiShowProduct : MonoBehaviour {
     /// <summary>
     /// Zoom resumes with scale reset to 1 and ScrollRect inertia on.
     /// </summary>
-    private void RekForScrollRect()
+    private void ResetForScrollRect()
     {
         RestoreSize = false;
         SR.inertia = true;
