@@ -55,9 +55,9 @@ public class ProductSceneList : MonoBehaviour, IDragHandler,IEventSystemHandler,
 
         // The first value is the grid's width across four columns and the second its height over
         // Ccount rows; sizeDelta takes them in that order.
-        float h = 4*SList.GetComponent<GridLayoutGroup>().cellSize.x + 3 * SList.GetComponent<GridLayoutGroup>().spacing.x;
-        float w = Ccount * SList.GetComponent<GridLayoutGroup>().cellSize.y + (Ccount - 1) * SList.GetComponent<GridLayoutGroup>().spacing.y;
-        SList.sizeDelta = new Vector2(h, w);  
+        float width = 4*SList.GetComponent<GridLayoutGroup>().cellSize.x + 3 * SList.GetComponent<GridLayoutGroup>().spacing.x;
+        float height = Ccount * SList.GetComponent<GridLayoutGroup>().cellSize.y + (Ccount - 1) * SList.GetComponent<GridLayoutGroup>().spacing.y;
+        SList.sizeDelta = new Vector2(width, height);  
         ClearList();
         NextBtn.gameObject.SetActive(false);
         ProBtn.gameObject.SetActive(false);
