@@ -38,9 +38,9 @@ public class ProductSceneList : MonoBehaviour, IDragHandler,IEventSystemHandler,
         // Row count from the space left under the parent's top and bottom offsets, less 170 for
         // other UI, at 160 per row. For example, 1080 high with offsets 100 and 50 gives
         // floor(760/160) = 4 rows.
-        int Ccount =Mathf.FloorToInt((GlobeClass.GetScaleSceneHeight() - Mathf.Abs(SList.parent.GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(SList.parent.GetComponent<RectTransform>().offsetMin.y)-170.0f)/160.0f);
+        int RowCount =Mathf.FloorToInt((GlobeClass.GetScaleSceneHeight() - Mathf.Abs(SList.parent.GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(SList.parent.GetComponent<RectTransform>().offsetMin.y)-170.0f)/160.0f);
         // The grid has four columns, so 4 rows give 8 slots per page.
-        pageCount = Ccount *4;
+        pageCount = RowCount *4;
         // Children past pageCount are dropped. SList must already hold at least pageCount
         // children, or GetChild below throws.
         for (int i = pageCount; i < SList.childCount; i++)
@@ -54,9 +54,9 @@ public class ProductSceneList : MonoBehaviour, IDragHandler,IEventSystemHandler,
         }
 
         // The first value is the grid's width across four columns and the second its height over
-        // Ccount rows; sizeDelta takes them in that order.
+        // RowCount rows; sizeDelta takes them in that order.
         float width = 4*SList.GetComponent<GridLayoutGroup>().cellSize.x + 3 * SList.GetComponent<GridLayoutGroup>().spacing.x;
-        float height = Ccount * SList.GetComponent<GridLayoutGroup>().cellSize.y + (Ccount - 1) * SList.GetComponent<GridLayoutGroup>().spacing.y;
+        float height = RowCount * SList.GetComponent<GridLayoutGroup>().cellSize.y + (RowCount - 1) * SList.GetComponent<GridLayoutGroup>().spacing.y;
         SList.sizeDelta = new Vector2(width, height);  
         ClearList();
         NextBtn.gameObject.SetActive(false);
