@@ -280,9 +280,7 @@ public class Product : MonoBehaviour
         {
             if (node.Attributes["parentid"].Value == parentid)
             {
-                ProductInformation temp = new ProductInformation(node.Attributes["cid"].Value, node.Attributes["title"].Value, "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value));
-
-                products.Add(temp);
+                products.Add(new ProductInformation(node.Attributes["cid"].Value, node.Attributes["title"].Value, "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value)));
             }
         }
         // The list is replaced even when it is empty, so a series with no products clears the
@@ -326,8 +324,7 @@ public class Product : MonoBehaviour
             // substring of the title.
             if (node.Attributes["title"].Value.ToUpper().Contains(SelectText.ToUpper()))
             {
-                ProductInformation temp = new ProductInformation(node.Attributes["cid"].Value, node.Attributes["title"].Value, "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value));
-                products.Add(temp);
+                products.Add(new ProductInformation(node.Attributes["cid"].Value, node.Attributes["title"].Value, "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value)));
             }
         }
         // An empty search result leaves the current list unchanged and only shows the message.

@@ -37,8 +37,7 @@ public class ProductConllection : MonoBehaviour {
         yield return null;
         //获取一行最大数 = 视图窗口高度 / 格子高度 * 一行格子数
 
-        Rect v = SVG.GetComponent<RectTransform>().rect;
-        float viewportH = v.height;
+        float viewportH = SVG.GetComponent<RectTransform>().rect.height;
 
         Vector2 c = List.GetComponent<GridLayoutGroup>().cellSize;
 
@@ -131,9 +130,7 @@ public class ProductConllection : MonoBehaviour {
         ProductItem Item = (ProductItem)ProductList[Btn.name.Split('*')[1]];
 
         //加载图片
-        string SourceStr = "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + '/' + Item.Big);
-
-        uguiShowProduct.Show(SourceStr, "编号：" + Item.Number);
+        uguiShowProduct.Show("file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + '/' + Item.Big), "编号：" + Item.Number);
 
     }
 

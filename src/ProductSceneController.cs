@@ -163,8 +163,7 @@ public class ProductSceneController : MonoBehaviour
                     string path = Talbe.Rows[i]["scene_path"].ToString();
                     string IsTour = Talbe.Rows[i]["scene_istour"].ToString();
                     string area = Talbe.Rows[i]["scene_area"].ToString();
-                    SceneInformation temp = new SceneInformation(id, number, image, path, IsTour, area);
-                    list.Add(temp);
+                    list.Add(new SceneInformation(id, number, image, path, IsTour, area));
                 }
                 break;
             case "DownLoad":
@@ -180,8 +179,7 @@ public class ProductSceneController : MonoBehaviour
                         string path = Talbe.Rows[i]["scene_path"].ToString();
                         string IsTour = Talbe.Rows[i]["scene_istour"].ToString();
                         string area = Talbe.Rows[i]["scene_area"].ToString();
-                        SceneInformation temp = new SceneInformation(id, number, image, path, IsTour, area);
-                        list.Add(temp);
+                        list.Add(new SceneInformation(id, number, image, path, IsTour, area));
                     }
                 }
                 break;

@@ -325,8 +325,7 @@ public class ProductSceneList : MonoBehaviour, IDragHandler,IEventSystemHandler,
         // level load.
         EventSystem ES = EventSystem.current;
         EventSystem.current.enabled = false;
-        string SceneId = obj.name;
-        DataTable SceneData = DataHelper.SelectSceneBySceneId(SceneId);
+        DataTable SceneData = DataHelper.SelectSceneBySceneId(obj.name);
         yield return null;
         // If the ID has no row, nothing is downloaded and input is simply restored.
         if (SceneData.Rows.Count > 0)

@@ -65,9 +65,7 @@ public class uguiShowProduct : MonoBehaviour {
                 ProductShowObject.GetComponent<uguiShowProduct>().ProductText.text = productext;
             }
             ProductShowObject.GetComponent<uguiShowProduct>().ProductImage.sprite = image;
-            float width = image.texture.width;
-            float height = image.texture.height;
-            ProductShowObject.GetComponent<uguiShowProduct>().SetProductImageSize(width, height);
+            ProductShowObject.GetComponent<uguiShowProduct>().SetProductImageSize(image.texture.width, image.texture.height);
         }
     }
     #endregion
