@@ -65,9 +65,7 @@ public class uguiShowProduct : MonoBehaviour {
                 ProductShowObject.GetComponent<uguiShowProduct>().ProductText.text = productext;
             }
             ProductShowObject.GetComponent<uguiShowProduct>().ProductImage.sprite = image;
-            float width = image.texture.width;
-            float height = image.texture.height;
-            ProductShowObject.GetComponent<uguiShowProduct>().SetProductImageSize(width, height);
+            ProductShowObject.GetComponent<uguiShowProduct>().SetProductImageSize(image.texture.width, image.texture.height);
         }
     }
     #endregion
@@ -169,9 +167,9 @@ public class uguiShowProduct : MonoBehaviour {
                     Vector2 nowPosition1 = Input.GetTouch(0).position;
                     Vector2 nowPosition2 = Input.GetTouch(1).position;
 
-                    // isEnlarge is true when the finger distance did not grow, so this branch
+                    // isShrink is true when the finger distance did not grow, so this branch
                     // zooms out.
-                    if (isEnlarge(oldPosition1, oldPosition2, nowPosition1, nowPosition2))
+                    if (isShrink(oldPosition1, oldPosition2, nowPosition1, nowPosition2))
                     {
                         if (Scale > MinZoomScale)
                         {
@@ -233,7 +231,7 @@ public class uguiShowProduct : MonoBehaviour {
             ProductImage.GetComponent<RectTransform>().localScale = new Vector3(Scale, Scale, 1f);
     }
 
-    private bool isEnlarge(Vector2 old1, Vector2 old2, Vector2 new1, Vector2 new2)
+    private bool isShrink(Vector2 old1, Vector2 old2, Vector2 new1, Vector2 new2)
     {
         // This is the straight-line distance between the two touches. Equal distances count as
         // true.
@@ -252,7 +250,7 @@ public class uguiShowProduct : MonoBehaviour {
     /// <summary>
     /// Zoom resumes with scale reset to 1 and ScrollRect inertia on.
     /// </summary>
-    private void RekForScrollRect()
+    private void ResetForScrollRect()
     {
         RestoreSize = false;
         SR.inertia = true;
