@@ -94,9 +94,8 @@ public class ScanQRcode :MonoBehaviour
                 // decode thread starts here and the loop ends.
                 if (!ScanQRState) {
                     //修正方向
-                    float ModifyHorizontal = CameraTexture.videoVerticallyMirrored ? -1 : 1;
                     // Flips the preview vertically when the camera feed is mirrored.
-                    DisplayPicture.GetComponent<RectTransform>().localScale = new Vector3(1, ModifyHorizontal, 1);
+                    DisplayPicture.GetComponent<RectTransform>().localScale = new Vector3(1, CameraTexture.videoVerticallyMirrored ? -1 : 1, 1);
 
                     W = CameraTexture.width;
                     H = CameraTexture.height;
