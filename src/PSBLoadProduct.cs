@@ -45,8 +45,7 @@ public class PSBLoadProduct : MonoBehaviour
                     go.name = node.Attributes["id"].Value;
                     go.transform.SetParent(ProductList, false);
                     go.transform.FindChild("MainPanel/ProductName").GetComponent<Text>().text = node.Attributes["title"].Value;
-                    string ImagePath = "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value);
-                    go.GetComponent<ImageItem>().ImagePath = ImagePath;
+                    go.GetComponent<ImageItem>().ImagePath = "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value);
                     if (!File.Exists(GlobeClass.GetScene_Path() + "/" + node.Attributes["scenename"].Value + ".unity3d"))
                     {
                         go.GetComponent<ImageItem>().ImageBase.color = new Color(1, 1, 1, 0.5f);
@@ -99,8 +98,7 @@ public class PSBLoadProduct : MonoBehaviour
                 {
                     string filePath = GlobeClass.GetScene_Path() + "/" + SceneName + ".unity3d";
                     MySceneFile MF = new MySceneFile(LoadScene.bytes, TempNode.Attributes["version"].Value.ToString());
-                    byte[] MFByte = PressData.StructToByte(MF);
-                    File.WriteAllBytes(filePath, MFByte);
+                    File.WriteAllBytes(filePath, PressData.StructToByte(MF));
                     UguiWaitingBox.Show("加载中...");
                     PeiZhuanController.SceneTemp = LoadScene.assetBundle;
                     yield return Application.LoadLevelAsync(SceneName);
@@ -158,8 +156,7 @@ public class PSBLoadProduct : MonoBehaviour
         {
             string filePath = GlobeClass.GetScene_Path() + "/" + SceneName + ".unity3d";
             MySceneFile MF = new MySceneFile(LoadScene.bytes, Version);
-            byte[] MFByte = PressData.StructToByte(MF);
-            File.WriteAllBytes(filePath, MFByte);
+            File.WriteAllBytes(filePath, PressData.StructToByte(MF));
             UguiWaitingBox.Show("加载中...");
             PeiZhuanController.SceneTemp = LoadScene.assetBundle;
             yield return Application.LoadLevelAsync(SceneName);
