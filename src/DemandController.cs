@@ -80,8 +80,7 @@ public class DemandController : MonoBehaviour
         {
             // Keeps the aspect ratio at a fixed width of 240, e.g. a 1920x1080 image gives
             // 1080*240/1920 = 135.
-            int height = Mathf.FloorToInt(LoadTexture.texture.height * 240f / LoadTexture.texture.width);
-            DemandWindows.transform.Find("PlanImage").GetComponent<Image>().sprite = GlobeClass.CreatSprite(LoadTexture.texture, 240, height);
+            DemandWindows.transform.Find("PlanImage").GetComponent<Image>().sprite = GlobeClass.CreatSprite(LoadTexture.texture, 240, Mathf.FloorToInt(LoadTexture.texture.height * 240f / LoadTexture.texture.width));
         }
 
         Scene_Number = sceneNumber;
@@ -95,8 +94,7 @@ public class DemandController : MonoBehaviour
         // Scrolls the product list back to the top for the new design.
         PList.anchoredPosition = new Vector2(PList.anchoredPosition.x, 0);
         /*加载产品*/
-        string xmlpath = planPath + "/paving.xml";
-        WWW LoadXml = new WWW("file://" + GlobeClass.EscapeURL(xmlpath));
+        WWW LoadXml = new WWW("file://" + GlobeClass.EscapeURL(planPath + "/paving.xml"));
         yield return LoadXml;
         if (string.IsNullOrEmpty(LoadXml.error))
         {
