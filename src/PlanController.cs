@@ -330,10 +330,9 @@ public class PlanController : MonoBehaviour
             GameObject ModeChild = ModeGroup.GetChild(i).gameObject;
             if (ModeChild.layer == LayerMask.NameToLayer("House"))
             {
-                string textureName = (ModeChild.GetComponent<MeshRenderer>().material.mainTexture).name;
                 // Only names whose first segment is one of the five known categories are listed.
                 // Such names must have at least three '@' segments, or indexing [2] throws.
-                string[] textureNameList = textureName.Split(new char[] { '@' });
+                string[] textureNameList = ModeChild.GetComponent<MeshRenderer>().material.mainTexture.name.Split(new char[] { '@' });
                 if (textureNameList[0] == "不规则铺贴" || textureNameList[0] == "组合铺贴" || textureNameList[0] == "常规铺贴" || textureNameList[0] == "背景墙" || textureNameList[0] == "腰线")
                 {
                     pavingXmlText += "\n<xml objectname='" + ModeChild.name + "' pavingname='" + textureNameList[0] + "' pavingnum='" + textureNameList[1] + "' productnames='" + textureNameList[2] + "'/>";
@@ -572,8 +571,7 @@ public class PlanController : MonoBehaviour
             GameObject ModeChild = ModeGroup.GetChild(i).gameObject;
             if (ModeChild.layer == LayerMask.NameToLayer("House"))
             {
-                string textureName = (ModeChild.GetComponent<MeshRenderer>().material.mainTexture).name;
-                string[] textureNameList = textureName.Split(new char[] { '@' });
+                string[] textureNameList = ModeChild.GetComponent<MeshRenderer>().material.mainTexture.name.Split(new char[] { '@' });
                 if (textureNameList[0] == "不规则铺贴" || textureNameList[0] == "组合铺贴" || textureNameList[0] == "常规铺贴" || textureNameList[0] == "背景墙" || textureNameList[0] == "腰线")
                 {
                     // The third segment is split on '$'. One real name among defaults is enough to
@@ -856,8 +854,7 @@ public class PlanController : MonoBehaviour
     public void RestorePlan(string PlanName)
     {
         // PlanName is a folder name under the user plan path, as created by SavePlan.
-        string PlanPath = GlobeClass.GetUserPlan_Path() + "/" + PlanName;
-        StartCoroutine(LoadPlan(PlanPath));
+        StartCoroutine(LoadPlan(GlobeClass.GetUserPlan_Path() + "/" + PlanName));
     }
     /// <summary>
     /// 加载一套方案
@@ -1228,8 +1225,7 @@ public class PlanController : MonoBehaviour
                             // Every bundle in the Combination folder is loaded once and cached by
                             // file name. Custom pinhua materials may need these bundles, and later
                             // loads skip names already cached.
-                            FileInfo[] Textures = new DirectoryInfo(GlobeClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
-                            foreach (FileInfo temp in Textures)
+                            foreach (FileInfo temp in new DirectoryInfo(GlobeClass.GetAssetBunlde_Path() + "/Combination").GetFiles())
                             {
                                 if (!UIController.UIObject.TextureAssetBundles.ContainsKey(temp.Name))
                                 {
