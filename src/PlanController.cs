@@ -150,10 +150,10 @@ public class PlanController : MonoBehaviour
                     // kept. Any other format writes neither a file nor an element.
                     if (texture.format == TextureFormat.RGB24)
                     {
-                        byte[] JPGByteX = texture.EncodeToJPG();//将贴图写成JPG
-                        if (JPGByteX.Length > 0)
+                        byte[] JPGByte = texture.EncodeToJPG();//将贴图写成JPG
+                        if (JPGByte.Length > 0)
                         {
-                            File.WriteAllBytes(Dirpath + "/" + ModeChild.name + ".jpg", JPGByteX);
+                            File.WriteAllBytes(Dirpath + "/" + ModeChild.name + ".jpg", JPGByte);
                             // Position uses four decimals, while rotation and scale use three.
                             // LoadPlan parses all three with StringToVector3 and applies them as
                             // local values.
@@ -162,10 +162,10 @@ public class PlanController : MonoBehaviour
                     }
                     else if (texture.format == TextureFormat.ARGB32 || texture.format == TextureFormat.RGBA32)
                     {
-                        byte[] JPGByteX = texture.EncodeToPNG();//将贴图写成PNG
-                        if (JPGByteX.Length > 0)
+                        byte[] PNGByte = texture.EncodeToPNG();//将贴图写成PNG
+                        if (PNGByte.Length > 0)
                         {
-                            File.WriteAllBytes(Dirpath + "/" + ModeChild.name + ".png", JPGByteX);
+                            File.WriteAllBytes(Dirpath + "/" + ModeChild.name + ".png", PNGByte);
                             xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='housepinhua' texturename='" + ModeChild.name + ".png' productname='" + texture.name + "' position='" + string.Format(CultureInfo.InvariantCulture, "({0:0.0000}, {1:0.0000}, {2:0.0000})", position.x, position.y, position.z) + "' rotation='" + string.Format(CultureInfo.InvariantCulture, "({0:0.000}, {1:0.000}, {2:0.000})", rotation.x, rotation.y, rotation.z) + "' scale='" + string.Format(CultureInfo.InvariantCulture, "({0:0.000}, {1:0.000}, {2:0.000})", scale.x, scale.y, scale.z) + "' iszhuanfeng='" + draguse.IsZhuanFeng + "' zfcolorindex='" + draguse.ZFColorIndex + "' zfindex='" + draguse.ZFIndex + "'/>";
                         }
                     }
