@@ -58,7 +58,7 @@ public class PlanController : MonoBehaviour
         // The material usage list (paving.xml) is written first, into the same folder, from the
         // same scene state.
         CreatMaterialDetailed(Dirpath);
-        // The literal word "content" is a placeholder. Line 258 swaps it for the generated child
+        // The literal word "content" is a placeholder. The Replace at the end swaps it for the generated child
         // elements, so this template must contain it exactly once.
         string planXmlText = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>"
     + "<note>"

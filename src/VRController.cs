@@ -103,7 +103,7 @@ public class VRController : MonoBehaviour {
 		UguiWaitingBox.Show("获取文件...");
 		// This yields one frame so the waiting box can draw before the encoding work starts.
 		yield return null;
-		// The literal word content is a placeholder. Line 281 swaps it for the collected xml
+		// The literal word content is a placeholder. The Replace below swaps it for the collected xml
 		// elements once the scene walk is done.
 		string xml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><note><scenenumber>" + Application.loadedLevelName + "</scenenumber>content</note>";
 		string content = string.Empty;
