@@ -58,7 +58,7 @@ public class PlanController : MonoBehaviour
         // The material usage list (paving.xml) is written first, into the same folder, from the
         // same scene state.
         CreatMaterialDetailed(Dirpath);
-        // The literal word "content" is a placeholder. Line 258 swaps it for the generated child
+        // The literal word "content" is a placeholder. The Replace at the end swaps it for the generated child
         // elements, so this template must contain it exactly once.
         string planXmlText = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>"
     + "<note>"
@@ -150,10 +150,10 @@ public class PlanController : MonoBehaviour
                     // kept. Any other format writes neither a file nor an element.
                     if (texture.format == TextureFormat.RGB24)
                     {
-                        byte[] JPGByteX = texture.EncodeToJPG();//将贴图写成JPG
-                        if (JPGByteX.Length > 0)
+                        byte[] JPGByte = texture.EncodeToJPG();//将贴图写成JPG
+                        if (JPGByte.Length > 0)
                         {
-                            File.WriteAllBytes(Dirpath + "/" + ModeChild.name + ".jpg", JPGByteX);
+                            File.WriteAllBytes(Dirpath + "/" + ModeChild.name + ".jpg", JPGByte);
                             // Position uses four decimals, while rotation and scale use three.
                             // LoadPlan parses all three with StringToVector3 and applies them as
                             // local values.
@@ -162,10 +162,10 @@ public class PlanController : MonoBehaviour
                     }
                     else if (texture.format == TextureFormat.ARGB32 || texture.format == TextureFormat.RGBA32)
                     {
-                        byte[] JPGByteX = texture.EncodeToPNG();//将贴图写成PNG
-                        if (JPGByteX.Length > 0)
+                        byte[] PNGByte = texture.EncodeToPNG();//将贴图写成PNG
+                        if (PNGByte.Length > 0)
                         {
-                            File.WriteAllBytes(Dirpath + "/" + ModeChild.name + ".png", JPGByteX);
+                            File.WriteAllBytes(Dirpath + "/" + ModeChild.name + ".png", PNGByte);
                             xmlTemp += "\n<xml modename='" + ModeChild.name + "' type='housepinhua' texturename='" + ModeChild.name + ".png' productname='" + texture.name + "' position='" + string.Format(CultureInfo.InvariantCulture, "({0:0.0000}, {1:0.0000}, {2:0.0000})", position.x, position.y, position.z) + "' rotation='" + string.Format(CultureInfo.InvariantCulture, "({0:0.000}, {1:0.000}, {2:0.000})", rotation.x, rotation.y, rotation.z) + "' scale='" + string.Format(CultureInfo.InvariantCulture, "({0:0.000}, {1:0.000}, {2:0.000})", scale.x, scale.y, scale.z) + "' iszhuanfeng='" + draguse.IsZhuanFeng + "' zfcolorindex='" + draguse.ZFColorIndex + "' zfindex='" + draguse.ZFIndex + "'/>";
                         }
                     }
@@ -330,10 +330,9 @@ public class PlanController : MonoBehaviour
             GameObject ModeChild = ModeGroup.GetChild(i).gameObject;
             if (ModeChild.layer == LayerMask.NameToLayer("House"))
             {
-                string textureName = (ModeChild.GetComponent<MeshRenderer>().material.mainTexture).name;
                 // Only names whose first segment is one of the five known categories are listed.
                 // Such names must have at least three '@' segments, or indexing [2] throws.
-                string[] textureNameList = textureName.Split(new char[] { '@' });
+                string[] textureNameList = ModeChild.GetComponent<MeshRenderer>().material.mainTexture.name.Split(new char[] { '@' });
                 if (textureNameList[0] == "不规则铺贴" || textureNameList[0] == "组合铺贴" || textureNameList[0] == "常规铺贴" || textureNameList[0] == "背景墙" || textureNameList[0] == "腰线")
                 {
                     pavingXmlText += "\n<xml objectname='" + ModeChild.name + "' pavingname='" + textureNameList[0] + "' pavingnum='" + textureNameList[1] + "' productnames='" + textureNameList[2] + "'/>";
@@ -572,8 +571,7 @@ public class PlanController : MonoBehaviour
             GameObject ModeChild = ModeGroup.GetChild(i).gameObject;
             if (ModeChild.layer == LayerMask.NameToLayer("House"))
             {
-                string textureName = (ModeChild.GetComponent<MeshRenderer>().material.mainTexture).name;
-                string[] textureNameList = textureName.Split(new char[] { '@' });
+                string[] textureNameList = ModeChild.GetComponent<MeshRenderer>().material.mainTexture.name.Split(new char[] { '@' });
                 if (textureNameList[0] == "不规则铺贴" || textureNameList[0] == "组合铺贴" || textureNameList[0] == "常规铺贴" || textureNameList[0] == "背景墙" || textureNameList[0] == "腰线")
                 {
                     // The third segment is split on '$'. One real name among defaults is enough to
@@ -856,8 +854,7 @@ public class PlanController : MonoBehaviour
     public void RestorePlan(string PlanName)
     {
         // PlanName is a folder name under the user plan path, as created by SavePlan.
-        string PlanPath = GlobeClass.GetUserPlan_Path() + "/" + PlanName;
-        StartCoroutine(LoadPlan(PlanPath));
+        StartCoroutine(LoadPlan(GlobeClass.GetUserPlan_Path() + "/" + PlanName));
     }
     /// <summary>
     /// 加载一套方案
@@ -1228,8 +1225,7 @@ public class PlanController : MonoBehaviour
                             // Every bundle in the Combination folder is loaded once and cached by
                             // file name. Custom pinhua materials may need these bundles, and later
                             // loads skip names already cached.
-                            FileInfo[] Textures = new DirectoryInfo(GlobeClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
-                            foreach (FileInfo temp in Textures)
+                            foreach (FileInfo temp in new DirectoryInfo(GlobeClass.GetAssetBunlde_Path() + "/Combination").GetFiles())
                             {
                                 if (!UIController.UIObject.TextureAssetBundles.ContainsKey(temp.Name))
                                 {
