@@ -39,7 +39,7 @@ public class ProductSceneList : MonoBehaviour, IDragHandler,IEventSystemHandler,
         // other UI, at 160 per row. For example, 1080 high with offsets 100 and 50 gives
         // floor(760/160) = 4 rows.
         int RowCount =Mathf.FloorToInt((GlobeClass.GetScaleSceneHeight() - Mathf.Abs(SList.parent.GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(SList.parent.GetComponent<RectTransform>().offsetMin.y)-170.0f)/160.0f);
-        // The grid has four columns, so 4 rows give 8 slots per page.
+        // The grid has four columns, so 4 rows give 16 slots per page.
         pageCount = RowCount *4;
         // Children past pageCount are dropped. SList must already hold at least pageCount
         // children, or GetChild below throws.
