@@ -1,4 +1,4 @@
-// Jobs of the management scene (J42-J55), driven as Player drives Manage after a login and the main menu's Manage button,
+// Jobs of the management scene, driven as Player drives Manage after a login and the main menu's Manage button,
 // against the server stand-in.
 using System;
 using System.IO;
@@ -87,7 +87,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J42_MenuOpensPanelsAndRefusesPaidItems()
+    public void MenuOpensPanelsAndRefusesPaidItems()
     {
         using (var app = Open())
         {
@@ -118,7 +118,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J43_LocalPlansPageDeleteAndRestore()
+    public void LocalPlansPageDeleteAndRestore()
     {
         using (var app = Open("111103"))
         {
@@ -152,7 +152,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J44_PlanMaterialListShowsProductsAndWithdrawnOnes()
+    public void PlanMaterialListShowsProductsAndWithdrawnOnes()
     {
         using (var app = Open("111103"))
         {
@@ -174,7 +174,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J45_ServiceRequestFromAPlan()
+    public void ServiceRequestFromAPlan()
     {
         using (var app = Open("111103"))
         {
@@ -212,7 +212,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J45_ServiceRequestWithoutThePlanFiles()
+    public void ServiceRequestWithoutThePlanFiles()
     {
         using (var app = Open("111103"))
         {
@@ -238,7 +238,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J46_SharePlanImageToWeChat()
+    public void SharePlanImageToWeChat()
     {
         using (var app = Open("111103"))
         {
@@ -260,7 +260,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J47_ViewAndDeleteSubmittedRequests()
+    public void ViewAndDeleteSubmittedRequests()
     {
         using (var app = Open())
         {
@@ -290,7 +290,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J47_ListAfterADeleteWhileLoadingAndAFailedFetch()
+    public void ListAfterADeleteWhileLoadingAndAFailedFetch()
     {
         using (var app = Open())
         {
@@ -315,7 +315,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J48_ViewAndEditTheProfile()
+    public void ViewAndEditTheProfile()
     {
         using (var app = Open())
         {
@@ -336,7 +336,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J49_ChangeThePhoneNumberWithAnSmsCode()
+    public void ChangeThePhoneNumberWithAnSmsCode()
     {
         using (var app = Open())
         {
@@ -360,7 +360,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J49_CodeButtonBackAfterATabChange()
+    public void CodeButtonBackAfterATabChange()
     {
         using (var app = Open())
         {
@@ -378,7 +378,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J50_AddressesUpToTenDefaultAndDelete()
+    public void AddressesUpToTenDefaultAndDelete()
     {
         using (var app = Open())
         {
@@ -416,7 +416,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J51_TileCalculatorForWallAndFloor()
+    public void TileCalculatorForWallAndFloor()
     {
         using (var app = Open())
         {
@@ -452,7 +452,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J52_PatternLibraryAddAndKeepTen()
+    public void PatternLibraryAddAndKeepTen()
     {
         using (var app = Open("111103"))
         {
@@ -472,7 +472,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J52_AddWhileThumbnailsLoad()
+    public void AddWhileThumbnailsLoad()
     {
         using (var app = Open("111103"))
         {
@@ -497,7 +497,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J53_FeedbackNeedsATitle()
+    public void FeedbackNeedsATitle()
     {
         using (var app = Open())
         {
@@ -518,7 +518,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J54_NotificationSwitchIsKept()
+    public void NotificationSwitchIsKept()
     {
         using (var app = Open())
         {
@@ -539,7 +539,7 @@ public class ManageTests
     }
 
     [Fact]
-    public void J55_ClearCacheUpdateAndLogOut()
+    public void ClearCacheUpdateAndLogOut()
     {
         using (var app = Open())
         {
