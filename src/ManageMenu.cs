@@ -238,10 +238,10 @@ public class ManageMenu : MonoBehaviour {
 		StartCoroutine ("UpdateValidation");
 	}
 	IEnumerator UpdateValidation(){
-		WWWForm tt = new WWWForm();
-		tt.AddField("a","updatedesc");
-		tt.AddField("version",LoginController.ApplicationVersion);
-		WWW www = new WWW(LoginController.NetworkApi,tt);
+		WWWForm form = new WWWForm();
+		form.AddField("a","updatedesc");
+		form.AddField("version",LoginController.ApplicationVersion);
+		WWW www = new WWW(LoginController.NetworkApi,form);
 		yield return www;
 		if(www.text != string.Empty)
 		{
