@@ -150,15 +150,15 @@ public class JSQController : MonoBehaviour {
 					{
 						if(wallzhuanWidth.text != string.Empty)
 						{
-							float househ = float.Parse (houseLong.text);
+							float housel = float.Parse (houseLong.text);
 							float housew = float.Parse (houseWidth.text);
-							float housel = float.Parse (houseHeight.text);
+							float househ = float.Parse (houseHeight.text);
 							float zhuanh = float.Parse (wallzhuanHeight.text);
 							float zhuanw = float.Parse (wallzhuanWidth.text);
 							float doorwindowarea = 0;
 							// The final check uses a single '&'. For bools this gives the same
 							// result as '&&' but always evaluates both sides.
-							if(househ <=100 && househ > 0 && housew <=100 && housew > 0 && housel <=100 & housel > 0)
+							if(housel <=100 && housel > 0 && housew <=100 && housew > 0 && househ <=100 & househ > 0)
 							{
 								if(zhuanh > 0 && zhuanh <= 1500 && zhuanw > 0 && zhuanw <= 1500)
 								{
@@ -182,7 +182,7 @@ public class JSQController : MonoBehaviour {
 									// This is the wall area of all four walls: perimeter times
 									// height. Example: a 4 x 3 x 2.8 m room gives 2 x 7 x 2.8 =
 									// 39.2 m².
-									float total  = 2*(househ+housew)*housel;
+									float total  = 2*(housel+housew)*househ;
 									// The openings must be strictly smaller than the wall area, so
 									// the tiled area stays positive.
 									if(doorwindowarea < total)
