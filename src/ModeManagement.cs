@@ -122,9 +122,9 @@ public class ModeManagement : MonoBehaviour {
 		{
 			// The All view shows only the images on disk that have not been saved yet; saved ones
 			// are left out of this view.
-			FileInfo[] HtmlFiles = new DirectoryInfo(path).GetFiles("*.jpg");
+			FileInfo[] JpgFiles = new DirectoryInfo(path).GetFiles("*.jpg");
 			ArrayList modeitems = new ArrayList();
-			foreach(FileInfo tempfile in HtmlFiles){
+			foreach(FileInfo tempfile in JpgFiles){
 				// Takes the extension off the end of the file name, for example "a.jpg" becomes "a".
 				string modename = Path.GetFileNameWithoutExtension(tempfile.Name);
 				if(!UserDataHelper.ExistsModeByName(modename))
