@@ -189,7 +189,7 @@ public class ManagePaving : MonoBehaviour {
         string type = string.Empty;
         foreach (XmlNode tempnode in GlobeClass.ProductMenuNodes) {
             if (tempnode.Attributes["tid"].Value == parentid) {
-                if (tempnode.Attributes["parentid"].Value == "6") {
+                if (tempnode.Attributes["parentid"].Value == Product.XiLie1Pid) {
                     type = tempnode.Attributes["title"].Value;
                     break;
                 }
