@@ -235,11 +235,11 @@ public class ManagePaving : MonoBehaviour {
     public void ShowCreatOrderByPlan(Button Btn) {
         // Plan rows are named "id*name", so index 1 is the plan name; a name without '*' throws
         // here.
-        string num = Btn.transform.parent.name.Split('*')[1];
+        string planName = Btn.transform.parent.name.Split('*')[1];
         string scenenumber = Btn.transform.parent.Find("SceneNumber").GetComponent<Text>().text;
-        string path = GlobeClass.GetUserPlan_Path() + "/" + num;
+        string path = GlobeClass.GetUserPlan_Path() + "/" + planName;
         GetComponent<ManageDemandController>().BackGameObject = PlanWindows;
-        GetComponent<ManageDemandController>().SetDemand(num, scenenumber, path);
+        GetComponent<ManageDemandController>().SetDemand(planName, scenenumber, path);
     }
 
     /// <summary>
