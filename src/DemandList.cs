@@ -112,8 +112,7 @@ public class DemandList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
                         break;
                 }
                 string products = nod.Attributes["detail"].Value;
-                DemandInformation Dif = new DemandInformation(id, sceneimage, scenenumber, style, putintheposition, putinthepositioninformation, state, products);
-                Items.Add(Dif);
+                Items.Add(new DemandInformation(id, sceneimage, scenenumber, style, putintheposition, putinthepositioninformation, state, products));
             }
             SetItems(Items);
         }

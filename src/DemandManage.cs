@@ -39,8 +39,7 @@ public class DemandManage : MonoBehaviour {
         int height = Screen.height;
         Texture2D newtex = GlobeClass.ApplyTextureByScale(tex, width, height);
         newtex.Apply();
-        Sprite sp = Sprite.Create(newtex, new Rect(0, 0, newtex.width, newtex.height), new Vector2(0, 0));
-        return sp;
+        return Sprite.Create(newtex, new Rect(0, 0, newtex.width, newtex.height), new Vector2(0, 0));
     }
 
 

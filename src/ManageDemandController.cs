@@ -130,8 +130,7 @@ public class ManageDemandController : MonoBehaviour {
                                 // Each product entry is "cid$pavingName$pavingNum". Sumbit_Click
                                 // joins the entries with '*', so none of these parts may contain
                                 // '$' or '*' without corrupting the detail field.
-                                string pin = go.name + "$" + paving.PavingName + "$" + paving.PavingNum;
-                                Products.Add(pin);
+                                Products.Add(go.name + "$" + paving.PavingName + "$" + paving.PavingNum);
                                 IsOK = true;
                                 break;
                             }
