@@ -287,8 +287,8 @@ public class PlanList : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDrag
     /// </summary>
     public void DeleteItem(Button Btn) {
 
-        UguiMessageBox.Show("提示", "您确定要删除该方案吗", UguiMessageButtonStyle.OkAndCanel, (i) => {
-            if (i == UguiMessageButton.OK) {
+        UguiMessageBox.Show("提示", "您确定要删除该方案吗", UguiMessageButtonStyle.OkAndCanel, (MessageButton) => {
+            if (MessageButton == UguiMessageButton.OK) {
                 // Matches by plan name, so only the first plan with that name is removed.
                 string temname = Btn.transform.parent.name.Split('*')[1]; 
                 for (int index = 0; index < Items.Count; index++) {
