@@ -1,4 +1,4 @@
-// Jobs of the login screen (J01-J09), driven as Player drives the Login scene, against the server stand-in.
+// Jobs of the login screen, driven as Player drives the Login scene, against the server stand-in.
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -58,7 +58,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J01_LogInOnlineFillsTheSessionAndRemembersTheUser()
+    public void LogInOnlineFillsTheSessionAndRemembersTheUser()
     {
         using (var app = new AppHost())
         {
@@ -76,7 +76,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J01_ANewLoginKnowsOnlyItsOwnFavourites()
+    public void ANewLoginKnowsOnlyItsOwnFavourites()
     {
         using (var app = new AppHost())
         {
@@ -108,7 +108,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J01_LoginRefusalsShowTheirBoxes()
+    public void LoginRefusalsShowTheirBoxes()
     {
         using (var app = new AppHost())
         {
@@ -124,7 +124,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J02_SyncFetchesTheBrandContentThenUpdatesOnlyWhatChanged()
+    public void SyncFetchesTheBrandContentThenUpdatesOnlyWhatChanged()
     {
         using (var app = new AppHost())
         {
@@ -176,7 +176,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J03_LogInOfflineAfterAnOnlineLogin()
+    public void LogInOfflineAfterAnOnlineLogin()
     {
         using (var online = new AppHost())
         {
@@ -193,7 +193,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J03_OfflineLoginRefusals()
+    public void OfflineLoginRefusals()
     {
         using (var online = new AppHost())
         {
@@ -242,7 +242,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J04_RegisterWithRoleCountryCodeAndSmsCode()
+    public void RegisterWithRoleCountryCodeAndSmsCode()
     {
         using (var app = new AppHost())
         {
@@ -267,7 +267,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J04_RegistrationRefusals()
+    public void RegistrationRefusals()
     {
         using (var app = new AppHost())
         {
@@ -292,7 +292,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J05_InvitationCodePageOpensInTheWebViewAndCloses()
+    public void InvitationCodePageOpensInTheWebViewAndCloses()
     {
         using (var app = new AppHost())
         {
@@ -310,7 +310,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J06_ChangePasswordWithTheOldOne()
+    public void ChangePasswordWithTheOldOne()
     {
         using (var app = new AppHost())
         {
@@ -330,7 +330,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J07_ResetThePasswordWithAnSmsCode()
+    public void ResetThePasswordWithAnSmsCode()
     {
         using (var app = new AppHost())
         {
@@ -353,7 +353,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J08_HelpOnTheLoginAndRegistrationScreens()
+    public void HelpOnTheLoginAndRegistrationScreens()
     {
         using (var app = new AppHost())
         {
@@ -370,7 +370,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J09_VendorSiteAndQuit()
+    public void VendorSiteAndQuit()
     {
         using (var app = new AppHost())
         {
