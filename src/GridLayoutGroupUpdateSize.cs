@@ -20,8 +20,8 @@ public class GridLayoutGroupUpdateSize : MonoBehaviour
     {
         mwidth = base.GetComponent<RectTransform>().sizeDelta.x;
         mheight = base.GetComponent<RectTransform>().sizeDelta.y;
-        Width = ((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredWidth;
-        Height = ((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredHeight;
+        Width = base.GetComponent<GridLayoutGroup>().preferredWidth;
+        Height = base.GetComponent<GridLayoutGroup>().preferredHeight;
 		base.GetComponent<RectTransform>().sizeDelta = new Vector2(Width, Height);
     }
 
@@ -29,25 +29,25 @@ public class GridLayoutGroupUpdateSize : MonoBehaviour
     {
         // Grows to the grid's preferred size only when it exceeds the initial size, otherwise
         // falls back to the initial one.
-        if (((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredWidth != Width && ((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredWidth > mwidth)
+        if (base.GetComponent<GridLayoutGroup>().preferredWidth != Width && base.GetComponent<GridLayoutGroup>().preferredWidth > mwidth)
         {
-            Width = ((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredWidth;
+            Width = base.GetComponent<GridLayoutGroup>().preferredWidth;
             base.GetComponent<RectTransform>().sizeDelta = new Vector2(Width, Height);
         }
         else
         {
-            Width = System.Math.Max(((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredWidth, mwidth);
+            Width = System.Math.Max(base.GetComponent<GridLayoutGroup>().preferredWidth, mwidth);
             base.GetComponent<RectTransform>().sizeDelta = new Vector2(Width, Height);
         }
         // Runs after the width step and overwrites its sizeDelta with the Width that step stored.
-        if (((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredHeight != Height && ((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredHeight > mheight)
+        if (base.GetComponent<GridLayoutGroup>().preferredHeight != Height && base.GetComponent<GridLayoutGroup>().preferredHeight > mheight)
         {
-            Height = ((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredHeight;
+            Height = base.GetComponent<GridLayoutGroup>().preferredHeight;
             base.GetComponent<RectTransform>().sizeDelta = new Vector2(Width, Height);
         }
         else
         {
-            Height = System.Math.Max(((LayoutGroup)base.GetComponent<GridLayoutGroup>()).preferredHeight, mheight);
+            Height = System.Math.Max(base.GetComponent<GridLayoutGroup>().preferredHeight, mheight);
             base.GetComponent<RectTransform>().sizeDelta = new Vector2(Width, Height);
         }
     }
