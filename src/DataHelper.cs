@@ -411,8 +411,7 @@ public class DataHelper : MonoBehaviour
         if (SelectUserByName(User_Name))
         {
             string sql = "select brand_id from userbrand where user_name=@user_name";
-            string Brand = SelectDataBase(sql, Param("@user_name", User_Name)).Rows[0][0].ToString();
-            return Brand;
+            return SelectDataBase(sql, Param("@user_name", User_Name)).Rows[0][0].ToString();
         }
         return string.Empty;
     }
@@ -467,8 +466,7 @@ public class DataHelper : MonoBehaviour
         if (SelectUserByName(User_Name))
         {
             string sql = "select role from userbrand where user_name=@user_name";
-            string Role = SelectDataBase(sql, Param("@user_name", User_Name)).Rows[0][0].ToString();
-            return Role;
+            return SelectDataBase(sql, Param("@user_name", User_Name)).Rows[0][0].ToString();
         }
         return string.Empty;
     }
@@ -500,8 +498,7 @@ public class DataHelper : MonoBehaviour
         string sql = "select version from dbversion where id=1";
         try
         {
-            string version = SelectDataBase(sql).Rows[0][0].ToString();
-            return version;
+            return SelectDataBase(sql).Rows[0][0].ToString();
         }
         catch
         {
