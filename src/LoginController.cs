@@ -1413,7 +1413,7 @@ public class LoginController : MonoBehaviour
             {
                 return;
             }
-            string ApkTemp = saveFile + ".tmp";
+            string tempFile = saveFile + ".tmp";
             int bufferLength = 1024 * 512;
             byte[] buffer = new byte[bufferLength];
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
@@ -1423,23 +1423,23 @@ public class LoginController : MonoBehaviour
             {
                 Directory.CreateDirectory(path);
             }
-            Stream orr = request.GetResponse().GetResponseStream();
-            int readLength = orr.Read(buffer, 0, bufferLength);
-            FileStream saveFs = new FileStream(ApkTemp, FileMode.Create);
+            Stream responseStream = request.GetResponse().GetResponseStream();
+            int readLength = responseStream.Read(buffer, 0, bufferLength);
+            FileStream saveFs = new FileStream(tempFile, FileMode.Create);
             while (readLength > 0)
             {
                 saveFs.Write(buffer, 0, readLength);
-                readLength = orr.Read(buffer, 0, bufferLength);
+                readLength = responseStream.Read(buffer, 0, bufferLength);
             }
-            orr.Close();
+            responseStream.Close();
             saveFs.Close();
-            if (File.Exists(ApkTemp))
+            if (File.Exists(tempFile))
             {
                 if (File.Exists(saveFile))
                 {
                     File.Delete(saveFile);
                 }
-                File.Move(ApkTemp, saveFile);
+                File.Move(tempFile, saveFile);
             }
         }
         catch (Exception e)
