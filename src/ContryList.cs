@@ -14,14 +14,14 @@ public class ContryList : MonoBehaviour
 	/// </summary>
 	void LateUpdate ()
 	{
-		float ground = 25;
-		float top = -GridList.anchoredPosition.y + ground;
-		float bottom = -(GridList.anchoredPosition.y + Mask.rect.height + ground);
+		float margin = 25;
+		float top = -GridList.anchoredPosition.y + margin;
+		float bottom = -(GridList.anchoredPosition.y + Mask.rect.height + margin);
 		for (int I = 0; I < GridList.childCount; I++) {
 			// A row is hidden once it sits more than half the margin beyond either edge of the
 			// band.
-			if (GridList.GetChild (I).GetComponent<RectTransform> ().anchoredPosition.y + (ground / 2) < bottom ||
-				GridList.GetChild (I).GetComponent<RectTransform> ().anchoredPosition.y - (ground / 2) > top) {
+			if (GridList.GetChild (I).GetComponent<RectTransform> ().anchoredPosition.y + (margin / 2) < bottom ||
+				GridList.GetChild (I).GetComponent<RectTransform> ().anchoredPosition.y - (margin / 2) > top) {
 				GridList.GetChild (I).gameObject.SetActive (false);
 			} else {
 				GridList.GetChild (I).gameObject.SetActive (true);
