@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class LoadTextAnim : MonoBehaviour
 {
 
-    float shotIndex;
+    float elapsedTime;
     string Loadtext = "配砖宝正在努力加载中";
     void Start()
     {
@@ -14,32 +14,32 @@ public class LoadTextAnim : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        shotIndex += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
 
         // Repeats every 2 seconds: no dots, then one, two and three dots, each for half a second.
-        if (shotIndex > 0 && shotIndex < 0.5f)
+        if (elapsedTime > 0 && elapsedTime < 0.5f)
         {
             this.GetComponent<Text>().text = Loadtext;
         }
 
-        else if (shotIndex >= 0.5f && shotIndex < 1f)
+        else if (elapsedTime >= 0.5f && elapsedTime < 1f)
         {
             this.GetComponent<Text>().text = Loadtext + ".";
         }
-        else if (shotIndex >= 1 && shotIndex < 1.5f)
+        else if (elapsedTime >= 1 && elapsedTime < 1.5f)
         {
             this.GetComponent<Text>().text = Loadtext + "..";
 
         }
-        else if (shotIndex >= 1.5f && shotIndex < 2f)
+        else if (elapsedTime >= 1.5f && elapsedTime < 2f)
         {
             this.GetComponent<Text>().text = Loadtext + "...";
         }
-        else if (shotIndex >= 2)
+        else if (elapsedTime >= 2)
         {
             // On the reset frame the three dots stay shown, and the plain text returns on the next
             // frame.
-            shotIndex = 0;
+            elapsedTime = 0;
         }
     }
 }
