@@ -1509,8 +1509,8 @@ public class LoginController : MonoBehaviour
         Hashtable Locals = new Hashtable();
         if (Directory.Exists(FilePath + "/" + UserDataHelper.Brand))
         {
-            var post = new DirectoryInfo(FilePath + "/" + UserDataHelper.Brand).GetFiles("*", SearchOption.AllDirectories);
-            foreach (var temp in post)
+            var files = new DirectoryInfo(FilePath + "/" + UserDataHelper.Brand).GetFiles("*", SearchOption.AllDirectories);
+            foreach (var temp in files)
             {
                 if (temp.Name != "zips.xml")
                 {
@@ -1521,9 +1521,9 @@ public class LoginController : MonoBehaviour
         }
         if (Directory.Exists(FilePath + "/scene"))
         {
-            var post = new DirectoryInfo(FilePath + "/scene").GetFiles();
+            var files = new DirectoryInfo(FilePath + "/scene").GetFiles();
 
-            foreach (FileInfo temp in post)
+            foreach (FileInfo temp in files)
             {
                 if (temp.Extension != ".unity3d")
                 {
@@ -1535,8 +1535,8 @@ public class LoginController : MonoBehaviour
 
         if (Directory.Exists(FilePath + "/help"))
         {
-            var post = new DirectoryInfo(FilePath + "/help").GetFiles();
-            foreach (FileInfo temp in post)
+            var files = new DirectoryInfo(FilePath + "/help").GetFiles();
+            foreach (FileInfo temp in files)
             {
                 string RelativePath = temp.FullName.Replace("\\", "/").Replace(FilePath + "/", string.Empty);
                 Locals.Add(RelativePath, temp.FullName);
@@ -1550,8 +1550,8 @@ public class LoginController : MonoBehaviour
     /// </summary>
     public void CleanCache()
     {
-        var post = new DirectoryInfo(Application.temporaryCachePath).GetFiles("*", SearchOption.AllDirectories);
-        foreach (var temp in post)
+        var files = new DirectoryInfo(Application.temporaryCachePath).GetFiles("*", SearchOption.AllDirectories);
+        foreach (var temp in files)
         {
             try
             {
