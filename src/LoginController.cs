@@ -1413,7 +1413,7 @@ public class LoginController : MonoBehaviour
             {
                 return;
             }
-            string ApkTemp = saveFile + ".tmp";
+            string tempFile = saveFile + ".tmp";
             int bufferLength = 1024 * 512;
             byte[] buffer = new byte[bufferLength];
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
@@ -1423,23 +1423,23 @@ public class LoginController : MonoBehaviour
             {
                 Directory.CreateDirectory(path);
             }
-            Stream orr = request.GetResponse().GetResponseStream();
-            int readLength = orr.Read(buffer, 0, bufferLength);
-            FileStream saveFs = new FileStream(ApkTemp, FileMode.Create);
+            Stream responseStream = request.GetResponse().GetResponseStream();
+            int readLength = responseStream.Read(buffer, 0, bufferLength);
+            FileStream saveFs = new FileStream(tempFile, FileMode.Create);
             while (readLength > 0)
             {
                 saveFs.Write(buffer, 0, readLength);
-                readLength = orr.Read(buffer, 0, bufferLength);
+                readLength = responseStream.Read(buffer, 0, bufferLength);
             }
-            orr.Close();
+            responseStream.Close();
             saveFs.Close();
-            if (File.Exists(ApkTemp))
+            if (File.Exists(tempFile))
             {
                 if (File.Exists(saveFile))
                 {
                     File.Delete(saveFile);
                 }
-                File.Move(ApkTemp, saveFile);
+                File.Move(tempFile, saveFile);
             }
         }
         catch (Exception e)
@@ -1509,8 +1509,8 @@ public class LoginController : MonoBehaviour
         Hashtable Locals = new Hashtable();
         if (Directory.Exists(FilePath + "/" + UserDataHelper.Brand))
         {
-            var post = new DirectoryInfo(FilePath + "/" + UserDataHelper.Brand).GetFiles("*", SearchOption.AllDirectories);
-            foreach (var temp in post)
+            var files = new DirectoryInfo(FilePath + "/" + UserDataHelper.Brand).GetFiles("*", SearchOption.AllDirectories);
+            foreach (var temp in files)
             {
                 if (temp.Name != "zips.xml")
                 {
@@ -1521,9 +1521,9 @@ public class LoginController : MonoBehaviour
         }
         if (Directory.Exists(FilePath + "/scene"))
         {
-            var post = new DirectoryInfo(FilePath + "/scene").GetFiles();
+            var files = new DirectoryInfo(FilePath + "/scene").GetFiles();
 
-            foreach (FileInfo temp in post)
+            foreach (FileInfo temp in files)
             {
                 if (temp.Extension != ".unity3d")
                 {
@@ -1535,8 +1535,8 @@ public class LoginController : MonoBehaviour
 
         if (Directory.Exists(FilePath + "/help"))
         {
-            var post = new DirectoryInfo(FilePath + "/help").GetFiles();
-            foreach (FileInfo temp in post)
+            var files = new DirectoryInfo(FilePath + "/help").GetFiles();
+            foreach (FileInfo temp in files)
             {
                 string RelativePath = temp.FullName.Replace("\\", "/").Replace(FilePath + "/", string.Empty);
                 Locals.Add(RelativePath, temp.FullName);
@@ -1550,8 +1550,8 @@ public class LoginController : MonoBehaviour
     /// </summary>
     public void CleanCache()
     {
-        var post = new DirectoryInfo(Application.temporaryCachePath).GetFiles("*", SearchOption.AllDirectories);
-        foreach (var temp in post)
+        var files = new DirectoryInfo(Application.temporaryCachePath).GetFiles("*", SearchOption.AllDirectories);
+        foreach (var temp in files)
         {
             try
             {
