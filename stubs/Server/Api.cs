@@ -432,8 +432,8 @@ public static partial class TileServer
     {
         var settings = Store.Settings();
         string newest = (string)settings.Attribute("version") ?? string.Empty;
-        Version a, b;
-        bool newer = Version.TryParse(newest, out a) && Version.TryParse(version, out b) ? a > b : newest != version;
+        Version newestVersion, clientVersion;
+        bool newer = Version.TryParse(newest, out newestVersion) && Version.TryParse(version, out clientVersion) ? newestVersion > clientVersion : newest != version;
         if (!newer) return string.Empty;
         return new XElement("root", new XElement("item", new XAttribute("name", newest),
             new XAttribute("content", (string)settings.Attribute("updatedesc") ?? string.Empty),
