@@ -115,17 +115,17 @@ public class IrregularController : MonoBehaviour
     public void UpdateRenderTexture()
     {
         // Screens taller than 768 pixels get 4x antialiasing, others 2x.
-        float AAX = (float)Screen.height / 768;
-        int AAY = 2;
-        if (AAX > 1)
+        float screenScale = (float)Screen.height / 768;
+        int antiAlias = 2;
+        if (screenScale > 1)
         {
-            AAY = 4;
+            antiAlias = 4;
         }
 
         // Height is always three quarters of Width, a 4:3 target; Height is not used here. With
         // Width 1024 this gives 1024 by 768.
         PublicModeClass.UserMode.IrregularCamera.GetComponent<Camera>().targetTexture = new RenderTexture(Mathf.FloorToInt(Width), Mathf.FloorToInt(Width / 4f * 3), 0, RenderTextureFormat.ARGB32);
-        PublicModeClass.UserMode.IrregularCamera.GetComponent<Camera>().targetTexture.antiAliasing = AAY;
+        PublicModeClass.UserMode.IrregularCamera.GetComponent<Camera>().targetTexture.antiAliasing = antiAlias;
         PublicModeClass.UserMode.IrregularCamera.GetComponent<Camera>().targetTexture.anisoLevel = 16;
         PublicModeClass.UserMode.IrregularCamera.GetComponent<Camera>().targetTexture.filterMode = FilterMode.Trilinear;
         // Each call allocates a new RenderTexture; the previous one is freed as it is replaced.

@@ -95,8 +95,8 @@ public class TextureController : MonoBehaviour
 				// The render texture of the previous size is freed before a new one replaces it.
 				Destroy(PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture);
 				// The preview render texture size scales with screen height relative to 768 px.
-				float rgx = Screen.height / 768f;
-				if (rgx > 1)
+				float screenScale = Screen.height / 768f;
+				if (screenScale > 1)
 				{
 					// Above 768 px the half-size comes from the scaled tile size; the larger side
 					// is used for both, so the texture is always square and is clamped to
