@@ -87,22 +87,22 @@ public class PinhuaController : MonoBehaviour {
         switch (UIPinhua.GetComponent<PinhuaTypeObject>().Type)
         {
             case PinhuaType.oneBodaxian:
-                float x = UIPinhua.GetComponent<PinhuaChildPosition>().Angle;
-                float y = 0;
-                if (x == 0) { y = 0.786f; }
-                if (x == 0.786f) { y = 1.57f; }
-                if (x == 1.57f) { y = 2.355f; }
-                if (x == 2.355f) { y = 0; }
-                UIPinhua.GetComponent<PinhuaChildPosition>().Angle = y;
+                float angle = UIPinhua.GetComponent<PinhuaChildPosition>().Angle;
+                float nextAngle = 0;
+                if (angle == 0) { nextAngle = 0.786f; }
+                if (angle == 0.786f) { nextAngle = 1.57f; }
+                if (angle == 1.57f) { nextAngle = 2.355f; }
+                if (angle == 2.355f) { nextAngle = 0; }
+                UIPinhua.GetComponent<PinhuaChildPosition>().Angle = nextAngle;
                 break;
             case PinhuaType.twoBodaxian:
-                float xx = UIPinhua.GetComponent<Pinhua2ChildPosition>().Angle;
-                float yy = 0;
-                if (xx == 0) { yy = 0.786f; }
-                if (xx == 0.786f) { yy = 1.57f; }
-                if (xx == 1.57f) { yy = 2.355f; }
-                if (xx == 2.355f) { yy = 0; }
-                UIPinhua.GetComponent<Pinhua2ChildPosition>().Angle = yy;
+                float angle2 = UIPinhua.GetComponent<Pinhua2ChildPosition>().Angle;
+                float nextAngle2 = 0;
+                if (angle2 == 0) { nextAngle2 = 0.786f; }
+                if (angle2 == 0.786f) { nextAngle2 = 1.57f; }
+                if (angle2 == 1.57f) { nextAngle2 = 2.355f; }
+                if (angle2 == 2.355f) { nextAngle2 = 0; }
+                UIPinhua.GetComponent<Pinhua2ChildPosition>().Angle = nextAngle2;
                 break;
         }
     }
