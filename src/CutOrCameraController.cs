@@ -353,8 +353,7 @@ public class CutController : MonoBehaviour
             tex.filterMode = FilterMode.Trilinear;
             // Width and Height are parsed again at this point, so the crop uses whatever the text
             // boxes hold now, even if it changed after SetTextureMaskSize last ran.
-            Color[] DD = Tex.GetPixels(x, y, int.Parse(Width.text), int.Parse(Height.text));
-            tex.SetPixels(DD);
+            tex.SetPixels(Tex.GetPixels(x, y, int.Parse(Width.text), int.Parse(Height.text)));
             tex.Apply();
 
             if (IsFromPhoto)//是否上传图片

@@ -577,8 +577,7 @@ public class TextureController : MonoBehaviour
 							_target.GetComponent<MeshRenderer>().material.mainTexture.name = "腰线" + "@@" + _target.GetComponent<MeshRenderer>().material.mainTexture.name;
 						}
 						_target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(_tilingx, 1);
-						float colloer = SelectTexture.height / 100.0f;
-						_target.GetComponent<Transform>().localScale = new Vector3(_target.GetComponent<Transform>().localScale.x, colloer, _target.GetComponent<Transform>().localScale.z);
+						_target.GetComponent<Transform>().localScale = new Vector3(_target.GetComponent<Transform>().localScale.x, SelectTexture.height / 100.0f, _target.GetComponent<Transform>().localScale.z);
 
 						NextZhuan = RecordModePaving(_target, true);
 						UIController.UIObject.ChexiaoBtn.interactable = true;
