@@ -44,7 +44,7 @@ public class DragMode : MonoBehaviour {
         }
         // Size follows the texture at 1000 pixels per unit, so a 512x1024 texture gives a scale of
         // 0.512 by 1.024.
-        transform.localScale = new Vector3(((Renderer)transform.FindChild("Zhuan").GetComponent<MeshRenderer>()).material.mainTexture.width/1000f, 1, ((Renderer)transform.FindChild("Zhuan").GetComponent<MeshRenderer>()).material.mainTexture.height / 1000f);
+        transform.localScale = new Vector3(transform.FindChild("Zhuan").GetComponent<MeshRenderer>().material.mainTexture.width/1000f, 1, transform.FindChild("Zhuan").GetComponent<MeshRenderer>().material.mainTexture.height / 1000f);
 
         // Kept as the unshrunk size that every gap calculation starts from.
         DefaultScale = transform.localScale;   //转缝的固定大小
@@ -213,7 +213,7 @@ public class DragMode : MonoBehaviour {
                         // Switches off the panorama toggle while a tile is being dragged.
                         UIController.UIObject.QuanjingBtn.isOn = false;
                         IsMove = true;
-                        ((Renderer)transform.FindChild("Zhuan").GetComponent<MeshRenderer>()).material.color = Color.green;
+                        transform.FindChild("Zhuan").GetComponent<MeshRenderer>().material.color = Color.green;
                     }
                 }
 
@@ -247,7 +247,7 @@ public class DragMode : MonoBehaviour {
         if (Input.GetMouseButtonUp(0))
         {
             IsMove = false;
-            ((Renderer)transform.FindChild("Zhuan").GetComponent<MeshRenderer>()).material.color = Color.white;
+            transform.FindChild("Zhuan").GetComponent<MeshRenderer>().material.color = Color.white;
         }
     }
    

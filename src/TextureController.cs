@@ -570,7 +570,7 @@ public class TextureController : MonoBehaviour
 						NextZhuanFeng = null;
 						// The strip is tiled only along X; its height comes from scaling the
 						// object to the texture height divided by 100.
-						float _tilingx = (float)(SceneModeUVSize.yaoxian_width / (float)SelectTexture.width);
+						float _tilingx = SceneModeUVSize.yaoxian_width / (float)SelectTexture.width;
 						_target.GetComponent<MeshRenderer>().material.mainTexture = GlobeClass.ApplyTextureByTextureOfMips(SelectTexture);
 						if (_target.GetComponent<MeshRenderer>().material.mainTexture.name != string.Empty)
 						{
