@@ -1,4 +1,4 @@
-// Jobs of the design scene (J26-J41): a room stand-in opened as the app opens a downloaded room, and the design UI it brings.
+// Jobs of the design scene: a room stand-in opened as the app opens a downloaded room, and the design UI it brings.
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -13,7 +13,7 @@ public class DesignTests
 
     /// <summary>
     /// Logs in as demo (the content sync brings brand 1's files, the pattern models' placeholder bundles among them),
-    /// keeps the pattern models as the pattern library (J52) would, and opens room A1001 as SceneList does.
+    /// keeps the pattern models as the pattern library would, and opens room A1001 as SceneList does.
     /// </summary>
     static AppHost Open(string modes = "", bool panoramic = false, string permissions = null)
     {
@@ -127,7 +127,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J24_ProductHandedOverIsSelectedInItsSeries()
+    public void ProductHandedOverIsSelectedInItsSeries()
     {
         LoadProduct.ProductId = "2001";   // as ProductSceneList hands it over before it opens the room
         using (var app = Open())
@@ -142,7 +142,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J26_PaveFloorThenUndoAndRedo()
+    public void PaveFloorThenUndoAndRedo()
     {
         using (var app = Open())
         {
@@ -166,7 +166,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J26_DragMovesOnlyThePatternOfTheSurfaceDragged()
+    public void DragMovesOnlyThePatternOfTheSurfaceDragged()
     {
         using (var app = Open())
         {
@@ -180,7 +180,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J26_RoomCameraLookingUpKeepsItsPitchWhenTurned()
+    public void RoomCameraLookingUpKeepsItsPitchWhenTurned()
     {
         using (var app = Open())
         {
@@ -197,7 +197,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J27_ConventionalPatternFromTheLibraryPavesTheWall()
+    public void ConventionalPatternFromTheLibraryPavesTheWall()
     {
         using (var app = Open("Convention:cg01 Convention:cg02"))
         {
@@ -214,7 +214,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J28_IrregularPatternTakesTheProductOnItsChosenPiece()
+    public void IrregularPatternTakesTheProductOnItsChosenPiece()
     {
         using (var app = Open("Irregular:bgz01"))
         {
@@ -236,7 +236,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J28_PatternWhoseFirstMaterialIsGroutTakesTheProductOnItsFirstPiece()
+    public void PatternWhoseFirstMaterialIsGroutTakesTheProductOnItsFirstPiece()
     {
         using (var app = Open("Irregular:bgz01"))
         {
@@ -255,7 +255,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J29_CombinationIsSavedAsUserProductUntilTwentyAreKept()
+    public void CombinationIsSavedAsUserProductUntilTwentyAreKept()
     {
         using (var app = Open("Combination-huapian:hp01"))
         {
@@ -280,7 +280,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J30_InlayIsDesignedThenPlacedOnTheFloor()
+    public void InlayIsDesignedThenPlacedOnTheFloor()
     {
         using (var app = Open("Pinhua:ph03"))
         {
@@ -302,7 +302,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J30_DoubleBorderInlayRetilesItsMiddleStripsWhenResized()
+    public void DoubleBorderInlayRetilesItsMiddleStripsWhenResized()
     {
         using (var app = Open("Pinhua:ph02"))
         {
@@ -327,7 +327,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J31_SingleTileIsPlacedSetMovedAndTurned()
+    public void SingleTileIsPlacedSetMovedAndTurned()
     {
         using (var app = Open())
         {
@@ -355,7 +355,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J32_ProductIsScaledTurnedAndCroppedIntoATile()
+    public void ProductIsScaledTurnedAndCroppedIntoATile()
     {
         using (var app = Open())
         {
@@ -383,7 +383,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J33_PhotoIsCroppedAndUploadedAsUserProduct()
+    public void PhotoIsCroppedAndUploadedAsUserProduct()
     {
         using (var app = Open())
         {
@@ -413,7 +413,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J33_CameraPhotoIsCroppedAndOfferedForUpload()
+    public void CameraPhotoIsCroppedAndOfferedForUpload()
     {
         using (var app = Open())
         {
@@ -436,7 +436,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J34_GroutPatternAndColourReachEveryStrip()
+    public void GroutPatternAndColourReachEveryStrip()
     {
         using (var app = Open())
         {
@@ -455,7 +455,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J35_PlanIsSavedOnlyWithAProduct()
+    public void PlanIsSavedOnlyWithAProduct()
     {
         using (var app = Open())
         {
@@ -480,7 +480,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J36_SavedPlanIsRestoredIntoItsRoom()
+    public void SavedPlanIsRestoredIntoItsRoom()
     {
         using (var app = Open("Pinhua:ph03"))
         {
@@ -492,7 +492,7 @@ public class DesignTests
             app.Click("Canvas/WindowsUI/PinhuaWindows/Save");
             ClickAt(new Vector2(600, 150));   // a floor inlay beside the point that SavePlan paves
             string name = SavePlan(app);
-            // As the plan list (J43) opens a plan: the request, then the room.
+            // As the plan list opens a plan: the request, then the room.
             PlanController.IsLoadPlan = true;
             PlanController.LoadPlanName = name;
             Application.LoadLevel("A1001");
@@ -528,7 +528,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J36_PlanSavedWithCommaDecimalsIsRestoredTheSame()
+    public void PlanSavedWithCommaDecimalsIsRestoredTheSame()
     {
         var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
         System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // a device with comma decimals
@@ -565,7 +565,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J37_ServiceRequestIsSubmittedForTheSavedPlan()
+    public void ServiceRequestIsSubmittedForTheSavedPlan()
     {
         using (var app = Open())
         {
@@ -602,7 +602,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J38_VrViewerIsAddedInvitedAndSentTheDesign()
+    public void VrViewerIsAddedInvitedAndSentTheDesign()
     {
         using (var app = Open(panoramic: true))
         {
@@ -634,7 +634,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J41b_HotSpotShowsTheProductPageOfTheRoom()
+    public void HotSpotShowsTheProductPageOfTheRoom()
     {
         using (var app = Open())
         {
@@ -648,7 +648,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J40_ScannedProductCodeBecomesThePavingTexture()
+    public void ScannedProductCodeBecomesThePavingTexture()
     {
         using (var app = Open())
         {
@@ -692,7 +692,7 @@ public class DesignTests
     }
 
     [Fact]
-    public void J41_RelatedProductSceneIsDownloadedAndOpened()
+    public void RelatedProductSceneIsDownloadedAndOpened()
     {
         using (var app = Open())
         {
