@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using DG.Tweening;
 using System.Collections.Generic;
-using CompleteProject;
 using System;
 
 public class TextureController : MonoBehaviour
@@ -96,8 +95,8 @@ public class TextureController : MonoBehaviour
 				// The render texture of the previous size is freed before a new one replaces it.
 				Destroy(PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture);
 				// The preview render texture size scales with screen height relative to 768 px.
-				float rgx = Screen.height / 768f;
-				if (rgx > 1)
+				float screenScale = Screen.height / 768f;
+				if (screenScale > 1)
 				{
 					// Above 768 px the half-size comes from the scaled tile size; the larger side
 					// is used for both, so the texture is always square and is clamped to
@@ -571,15 +570,14 @@ public class TextureController : MonoBehaviour
 						NextZhuanFeng = null;
 						// The strip is tiled only along X; its height comes from scaling the
 						// object to the texture height divided by 100.
-						float _tilingx = (float)(SceneModeUVSize.yaoxian_width / (float)SelectTexture.width);
+						float _tilingx = SceneModeUVSize.yaoxian_width / (float)SelectTexture.width;
 						_target.GetComponent<MeshRenderer>().material.mainTexture = GlobeClass.ApplyTextureByTextureOfMips(SelectTexture);
 						if (_target.GetComponent<MeshRenderer>().material.mainTexture.name != string.Empty)
 						{
 							_target.GetComponent<MeshRenderer>().material.mainTexture.name = "腰线" + "@@" + _target.GetComponent<MeshRenderer>().material.mainTexture.name;
 						}
 						_target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(_tilingx, 1);
-						float colloer = SelectTexture.height / 100.0f;
-						_target.GetComponent<Transform>().localScale = new Vector3(_target.GetComponent<Transform>().localScale.x, colloer, _target.GetComponent<Transform>().localScale.z);
+						_target.GetComponent<Transform>().localScale = new Vector3(_target.GetComponent<Transform>().localScale.x, SelectTexture.height / 100.0f, _target.GetComponent<Transform>().localScale.z);
 
 						NextZhuan = RecordModePaving(_target, true);
 						UIController.UIObject.ChexiaoBtn.interactable = true;
