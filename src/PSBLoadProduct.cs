@@ -97,7 +97,7 @@ public class PSBLoadProduct : MonoBehaviour
                 if (string.IsNullOrEmpty(LoadScene.error))
                 {
                     string filePath = GlobeClass.GetScene_Path() + "/" + SceneName + ".unity3d";
-                    MySceneFile MF = new MySceneFile(LoadScene.bytes, TempNode.Attributes["version"].Value.ToString());
+                    MySceneFile MF = new MySceneFile(LoadScene.bytes, TempNode.Attributes["version"].Value);
                     File.WriteAllBytes(filePath, PressData.StructToByte(MF));
                     UguiWaitingBox.Show("加载中...");
                     PeiZhuanController.SceneTemp = LoadScene.assetBundle;
@@ -116,7 +116,7 @@ public class PSBLoadProduct : MonoBehaviour
                 if (string.IsNullOrEmpty(LoadScene.error))
                 {//载入
                     MySceneFile msf = PressData.ByteToStruct(LoadScene.bytes);
-                    if (msf.Version == TempNode.Attributes["version"].Value.ToString())
+                    if (msf.Version == TempNode.Attributes["version"].Value)
                     {
                         PeiZhuanController.SceneTemp = AssetBundle.CreateFromMemoryImmediate(msf.AbByte);
                         yield return Application.LoadLevelAsync(SceneName);

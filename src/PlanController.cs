@@ -222,7 +222,7 @@ public class PlanController : MonoBehaviour
 
                     // dazhuancut and the two grout indices are read back into PinhuaController on
                     // load. Those indices must stay within CutController's lists.
-                    xmlTemp += "\n<xml modename='" + Mode.name.ToString() + "' type='pinhua' dazhuancut='" + PinhuaController.UserController.DaZhuanBoDaXian
+                    xmlTemp += "\n<xml modename='" + Mode.name + "' type='pinhua' dazhuancut='" + PinhuaController.UserController.DaZhuanBoDaXian
                         + "' zhuanfengindex='" + CutController.UserCut.ZhuanfengIndex
                         + "' zhuanfengcolorindex='" + CutController.UserCut.ZhuanfengColorIndex
                         + "'" + ChildTexturePath + " size='" + PinhuaChildSize.x.ToString(CultureInfo.InvariantCulture) + ","
@@ -262,7 +262,7 @@ public class PlanController : MonoBehaviour
                     Vector3 PinhuaChildPositionX = Mode.transform.position;
                     Vector3 PinhuaChildRotationX = new Vector3(Mode.transform.rotation.eulerAngles.x, Mode.transform.rotation.eulerAngles.y, Mode.transform.rotation.eulerAngles.z);
 
-                    xmlTemp += "\n<xml modename='" + Mode.name.ToString() + "' type='pinhua' dazhuancut='" + PinhuaController.UserController.DaZhuanBoDaXian
+                    xmlTemp += "\n<xml modename='" + Mode.name + "' type='pinhua' dazhuancut='" + PinhuaController.UserController.DaZhuanBoDaXian
                         + "' zhuanfengindex='" + CutController.UserCut.ZhuanfengIndex
                         + "' zhuanfengcolorindex='" + CutController.UserCut.ZhuanfengColorIndex
                         + "'" + ChildTextureString + " size='" + PinhuaChildSizeX.x.ToString(CultureInfo.InvariantCulture) + ","
@@ -299,7 +299,7 @@ public class PlanController : MonoBehaviour
                     Vector3 pinhuacPosition = Mode.transform.position;
                     Vector3 pinhuacRotation = new Vector3(Mode.transform.rotation.eulerAngles.x, Mode.transform.rotation.eulerAngles.y, Mode.transform.rotation.eulerAngles.z);
 
-                    xmlTemp += "\n<xml modename='" + Mode.name.ToString() + "' type='pinhua'" + textureString + " size='" + pinhuacSize.ToString(CultureInfo.InvariantCulture) + "' position='" + pinhuacPosition.x.ToString(CultureInfo.InvariantCulture) + ","
+                    xmlTemp += "\n<xml modename='" + Mode.name + "' type='pinhua'" + textureString + " size='" + pinhuacSize.ToString(CultureInfo.InvariantCulture) + "' position='" + pinhuacPosition.x.ToString(CultureInfo.InvariantCulture) + ","
                         + pinhuacPosition.y.ToString(CultureInfo.InvariantCulture) + "," + pinhuacPosition.z.ToString(CultureInfo.InvariantCulture)
                         + "' rotation='" + pinhuacRotation.x.ToString(CultureInfo.InvariantCulture) + "," + pinhuacRotation.y.ToString(CultureInfo.InvariantCulture) + "," + pinhuacRotation.z.ToString(CultureInfo.InvariantCulture) + "'/>";
 

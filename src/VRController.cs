@@ -234,7 +234,7 @@ public class VRController : MonoBehaviour {
 				// Euler angles are in degrees, as Unity reports them.
 				Vector3 rotation = new Vector3(tempMode.transform.rotation.eulerAngles.x,tempMode.transform.rotation.eulerAngles.y,tempMode.transform.rotation.eulerAngles.z);
 				
-				content += "\n<xml modename='" + tempMode.name.ToString() + "' type='pinhua' pinhuascale='" + GlobeClass.PinhuaScale()
+				content += "\n<xml modename='" + tempMode.name + "' type='pinhua' pinhuascale='" + GlobeClass.PinhuaScale()
 					+ "' dazhuancut='" + PinhuaController.UserController.DaZhuanBoDaXian
 					+ "' zhuanfengindex='" + CutController.UserCut.ZhuanfengIndex 
 					+ "' zhuanfengcolorindex='" + CutController.UserCut.ZhuanfengColorIndex 
@@ -280,7 +280,7 @@ public class VRController : MonoBehaviour {
 				Vector3 position2 = tempMode.transform.position;
 				Vector3 rotation2 = new Vector3(tempMode.transform.rotation.eulerAngles.x,tempMode.transform.rotation.eulerAngles.y,tempMode.transform.rotation.eulerAngles.z);
 				
-				content += "\n<xml modename='" + tempMode.name.ToString() + "' type='pinhua' pinhuascale='" + GlobeClass.PinhuaScale()
+				content += "\n<xml modename='" + tempMode.name + "' type='pinhua' pinhuascale='" + GlobeClass.PinhuaScale()
 					+ "' dazhuancut='" + PinhuaController.UserController.DaZhuanBoDaXian
 					+ "' zhuanfengindex='" + CutController.UserCut.ZhuanfengIndex 
 					+ "' zhuanfengcolorindex='" + CutController.UserCut.ZhuanfengColorIndex 
@@ -309,7 +309,7 @@ public class VRController : MonoBehaviour {
 				Vector3 position3 = tempMode.transform.position;
 				Vector3 rotation3 = new Vector3(tempMode.transform.rotation.eulerAngles.x,tempMode.transform.rotation.eulerAngles.y,tempMode.transform.rotation.eulerAngles.z);
 				
-				content += "\n<xml modename='" + tempMode.name.ToString() + "' type='pinhua'" + texture + " pinhuascale='" + GlobeClass.PinhuaScale() + "' size='" + size3 + "' position='" + position3.x + "," + position3.y + "," + position3.z + "' rotation='" + rotation3.x + "," + rotation3.y + "," + rotation3.z + "'/>";
+				content += "\n<xml modename='" + tempMode.name + "' type='pinhua'" + texture + " pinhuascale='" + GlobeClass.PinhuaScale() + "' size='" + size3 + "' position='" + position3.x + "," + position3.y + "," + position3.z + "' rotation='" + rotation3.x + "," + rotation3.y + "," + rotation3.z + "'/>";
 				break;
 			}
 		}
